@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public  class GameString{
+    public static CNString cnString;
+    public static void Init(){
+        TextAsset s=HallResHelper.LoadTexgAsset("Chinese/gameString");
+        CNString cnstring = XMlDesSer.XmlDeserialize<CNString>(s.text);
+        GameString.cnString=cnstring;
+    }
+}
