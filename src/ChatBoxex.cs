@@ -13,6 +13,14 @@ public class ChatBoxex : MonoBehaviour
     void Awake()
     {
         staticChatBox = ChatBox;
+        MessageLogic.event_MoreChat += MessageLogic_event_MoreChat;
+    }
+
+    // 聊天: type2 是聊天声音编号 (sound/2_<type2>)
+    void MessageLogic_event_MoreChat(int type, int type2, int siteIndex, int frmId, int uid, string msg)
+    {
+        ShowChatBox(siteIndex, msg);
+        SoundHelper.Self.PlayChatSound(type2.ToString(), SoundType.chatSound, null);
     }
 
     public static void ShowChatBox(int index, string msg)

@@ -56,18 +56,6 @@ public delegate void Event_LoginGame(int ret, Player p);
 //声音设置的时间 bool 是否开启，value 是音量
 public delegate void Event_SetSound(int type, bool On_Off, float value);
 
-public enum ScreenType
-{
-	None,
-	Maybe_16x9,
-	Maybe_5x3,
-	Maybe_16x10,
-	Maybe_3x2,
-	Maybe_4x3
-}
-
-public delegate void InitScreen(ScreenType stype);
-
 public delegate void LoadImgFinish(GameAwards award);
 
 public  static class GameInfo

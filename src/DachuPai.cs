@@ -194,7 +194,23 @@ public class DachuPai : PaiArr
 
     public void FindPaiChangecol(byte val)
     {
- 
+        // 最先调用: 先还原上一次变色的牌
+        foreach (Majiang maj in GameRun.Self.bianse)
+        {
+            maj.ReColor();
+        }
+        GameRun.Self.bianse.Clear();
+        for (int i = 0; i < 3; i++)
+        {
+            foreach (Majiang maj in AllPai[i])
+            {
+                if (maj.Visible && maj.PaiVal == val)
+                {
+                    maj.ChangeColor(col_SamePai);
+                    GameRun.Self.bianse.Add(maj);
+                }
+            }
+        }
     }
 
     public void SetBackColor(int index)

@@ -66,6 +66,7 @@ public enum PaiOper
     OPER_HAIDILAO = 18,		//海底捞
     OPER_LIANGDAO = 19,		//亮倒牌操作
     OPER_NULL = 20,			//空操作
+    OPER_ZHUA = 21,			//抓牌
 }
 
 public enum PaiHuase

@@ -11,6 +11,9 @@ public enum EffectNameIndex : int
 	EN_hu = 6,
 	EN_zhuaniao = 7,
 	EN_HU_liangdao = 8,
+	Huang = 9,
+	Fangpao = 10,
+	Zimo = 11,
 }
 
 public class EffectHelper : MonoBehaviour

@@ -89,6 +89,7 @@ public class GameRun : MonoBehaviour{
         MessageLogic.event_DecodeMsg_2_11 += MessageLogic_event_DecodeMsg_2_11;
 		MessageLogic.event_Desk += MessageLogic_event_Desk;
 		MessageLogic.event_DeskPlayerChangeInfo += MessageLogic_event_DeskPlayerChangeInfo;
+		MessageLogic.event_ChangeDeskColor += MessageLogic_event_ChangeDeskColor;
         
 	}
 
@@ -104,6 +105,11 @@ public class GameRun : MonoBehaviour{
 
 	private void MessageLogic_event_ChangeDeskColor(byte type, int index)
 	{
+		playerDeskPai.SetBackColor(index);
+		playerHandsPai.SetBackColor(index);
+		playerDachupai.SetBackColor(index);
+		playerCpgPai.SetBackColor(index);
+		playerBuhuaPai.SetBackColor(index);
 	}
 
 	private void MessageLogic_event_DeskPlayerChangeInfo(Player p, int type)
@@ -129,7 +135,7 @@ public class GameRun : MonoBehaviour{
                 {
                     GameMsg.Self.SendMsg_4_1(true);
                 }
-				if (Desk.DeskType == DeskType.Normal) {
+				if (Desk.DeskType == (byte)DeskType.Normal) {
 					UIMainOper.Self.Hide();
 					UIFrmTips.Self.HideTip();
 				} else {
@@ -357,7 +363,7 @@ public class GameRun : MonoBehaviour{
     /// <param name="state"></param>
     public void G_PlayerReady(byte playerindex, byte state)
     {
-        Desk.Players[playerindex].State=(PlayerState)state;
+        Desk.Players[playerindex].State=state;
     }
 
 

@@ -623,10 +623,37 @@ public class HandsPai : PaiArr
 
     public void FindPaiHuanyuan()
     {
+        // 还原提示操作的变色; 亮牌选择中的颜色不动,亮倒后暗铺的牌保持杠牌色
+        if (GameRun.Self.isliangpaiing)
+        {
+            return;
+        }
+        foreach (Majiang tmppai in AllPai[0])
+        {
+            if (tmppai.Visible && tmppai.PaiRender.material.color == (Color)col_OperPai)
+            {
+                if (GameRun.Self.Liangdao[0] && GameRun.Self.Anpu.Contains(tmppai.PaiVal))
+                    tmppai.ChangeColor(col_Gangpai);
+                else
+                    tmppai.ReColor();
+            }
+        }
     }
 
     public void FindpaiChangecol(bool change, byte val, byte count)
     {
+        int cnt = 0;
+        foreach (Majiang tmppai in AllPai[0])
+        {
+            if (tmppai.Visible && tmppai.PaiVal == val && cnt < count)
+            {
+                if (change)
+                    tmppai.ChangeColor(col_OperPai);
+                else
+                    tmppai.ReColor();
+                cnt++;
+            }
+        }
     }
     /// <summary>
     /// 对牌进行排序，有牌的排在左边

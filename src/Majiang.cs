@@ -36,7 +36,6 @@ public class Majiang : MonoBehaviour {
     private bool bInit = false;
     private Vector3 initPos;
 
-    public delegate void paiEvents(Majiang pai);
     public static event paiEvents paiClick;
     public static event paiEvents uipaiClick;
     public static event paiEvents paiMouseIn;
@@ -70,6 +69,7 @@ public class Majiang : MonoBehaviour {
         set {
             if (backColorIndex != value) {
                 backColorIndex = value;
+                currMesh.mesh = ChangeCol.GetMesh(value);
             }
         }
     }
@@ -202,8 +202,10 @@ public class Majiang : MonoBehaviour {
         Huase = PaiHuase.None;
     }
     public void ChangeColor(Color32 col) {
+        PaiRender.material.color = col;
     }
     public void ReColor() {
+        PaiRender.material.color = Color.white;
     }
 
     /// <summary>

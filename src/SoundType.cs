@@ -15,5 +15,6 @@ public enum SoundType
 	//玩家声音
 	playerSound = 5,
 	//聊天声音
-	chatSound = 6
+	chatSound = 6,
+	soundOperMan = 7
 }

@@ -4,6 +4,7 @@ using System.Collections;
 //牌墙空  非空 等待他人
 public class UIFrmTips : MonoBehaviour 
 {
+    public enum TIPTYPE { NULL = 0, TIME = 1, NOGAMBEGIN = 3 }
     UILabel lbTip;
 
     private static  UIFrmTips  self=null;

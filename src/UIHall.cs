@@ -34,6 +34,7 @@ public class UIHall : MonoBehaviour
 
     void Awake()
     {
+        GameString.Init();
         static_UIHall = this;
     }
 

@@ -1,0 +1,24 @@
+#!/bin/bash
+# Builds, starts the server stand-in (stubs/GameServer) on 127.0.0.1 in the background and runs the
+# game (example/) in the foreground with stdin as its typed input. Options go to the game:
+#   bash run.sh [--pad|--android] [--screen WxH]
+# Server log: /tmp/gameserver.log; its console reads lines written to /tmp/gameserver.in.
+set -e
+cd "$(dirname "$0")"
+dotnet build stubs/GameServer/GameServer.csproj -nologo -v q -clp:ErrorsOnly >/tmp/gameserver-build.log \
+    || { cat /tmp/gameserver-build.log; exit 1; }
+dotnet build example/Example.csproj -nologo -v q -clp:ErrorsOnly >/tmp/example-build.log \
+    || { cat /tmp/example-build.log; exit 1; }
+
+rm -f /tmp/gameserver.in && mkfifo /tmp/gameserver.in
+exec 3<>/tmp/gameserver.in
+dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll </tmp/gameserver.in >/tmp/gameserver.log 2>&1 &
+SERVER=$!
+trap 'kill $SERVER 2>/dev/null; exec 3>&-; rm -f /tmp/gameserver.in' EXIT
+for i in $(seq 100); do
+    (exec 4<>/dev/tcp/127.0.0.1/9527) 2>/dev/null && break
+    kill -0 $SERVER 2>/dev/null || { echo "server stand-in failed, see /tmp/gameserver.log"; exit 1; }
+    sleep 0.1
+done
+
+http_proxy=http://127.0.0.1:9528 dotnet example/bin/Debug/net10.0/Example.dll "$@"

@@ -1,0 +1,19 @@
+// 游戏配置
+public static class GameConfig
+{
+    // 游戏服务器
+    public const string ServerHost = "127.0.0.1";
+    public const int ServerPort = 9527;
+    // 门户网站(注册、奖励列表等)
+    public const int PortalPort = 9528;
+    public static readonly string PortalUrl = "http://" + ServerHost + ":" + PortalPort + "/";
+
+    public const int GameId = 1001;
+    public const string GameName = "三人麻将";
+    public const int GameCurrSP = 1;
+
+    // 声音资源包(下载模式)
+    public static readonly string SoundResPath = PortalUrl + "sound.unity3d";
+    public static readonly string URL_FindPassword = PortalUrl + "findpwd.html";
+    public static readonly string URL_AwardList = PortalUrl + "award.xml";
+}

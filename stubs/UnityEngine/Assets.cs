@@ -1,0 +1,165 @@
+// Stand-in for the Unity engine: assets (Resources, TextAsset, Texture, AudioClip, AssetBundle), PlayerPrefs and WWW.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        public string text { get; internal set; }
+        public byte[] bytes { get; internal set; }
+    }
+
+    public class Texture : Object
+    {
+        public virtual int width { get; set; }
+        public virtual int height { get; set; }
+    }
+    public class Texture2D : Texture
+    {
+        public Texture2D(int width, int height) { this.width = width; this.height = height; }
+    }
+
+    public class AudioClip : Object
+    {
+        public float length { get; internal set; }
+    }
+
+    public class AssetBundle : Object
+    {
+        internal readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
+        public Object Load(string name) { return assets.TryGetValue(name, out Object o) ? o : null; }
+        public Object Load(string name, Type type) { Object o = Load(name); return o != null && type.IsInstanceOfType(o) ? o : null; }
+        public void Unload(bool unloadAllLoadedObjects) { assets.Clear(); }
+    }
+
+    // Loads from the folder "Resources" beside the program (EngineHost.ResourcesPath); null when missing.
+    public static class Resources
+    {
+        private static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+        private static readonly string[] exts = { ".txt", ".xml", ".bytes", ".json", ".png", ".jpg", ".wav", ".ogg", ".mp3" };
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
+        public static Object Load(string path, Type systemTypeInstance)
+        {
+            string full = Path.Combine(EngineHost.ResourcesPath, path);
+            if (!cache.TryGetValue(full, out Object o))
+            {
+                foreach (string e in exts)
+                    if (File.Exists(full + e)) { o = Read(full + e, e); break; }
+                if (o != null) { o.name = Path.GetFileName(path); cache[full] = o; }
+            }
+            return o != null && systemTypeInstance.IsInstanceOfType(o) ? o : null;
+        }
+
+        static Object Read(string file, string ext)
+        {
+            byte[] b = File.ReadAllBytes(file);
+            if (ext == ".png" || ext == ".jpg")
+            {
+                bool png = b.Length >= 24 && b[1] == 'P';
+                return new Texture2D(png ? b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19] : 0, png ? b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23] : 0);
+            }
+            if (ext == ".wav" || ext == ".ogg" || ext == ".mp3")
+            {
+                int rate = b.Length >= 44 && ext == ".wav" ? BitConverter.ToInt32(b, 28) : 0;
+                return new AudioClip { length = rate > 0 ? (b.Length - 44f) / rate : 0f };
+            }
+            return new TextAsset { bytes = b, text = File.ReadAllText(file) };
+        }
+    }
+
+    // Kept in a small JSON file (EngineHost.PlayerPrefsPath); written by Save (and Application.Quit).
+    public static class PlayerPrefs
+    {
+        internal static string path = Path.Combine(AppContext.BaseDirectory, "playerprefs.json");
+        internal static Dictionary<string, string> data;
+
+        static Dictionary<string, string> Data
+        {
+            get
+            {
+                if (data == null)
+                    data = File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(path)) : new Dictionary<string, string>();
+                return data;
+            }
+        }
+        static string Get(string key, char kind) { return Data.TryGetValue(key, out string v) && v.Length > 1 && v[0] == kind ? v.Substring(2) : null; }
+
+        public static void SetInt(string key, int value) { Data[key] = "i:" + value; }
+        public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v); }
+        public static void SetFloat(string key, float value) { Data[key] = "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture); }
+        public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
+        public static void SetString(string key, string value) { Data[key] = "s:" + value; }
+        public static string GetString(string key, string defaultValue = "") { return Get(key, 's') ?? defaultValue; }
+        public static bool HasKey(string key) { return Data.ContainsKey(key); }
+        public static void DeleteKey(string key) { Data.Remove(key); }
+        public static void DeleteAll() { Data.Clear(); }
+        public static void Save()
+        {
+            if (data == null) return;
+            string dir = Path.GetDirectoryName(path);
+            if (dir.Length > 0) Directory.CreateDirectory(dir);
+            File.WriteAllText(path, JsonSerializer.Serialize(data));
+        }
+    }
+
+    public class WWWForm
+    {
+        internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
+        public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
+        public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
+        public byte[] data { get { return new FormUrlEncodedContent(fields).ReadAsByteArrayAsync().Result; } }
+    }
+
+    // An HTTP GET (or urlencoded POST with a form) over HttpClient, through http_proxy when that is set.
+    // As a coroutine's yield value it waits until the request is done.
+    public class WWW
+    {
+        private static readonly HttpClient client = MakeClient();
+        private volatile bool done;
+        private byte[] m_bytes = new byte[0];
+        private string m_error;
+        public readonly string url;
+
+        static HttpClient MakeClient()
+        {
+            string proxy = Environment.GetEnvironmentVariable("http_proxy") ?? Environment.GetEnvironmentVariable("HTTP_PROXY");
+            var h = new HttpClientHandler { UseProxy = !string.IsNullOrEmpty(proxy) };
+            if (h.UseProxy) h.Proxy = new WebProxy(proxy) { BypassProxyOnLocal = true };
+            return new HttpClient(h) { Timeout = TimeSpan.FromSeconds(30) };
+        }
+
+        public WWW(string url) : this(url, (WWWForm)null) { }
+        public WWW(string url, WWWForm form)
+        {
+            this.url = url;
+            Task.Run(async () =>
+            {
+                try
+                {
+                    HttpResponseMessage r = form == null ? await client.GetAsync(url) : await client.PostAsync(url, new FormUrlEncodedContent(form.fields));
+                    m_bytes = await r.Content.ReadAsByteArrayAsync();
+                    if (!r.IsSuccessStatusCode) m_error = (int)r.StatusCode + " " + r.ReasonPhrase;
+                }
+                catch (Exception e) { m_error = e.Message; }
+                done = true;
+            });
+        }
+
+        public bool isDone { get { return done; } }
+        public float progress { get { return done ? 1f : 0f; } }
+        public string error { get { return done ? m_error : null; } }
+        public byte[] bytes { get { return done ? m_bytes : new byte[0]; } }
+        public string text { get { return done ? Encoding.UTF8.GetString(m_bytes) : ""; } }
+        // Unity asset bundles cannot be read here: there is never a bundle.
+        public AssetBundle assetBundle { get { return null; } }
+    }
+}

@@ -1,0 +1,18 @@
+// Jobs (shared/JOBS.md) run through the example's scene.
+using UnityEngine;
+using Xunit;
+
+public class JobTests
+{
+    [Fact]
+    public void L1_StartShowsLoginWithGameName()
+    {
+        SceneBuilder.Build();
+        EngineHost.Run(0.2f);
+        Assert.True(UIWindows.ListWindows["Login"].IsVisible);
+        Assert.True(Program.Find("UIRoot/Center/Login/btnLogin").activeInHierarchy);
+        UILabel name = Program.Find("UIRoot/Center/Login/LabelGameName").GetComponent<UILabel>();
+        Assert.False(string.IsNullOrEmpty(GameConfig.GameName));
+        Assert.Equal(GameConfig.GameName, name.text);
+    }
+}
