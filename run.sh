@@ -10,11 +10,21 @@ dotnet build stubs/GameServer/GameServer.csproj -nologo -v q -clp:ErrorsOnly >/t
 dotnet build example/Example.csproj -nologo -v q -clp:ErrorsOnly >/tmp/example-build.log \
     || { cat /tmp/example-build.log; exit 1; }
 
+if (exec 4<>/dev/tcp/127.0.0.1/9527) 2>/dev/null; then
+    echo "port 9527 is in use (another server stand-in running?)"; exit 1
+fi
 rm -f /tmp/gameserver.in && mkfifo /tmp/gameserver.in
 exec 3<>/tmp/gameserver.in
-dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll </tmp/gameserver.in >/tmp/gameserver.log 2>&1 &
+dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll </tmp/gameserver.in >/tmp/gameserver.log 2>&1 3>&- &
 SERVER=$!
-trap 'kill $SERVER 2>/dev/null; exec 3>&-; rm -f /tmp/gameserver.in' EXIT
+stop() {
+    exec 3>&-
+    kill $SERVER 2>/dev/null || true
+    for i in $(seq 30); do kill -0 $SERVER 2>/dev/null || break; sleep 0.1; done
+    kill -9 $SERVER 2>/dev/null || true
+    rm -f /tmp/gameserver.in
+}
+trap stop EXIT
 for i in $(seq 100); do
     (exec 4<>/dev/tcp/127.0.0.1/9527) 2>/dev/null && break
     kill -0 $SERVER 2>/dev/null || { echo "server stand-in failed, see /tmp/gameserver.log"; exit 1; }

@@ -121,17 +121,22 @@ public static class Program
             Console.WriteLine("error: " + cmd + " needs a PATH");
             return false;
         }
+        bool delivered = true;
         switch (cmd)
         {
             case "show": EngineHost.Dump(Console.Out, go); break;
-            case "click": UICamera.Click(go); break;
-            case "hover": UICamera.Hover(go, true); break;
-            case "unhover": UICamera.Hover(go, false); break;
-            case "press": UICamera.Press(go, true); break;
-            case "release": UICamera.Press(go, false); break;
-            case "type": Type(go, parts.Length > 2 ? parts[2] : ""); break;
+            case "click": delivered = UICamera.Click(go); break;
+            case "hover": delivered = UICamera.Hover(go, true); break;
+            case "unhover": delivered = UICamera.Hover(go, false); break;
+            case "press": delivered = UICamera.Press(go, true); break;
+            case "release": delivered = UICamera.Press(go, false); break;
+            case "type": delivered = go.GetComponent<UIInput>() != null && UICamera.Type(go, parts.Length > 2 ? parts[2] : ""); break;
             case "touch": Touch(go); break;
             default: Console.WriteLine("error: unknown command " + cmd); break;
+        }
+        if (!delivered)
+        {
+            Console.WriteLine("error: " + parts[1] + " takes no input now (hidden, disabled or not an input)");
         }
         return false;
     }
@@ -169,14 +174,6 @@ public static class Program
             cur = next;
         }
         return cur == null ? null : cur.gameObject;
-    }
-
-    static void Type(GameObject go, string text)
-    {
-        if (go.GetComponent<UIInput>() == null || !UICamera.Type(go, text))
-        {
-            Console.WriteLine("error: no active input at " + go.name);
-        }
     }
 
     /// <summary>A finger down at the object's screen point (through the hands camera) for one frame, lifted the next.</summary>

@@ -11,6 +11,8 @@ public static class SceneBuilder
 {
     static readonly string[] AniNames = { "mjIdleAni", "mjStandAni", "mjStandAni1", "mjTurnOverAni", "mjNextAni",
         "mjMoveToAni", "mjMoveUpAni", "mjStandBigAni", "mjDaopai", "mjPupai" };
+    /// <summary>Tile back colours: one mesh in ChangeCol and one button in the settings window each.</summary>
+    static readonly string[] BackColors = { "绿色", "蓝色", "黄色" };
 
     /// <summary>Builds and loads the scene (Awake on all active objects); Starts run on the first frame.</summary>
     public static List<GameObject> Build()
@@ -19,8 +21,9 @@ public static class SceneBuilder
         GameObject tile = TilePrefab();
         GameObject hall = Hall();
         GameObject table = Table(tile);
-        GameObject ui = TableUI(tile);
+        GameObject ui = TableUI();
         EngineHost.EndScene();
+        HidePlainWindows();
         return new List<GameObject> { hall, table, ui };
     }
 
@@ -32,7 +35,7 @@ public static class SceneBuilder
         Camera camera = cam.AddComponent<Camera>();
         camera.orthographic = true;
         cam.AddComponent<UICamera>();
-        Window<UIWindows>(root, "Panelbackground");
+        Sprite(Window<UIWindows>(root, "Panelbackground"), "background", "background");
         GameObject center = Child(root, "Center");
         GameObject topLeft = Child(root, "TopLeftAnchor");
         GameObject topRight = Child(root, "TopRightAnchor");
@@ -42,21 +45,21 @@ public static class SceneBuilder
         hall.hallUICamera = camera;
         hall.hallRoot = root.transform;
         hall.hallCenter = center.transform;
-        hall.pre_MatchWidget = MatchWidgetPrefab();
+        hall.pre_MatchWidget = ItemPrefab("MatchWidget");
+        UIPad pad = root.AddComponent<UIPad>();
 
         Login(center);
         LoginPrize(center);
         Top(topRight);
         TopLeft(topLeft);
         MainFuncPad(bottomLeft);
-        LobbyWindows(center);
+        UIAniTransform slide = LobbyWindows(root, center);
 
-        UIPad pad = root.AddComponent<UIPad>();
         pad.UICenterRoot = center.transform;
         pad.UIPadAniPos = center.transform;
-        pad.FromWebAniPos = Child(root, "FromWebAniPos").transform;
+        pad.FromWebAniPos = slide.from;
         pad.FromWebAniPos2 = Child(root, "FromWebAniPos2").transform;
-        pad.ToWebAniPos = Child(root, "ToWebAniPos").transform;
+        pad.ToWebAniPos = slide.to;
         pad.FromPadAniPos = Child(root, "FromPadAniPos").transform;
         pad.ToPadAniPos = Child(root, "ToPadAniPos").transform;
         pad.TopLeft = topLeft.transform;
@@ -91,7 +94,7 @@ public static class SceneBuilder
         TweenTransform hide = w.AddComponent<TweenTransform>();
         show.from = hide.to = Child(center, "LoginPrizeOut").transform;
         show.to = hide.from = Child(center, "LoginPrizeIn").transform;
-        w.AddComponent<UIFrmLoginPrize>().panentTranf = center.transform;
+        w.AddComponent<UIFrmLoginPrize>();
         Label(w, "LabelDesc", "连续登录第*天, 获得&");
         Label(w, "LabelDesc1", "明天登录可获得*");
         Btn(w, "btnQuery", "确定");
@@ -128,35 +131,89 @@ public static class SceneBuilder
         GameObject func = Btn(w, "btnFunc", "功能");
         UIButtonTween bt = func.AddComponent<UIButtonTween>();
         bt.tweenTarget = panel;
-        foreach (string n in new[] { "btnRoom", "btnMatch", "btnPlayer", "btnSafeBox", "btnRule", "btnInput", "btnScore",
-            "btnReward", "btnSet", "btnExitApp" })
+        string[] names = { "btnRoom", "btnMatch", "btnPlayer", "btnSafeBox", "btnRule", "btnInput", "btnScore", "btnReward",
+            "btnSet", "btnExitApp" };
+        string[] captions = { "房间", "比赛", "玩家", "保险箱", "规则", "充值", "积分", "奖励", "设置", "退出" };
+        for (int i = 0; i < names.Length; i++)
         {
-            Btn(panel, n, n.Substring(3));
+            Btn(panel, names[i], captions[i]);
         }
     }
 
-    /// <summary>The windows whose classes live beside the lobby's (room list, matches, register, settings...).</summary>
-    static void LobbyWindows(GameObject center)
+    /// <summary>The windows beside Login: room list, matches, register, settings, awards, player, message box...</summary>
+    static UIAniTransform LobbyWindows(GameObject root, GameObject center)
     {
-        Window<UIFrmRoom>(center, "roomList");
-        Window<UIFrmMatch>(center, "matchListRoot");
-        Window<UIFrmRegeist>(center, "Regeist");
-        Window<UIFrmGameSet>(center, "GameSet");
-        Window<UIFrmAward>(center, "Award");
-        Window<UIFrmPlayerInfo>(center, "PlayerInfo");
-        Window<UIWindows>(center, "SafeBox");
-        Window<UIWindows>(center, "GameRule");
-        Window<UIWindows>(center, "InputMoney");
-        Window<UIFrmMatchTips1>(center, "MatchTips1");
-        Window<UIFrmMatchTips2>(center, "MatchTips2");
-        Window<HallMsgBox>(center, "HallMsgBox");
-        Window<UIFrmProgress>(center, "progress");
-        Window<UIShowLable>(center, "tips");
+        GameObject room = Window<UIFrmRoom>(center, "roomList");
+        Child(room, "Grid");
+        room.GetComponent<UIFrmRoom>().pre_RoomItem = ItemPrefab("RoomItem");
+        UIAniTransform slide = room.AddComponent<UIAniTransform>();
+        slide.from = Child(root, "FromWebAniPos").transform;
+        slide.to = Child(root, "ToWebAniPos").transform;
+        GameObject match = Window<UIFrmMatch>(center, "matchListRoot");
+        Child(match, "Grid");
+        Label(match, "LabelInfo", "");
+        Btn(match, "btnSign", "报名");
+        Btn(match, "btnCancel", "取消报名");
+        GameObject reg = Window<UIFrmRegeist>(center, "Regeist");
+        Input(reg, "InputUName", false);
+        Input(reg, "InputPwd", true);
+        Input(reg, "InputNick", false);
+        Label(reg, "LabelTip", "");
+        Btn(reg, "btnOK", "注册");
+        Btn(reg, "btnClose", "X");
+        GameObject set = Window<UIFrmGameSet>(center, "GameSet");
+        Check(set, "CheckSound", "音效");
+        Check(set, "CheckMusic", "音乐");
+        for (int i = 0; i < BackColors.Length; i++)
+        {
+            Btn(set, "btnColor" + i, BackColors[i]);
+        }
+        Btn(set, "btnClose", "X");
+        GameObject award = Window<Award>(center, "Award");
+        Label(award, "LabelList", "");
+        Btn(award, "btnClose", "X");
+        GameObject info = Window<UIFrmPlayerInfo>(center, "PlayerInfo");
+        Label(info, "LabelNick", "");
+        Label(info, "LabelCoin", "");
+        Label(Window<UIWindows>(center, "SafeBox"), "Label", "保险箱");
+        Label(Window<UIWindows>(center, "GameRule"), "Label", "游戏规则");
+        Label(Window<UIWindows>(center, "InputMoney"), "Label", "充值");
+        MatchTips<UIFrmMatchTips1>(root, "matchTips1");
+        MatchTips<UIFrmMatchTips2>(root, "matchTips2");
+
+        GameObject box = Child(root, "HallMsgBox");
+        Label(box, "LabelMsg", "");
+        Btn(box, "btnOK", "确定");
+        Btn(box, "btnCancel", "取消");
+        box.AddComponent<HallMsgBox>();
+        GameObject progress = Child(root, "progress");
+        Label(progress, "Label", "");
+        Sprite(progress, "loading", "loading");
+        progress.AddComponent<UIFrmProgress>();
+        return slide;
     }
 
-    static GameObject MatchWidgetPrefab()
+    static void MatchTips<T>(GameObject root, string name) where T : UIWindows
     {
-        GameObject p = Child(null, "MatchWidget");
+        GameObject w = Window<T>(root, name);
+        Label(w, "LabelTitle", "");
+        Label(w, "LabelDesc", "");
+        Button(w, "btnOK", w, "sm_Btn_click", "确定");
+    }
+
+    /// <summary>Hides the plain windows that start hidden (the others hide themselves when they wake).</summary>
+    static void HidePlainWindows()
+    {
+        foreach (string n in new[] { "SafeBox", "GameRule", "InputMoney", "Panelbackground" })
+        {
+            UIWindows.ListWindows[n].SetVisible(false, false);
+        }
+    }
+
+    /// <summary>A list item prefab (room, match): collider and caption.</summary>
+    static GameObject ItemPrefab(string name)
+    {
+        GameObject p = Child(null, name);
         p.AddComponent<BoxCollider>();
         Label(p, "Label", "");
         return EngineHost.Prefab(p);
@@ -174,7 +231,11 @@ public static class SceneBuilder
         dachu.DachuPoint = Points(run, "DachuPoint");
         Pais<CpgPai>(run, "Cpg", tile);
         Pais<BuhuaPai>(run, "Buhua", tile);
-        run.AddComponent<GameRun>();
+        GameRun game = run.AddComponent<GameRun>();
+        // serialized lists come out of the scene file empty, not null
+        game.LaiziArr = new List<byte>();
+        game.PiziArr = new List<byte>();
+        game.bianse = new List<Majiang>();
 
         // player 0's hand lies in front of the hands camera, so a touch lands on its tiles
         run.transform.FindChild("Hands0").localPosition = new Vector3(2.1f, 2.2f, -10f);
@@ -193,6 +254,7 @@ public static class SceneBuilder
         {
             GameObject e = Child(null, "eff_" + n);
             Anim(e, n);
+            e.AddComponent<UISprite>().spriteName = n;
             eff.prfEffect[(int)Enum.Parse(typeof(EffectNameIndex), n)] = EngineHost.Prefab(e);
         }
 
@@ -206,7 +268,13 @@ public static class SceneBuilder
         sound.targets[(int)SoundType.backSound].loop = true;
 
         Anim(Child(root, "MJAniRes"), AniNames).gameObject.AddComponent<MJAniRes>();
-        Child(root, "ChangeCol").AddComponent<ChangeCol>().AllMesh = new Mesh[] { new Mesh(), new Mesh() };
+        ChangeCol col = Child(root, "ChangeCol").AddComponent<ChangeCol>();
+        col.AllMesh = new Mesh[BackColors.Length];
+        for (int i = 0; i < BackColors.Length; i++)
+        {
+            col.AllMesh[i] = new Mesh();
+            col.AllMesh[i].name = "back" + i;
+        }
         GameObject click = Child(root, "HandPaiClick");
         Camera hc = Child(click, "handsCamera").AddComponent<Camera>();
         hc.orthographic = true;
@@ -220,11 +288,11 @@ public static class SceneBuilder
     }
 
     /// <summary>The table's 2D UI: main buttons, operations, countdown, laizi, tips, chat, seats, dice, settlement.</summary>
-    static GameObject TableUI(GameObject tile)
+    static GameObject TableUI()
     {
         GameObject ui = Child(null, "UIGame");
         MainOper(ui);
-        OperHelper(ui, tile);
+        OperHelper(ui);
         Daojishi(ui);
         Laizi(ui);
         GameObject tips = Child(ui, "UIFrmTips");
@@ -247,21 +315,22 @@ public static class SceneBuilder
     static void MainOper(GameObject ui)
     {
         GameObject w = Child(ui, "UIMainOper");
-        UIMainOper oper = w.AddComponent<UIMainOper>();
-        foreach (string n in new[] { "Begin", "Ready", "Leave", "UnAuto" })
+        w.AddComponent<UIMainOper>();
+        string[] names = { "Begin", "Ready", "Leave", "UnAuto" };
+        string[] captions = { "开始游戏", "准备", "离开", "取消托管" };
+        for (int i = 0; i < names.Length; i++)
         {
-            GameObject b = Button(w, "btn" + n, w, "sm_" + n + "_Click", n);
-            b.AddComponent<UIImageButton>();
+            Button(w, "btn" + names[i], w, "sm_" + names[i] + "_Click", captions[i]).AddComponent<UIImageButton>();
         }
     }
 
-    static void OperHelper(GameObject ui, GameObject tile)
+    static void OperHelper(GameObject ui)
     {
         GameObject w = Child(ui, "UIOperHelper");
         UIOperHelper h = w.AddComponent<UIOperHelper>();
-        Func<string, string, string, Transform> opBtn = (name, click, over) =>
+        Func<string, string, string, string, Transform> opBtn = (name, caption, click, over) =>
         {
-            GameObject b = Button(w, name, w, click, name.Substring(3));
+            GameObject b = Button(w, name, w, click, caption);
             if (over != null)
             {
                 Message(b, w, over, UIButtonMessage.Trigger.OnMouseOver);
@@ -274,10 +343,10 @@ public static class SceneBuilder
         Button(anpu, "btnQueding", w, "sm_AnpuQueding_click", "确定");
         Button(anpu, "btnQuxiao", w, "sm_AnpuQuxiao_click", "取消");
         h.OperBtns = new Transform[] {
-            opBtn("btnChi", "sm_chi_click", "sm_chi_MouseIn"), opBtn("btnPeng", "sm_peng_click", "sm_peng_MouseIn"),
-            opBtn("btnGang", "sm_gang_click", "sm_gang_MouseIn"), opBtn("btnHu", "sm_hu_click", null),
-            opBtn("btnGuo", "sm_guo_click", null), TileRow(w, "OperSelect", true).transform,
-            opBtn("btnLiang", "sm_Liang_click", null), TileRow(w, "LiangSelect", false).transform, anpu.transform };
+            opBtn("btnChi", "吃", "sm_chi_click", "sm_chi_MouseIn"), opBtn("btnPeng", "碰", "sm_peng_click", "sm_peng_MouseIn"),
+            opBtn("btnGang", "杠", "sm_gang_click", "sm_gang_MouseIn"), opBtn("btnHu", "胡", "sm_hu_click", null),
+            opBtn("btnGuo", "过", "sm_guo_click", null), TileRow(w, "OperSelect", true).transform,
+            opBtn("btnLiang", "亮", "sm_Liang_click", null), TileRow(w, "LiangSelect", false).transform, anpu.transform };
         h.CanhuBtns = new Transform[6];
         h.Imgni = new Transform[3];
         for (int i = 0; i < 3; i++)
@@ -288,7 +357,8 @@ public static class SceneBuilder
             tw.from = Child(w, "CanhuFrom" + i).transform;
             tw.to = Child(w, "CanhuTo" + i).transform;
             h.CanhuBtns[i + 3] = row.transform;
-            h.Imgni[i] = Sprite(w, "Imgni" + i).transform;
+            h.Imgni[i] = Sprite(w, "Imgni" + i, "quantianhu").transform;
+            h.Imgni[i].gameObject.SetActive(false);
         }
         h.zhaHuAni = Label(w, "zhaHuAni", "诈胡");
     }
@@ -297,8 +367,8 @@ public static class SceneBuilder
     static GameObject TileRow(GameObject parent, string name, bool clickable)
     {
         GameObject row = Child(parent, name);
-        Sprite(row, "back1");
-        Sprite(row, "back2");
+        Sprite(row, "back1", "kuang1");
+        Sprite(row, "back2", "kuang2");
         for (int i = 0; i < 9; i++)
         {
             GameObject t = Child(row, "mj" + i);
@@ -313,6 +383,7 @@ public static class SceneBuilder
         UIDaojishi d = w.AddComponent<UIDaojishi>();
         GameObject cover = Child(w, "cover");
         d.cover = cover.AddComponent<UIFilledSprite>();
+        d.cover.spriteName = "daojishi";
         d.zi = Label(w, "zi", "");
         Anim(d.zi.gameObject, "zi");
     }
@@ -328,7 +399,7 @@ public static class SceneBuilder
         Tile(Child(w, "mjLaizi"));
         Label(w, "lbBei", "底金");
         Label(w, "Label", "癞子");
-        Sprite(w, "imgAni");
+        Sprite(w, "imgAni", "jiabei");
     }
 
     static void ChatBoxes(GameObject ui)
@@ -341,7 +412,7 @@ public static class SceneBuilder
             GameObject b = Child(w, "ChatBox" + i);
             b.AddComponent<UIPanel>();
             UIGameTip tip = b.AddComponent<UIGameTip>();
-            tip.background = Sprite(b, "background");
+            tip.background = Sprite(b, "background", "chatbox");
             tip.labelTip = Label(b, "labelTip", "");
             c.ChatBox[i] = tip;
         }
@@ -350,9 +421,30 @@ public static class SceneBuilder
     /// <summary>The seats' player info, the dice and the settlement window.</summary>
     static void TableWindows(GameObject ui)
     {
-        Child(ui, "UIUserInfo").AddComponent<UIUserInfo>();
-        Child(ui, "Saizi").AddComponent<Saizi>();
-        Child(ui, "UISuanfen").AddComponent<UISuanfen>();
+        GameObject users = Child(ui, "UIUserInfo");
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject u = Child(users, "user" + i);
+            Label(u, "lbNick", "");
+            Label(u, "lbCoin", "");
+        }
+        users.AddComponent<UIUserInfo>();
+        GameObject dice = Child(ui, "Saizi");
+        Sprite(dice, "saizi1");
+        Sprite(dice, "saizi2");
+        dice.AddComponent<Saizi>();
+        GameObject sf = Child(ui, "UISuanfen");
+        GameObject frm = Child(sf, "frmSuanfen");
+        Sprite(frm, "imgHuang", "huangzhuang");
+        for (int i = 0; i < 3; i++)
+        {
+            GameObject p = Child(frm, "player" + i);
+            foreach (string n in new[] { "lbName", "lbHu", "lbScore", "lbGang" }) Label(p, n, "");
+            Sprite(p, "imgDafei", "dafei");
+            Label(sf, "lbGangfen" + i, "");
+        }
+        Btn(frm, "btnOK", "确定");
+        sf.AddComponent<UISuanfen>();
     }
 
     // ---------------------------------------------------------------- tile prefab
@@ -406,9 +498,17 @@ public static class SceneBuilder
         return l;
     }
 
-    static UISprite Sprite(GameObject parent, string name)
+    static void Check(GameObject parent, string name, string caption)
     {
-        return Child(parent, name).AddComponent<UISprite>();
+        GameObject go = Btn(parent, name, caption);
+        go.AddComponent<UICheckbox>().isChecked = true;
+    }
+
+    static UISprite Sprite(GameObject parent, string name, string sprite = null)
+    {
+        UISprite s = Child(parent, name).AddComponent<UISprite>();
+        s.spriteName = sprite;
+        return s;
     }
 
     static void Input(GameObject parent, string name, bool password)

@@ -11,6 +11,8 @@ public delegate void ExeFunction();
 
 public delegate void Event_WWW_LoadFinish(int ret, object obj, UnityEngine.WWW www);
 
+public delegate void DownLoadCallBack(UnityEngine.WWW www);
+
 
 //玩家进入桌子的通知事件(没有玩家)
 public delegate void Event_NewPlayer_EnterDesk(Player p);

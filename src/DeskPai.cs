@@ -10,7 +10,7 @@ using System.Collections.Generic;
 public class DeskPai : PaiArr
 {
     // 84 张牌,每家面前 28 张(14 墩两层),AllPai 按摸牌顺序绕桌一圈; 骰子和庄家定牌头(SetSaiziArr),
-    // 杠牌从牌尾摸,牌尾那张翻开表示癞子(UpdateLaiziPos)
+    // 杠牌从牌尾摸,牌尾那张翻开(翻出的皮子)表示癞子(UpdateLaiziPos)
     const int cnPaiNum = 84;        //牌墙总数
     const int cnSideNum = 28;       //每家牌墙数量 14墩两层
     const int cnFapaiNum = 40;      //开局发出的牌数 13*3+1
@@ -158,9 +158,10 @@ public class DeskPai : PaiArr
 
     public void UpdateLaiziPos(bool playanim)
     {
+        // 牌墙上亮出的是翻出的皮子(4_11), 没有皮子时亮癞子
         if (laiziVal == 0)
         {
-            laiziVal = GameRun.Self.LaiziArr[0];
+            laiziVal = GameRun.Self.PiziArr.Count > 0 ? GameRun.Self.PiziArr[0] : GameRun.Self.LaiziArr[0];
         }
         // 杠牌从牌尾摸走了癞子,就翻开新的牌尾
         if (laiziPai != null && laiziPai.Visible)

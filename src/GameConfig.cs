@@ -16,4 +16,5 @@ public static class GameConfig
     public static readonly string SoundResPath = PortalUrl + "sound.unity3d";
     public static readonly string URL_FindPassword = PortalUrl + "findpwd.html";
     public static readonly string URL_AwardList = PortalUrl + "award.xml";
+    public static readonly string URL_Regist = PortalUrl + "reg.php";
 }

@@ -35,7 +35,7 @@ public static class GameSDK
     //打开更新页面
     public static void OpenUpdate()
     {
-        Application.OpenURL(GameConfig.URL_Update);
+        Application.OpenURL(GameConfig.PortalUrl + "update.html");
     }
 
     //账号: 4-16 位字母、数字或下划线

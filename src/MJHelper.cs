@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using System.Linq;
-using UnityEngine;
 
 /// <summary>
 /// 牌算胡工具: 记录自己的手牌和碰牌, 算出当前可进行的操作(CurrOper), 亮倒, 暗铺和可胡的牌.
-/// 牌值: 1-7 字牌(不成顺), 10-18 条, 21-29 万, 32-40 筒. 癞子在胡牌时是万能牌,
-/// 癞子和痞子只能以癞子杠/痞子杠打出.
+/// 牌值: 1-7 字牌(不成顺), 10-18 条, 21-29 万, 32-40 筒. 癞子在胡牌时是万能牌;
+/// 癞子和痞子不用来吃碰杠, 在手里时可以癞子杠/痞子杠打出.
 /// </summary>
 public class MJHelper
 {

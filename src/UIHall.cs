@@ -82,6 +82,8 @@ public class UIHall : MonoBehaviour
 
     public static void ReStartGame()
     {
+        // 断线后重新连接, 用上次的账号再登录(带踢号, 服务器可能还留着旧连接)
+        MessageLogic.Start_SendReLogin(0f);
     }
 
     void MessageLogic_event_DecodeMsg_2_2()

@@ -41,6 +41,11 @@ namespace GameServer
             return new Uri(addr).Port;
         }
 
+        public void WaitForShutdown()
+        {
+            app.Lifetime.ApplicationStopping.WaitHandle.WaitOne();
+        }
+
         public void Stop()
         {
             app?.StopAsync().Wait();
@@ -60,7 +65,7 @@ namespace GameServer
                 {
                     text = host.Guest();
                 }
-                else if (path.EndsWith("reg.php"))
+                else if (path.IndexOf("reg", StringComparison.OrdinalIgnoreCase) >= 0)
                 {
                     text = host.Register(get("userid"), get("pwd"), get("nick"));
                 }
@@ -70,7 +75,7 @@ namespace GameServer
                     type = "text/xml; charset=utf-8";
                 }
             }
-            host.Print("http " + q.Method + " " + path + " -> " + (text ?? "404"));
+            host.Print("http " + q.Method + " " + path + " -> " + (text == null ? "404" : text.Length > 40 ? text.Substring(0, 40) + "..." : text));
             if (text == null)
             {
                 ctx.Response.StatusCode = 404;

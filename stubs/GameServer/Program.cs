@@ -39,12 +39,13 @@ namespace GameServer
             host.BotDelayMs = delay;
             (int tcp, int web) = host.Start(port, http, seed, wall);
             Console.WriteLine("server: tcp 127.0.0.1:" + tcp + " http 127.0.0.1:" + web + " seed " + seed);
-            string line;
-            while ((line = Console.ReadLine()) != null)
+            new Thread(() =>
             {
-                host.Command(line);
-            }
-            Thread.Sleep(Timeout.Infinite);     // stdin closed (started in the background): run until killed
+                string line;
+                while ((line = Console.ReadLine()) != null) host.Command(line);
+            }) { IsBackground = true }.Start();
+            host.WaitForShutdown();             // SIGTERM / Ctrl+C (stdin may be closed when started in the background)
+            host.Stop();
             return 0;
         }
     }

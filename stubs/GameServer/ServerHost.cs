@@ -91,6 +91,11 @@ namespace GameServer
             return (TcpPort, HttpPort);
         }
 
+        public void WaitForShutdown()
+        {
+            portal.WaitForShutdown();
+        }
+
         public void Stop()
         {
             try { listener.Stop(); } catch (Exception) { }
@@ -224,6 +229,7 @@ namespace GameServer
                 a.Conn.Acc = null;
                 a.Conn.Close();
             }
+            if (s.Acc != null && s.Acc != a && s.Acc.Conn == s) s.Acc.Conn = null;
             a.Conn = s;
             s.Acc = a;
             bool back = a.Desk != null && a.Desk.Playing;
@@ -375,13 +381,13 @@ namespace GameServer
 
         internal string Register(string id, string pwd, string nick)
         {
-            if (string.IsNullOrEmpty(id) || string.IsNullOrEmpty(pwd)) return "2";
-            if (accounts.ContainsKey(id)) return "1";
+            if (string.IsNullOrEmpty(id) || string.IsNullOrEmpty(pwd)) return "2|帐号或密码为空";
+            if (accounts.ContainsKey(id)) return "1|帐号已存在";
             Account a = new Account { Id = id, Nick = string.IsNullOrEmpty(nick) ? id : nick, Uid = nextUid++ };
             a.Pwd = pwd.Length == 32 ? pwd.ToLowerInvariant() : MessageDate.JalrevexPwdMd5(pwd);
             a.SoundId = a.Uid % 2;
             accounts[id] = a;
-            return "0";
+            return "0|注册成功";
         }
 
         // console ****************************************************************

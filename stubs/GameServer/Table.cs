@@ -461,18 +461,17 @@ namespace GameServer
             Draw(H, true, oper == PIZI || oper == LAIZIG ? BUHUA : oper);
         }
 
-        // hu type bits: 1 平胡, 2 自摸, 4 点炮, 8 杠上开花, 16 抢杠, 32 海底捞, 64 七对 (instead of 平胡), 128 亮倒
+        // hu type bits as RetSuanfen reads them: 5 海底捞, 6 杠上开花, 7 屁胡, 8 七对, 20 亮倒 (zimo/dianpao go in req3)
         long HuBits(int site, bool zimo, byte tile)
         {
             Seat s = seats[site];
             List<byte> h = new List<byte>(s.Hand);
             if (!zimo) h.Add(tile);
             bool qidui = h.Count == 14 && h.GroupBy(x => x).All(g => g.Count() % 2 == 0);
-            long b = qidui ? 64 : 1;
-            b |= zimo ? 2L : 4L;
-            if (zimo && gangDraw) b |= 8;
-            if (haidi) b |= 32;
-            if (s.Liang != null) b |= 128;
+            long b = 1L << (qidui ? 8 : 7);
+            if (zimo && gangDraw) b |= 1L << 6;
+            if (haidi) b |= 1L << 5;
+            if (s.Liang != null) b |= 1L << 20;
             return b;
         }
 
@@ -533,7 +532,7 @@ namespace GameServer
                 m.WriteDate((byte)(i == zhuang ? 1 : 0));
                 m.WriteDate(hb);
                 m.WriteDate(hb);
-                m.WriteDate(0L);
+                m.WriteDate(i == winner && from >= 0 ? 1L : 0L);
                 m.WriteDate((byte)(seats[i].Liang != null ? 1 : 0));
                 m.WriteDate(score[i]);
                 m.WriteDate(gf[i]);
@@ -590,6 +589,7 @@ namespace GameServer
             {
                 if (seats[i].Liang != null) Send(Pack(13, (byte)1, (byte)i, (byte)seats[i].Liang.Count, seats[i].Liang, seats[i].LiangAn));
             }
+            Send(Pack(100, (byte)1));      // the settlement window sends 4_100 when closed; the answer 2 resets the table
             if (phase == Phase.Deal || phase == Phase.Flip) BeginPlay();
         }
     }

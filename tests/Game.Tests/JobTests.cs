@@ -7,6 +7,7 @@ public class JobTests
     [Fact]
     public void L1_StartShowsLoginWithGameName()
     {
+        EngineHost.Reset();
         SceneBuilder.Build();
         EngineHost.Run(0.2f);
         Assert.True(UIWindows.ListWindows["Login"].IsVisible);

@@ -1,44 +1,39 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 // 牌算胡工具(MJHelper): 每种操作的有无, 癞子, 七对, 海底前不杠, 亮倒/暗铺, 可胡的牌, 炸胡.
-// MJHelper 写 GameRun.Self 的字段, 胡时用 GameMsg.Self 发 4_22: 两者由引擎替身的 Start 设好.
-[Collection("Engine")]
+// MJHelper 写 GameRun.Self 的字段, 胡时用 GameMsg.Self 发 4_22 (未连接时不发). 单例在整个测试进程里共用:
+// 这里直接设单例而不跑 Start (Start 会订阅静态事件, 留给以后的场景), 结束时还原别的测试的单例.
 public class MJHelperTests : IDisposable
 {
     // 13 张, 听 12 15 18
     const string Ting = "10 11 12 13 14 15 32 32 32 5 5 16 17";
 
+    static readonly FieldInfo runSelf = typeof(GameRun).GetField("self", BindingFlags.NonPublic | BindingFlags.Static);
+    static readonly FieldInfo msgSelf = typeof(GameMsg).GetField("self", BindingFlags.NonPublic | BindingFlags.Static);
+    readonly object oldRun = runSelf.GetValue(null), oldMsg = msgSelf.GetValue(null);
+    readonly GameObject go = new GameObject("MJHelperTests");
     readonly MJHelper h = new MJHelper();
     readonly GameRun g;
 
     public MJHelperTests()
     {
-        if (GameRun.Self == null || GameMsg.Self == null)
-        {
-            GameObject go = new GameObject("MJHelperTests");
-            go.AddComponent<GameRun>();
-            go.AddComponent<GameMsg>();
-            EngineHost.Step();
-        }
-        g = GameRun.Self;
-        g.canhu = true;
-        g.notBugang.Clear();
-        g.LiangcanGang.Clear();
-        g.Anpu.Clear();
-        for (int i = 0; i < 3; i++)
-        {
-            g.Liangdao[i] = false;
-        }
+        g = go.AddComponent<GameRun>();
+        runSelf.SetValue(null, g);
+        msgSelf.SetValue(null, go.AddComponent<GameMsg>());
     }
 
     public void Dispose()
     {
         MJHelper.AskHuCallBack(0, 1);
         MJHelper.CurrOper.Clear();
+        UnityEngine.Object.DestroyImmediate(go);
+        runSelf.SetValue(null, oldRun);
+        msgSelf.SetValue(null, oldMsg);
     }
 
     static List<byte> L(string s)
@@ -57,12 +52,13 @@ public class MJHelperTests : IDisposable
         return string.Join(" ", MJHelper.CurrOper.Select(o => o.Oper.ToString().Substring(5) + ":" + o.Pai));
     }
 
-    static Majiang Tile(byte v, byte owner)
+    // 打出的牌(Owner: 打出的玩家, 2 是上家)
+    Majiang Tile(byte v, byte owner)
     {
-        GameObject go = new GameObject("tile");
-        Majiang mj = go.AddComponent<Majiang>();
-        mj.PaiRender = go.AddComponent<MeshRenderer>();
-        mj.PaiRender.material = new Material();
+        GameObject t = new GameObject("tile");
+        t.transform.parent = go.transform;
+        Majiang mj = t.AddComponent<Majiang>();
+        mj.PaiRender = t.AddComponent<MeshRenderer>();
         mj.PaiVal = v;
         mj.Owner = owner;
         return mj;

@@ -1,0 +1,59 @@
+// Runs a job as a player does with run.sh: the server stand-in (in this process, on GameConfig's ports) and the
+// example started as its own program, fed typed lines; the test reads what it prints.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+public sealed class Play : IDisposable
+{
+    public readonly GameServer.ServerHost Server = new GameServer.ServerHost();
+    readonly Process game;
+    readonly StringBuilder output = new StringBuilder();
+    int mark;
+
+    public Play(bool freshPrefs = true, string wall = null, params string[] args)
+    {
+        Server.Log = TextWriter.Null;
+        Server.BotDelayMs = 20;
+        Server.Start(GameConfig.ServerPort, GameConfig.PortalPort, 7, wall);
+        string dir = AppContext.BaseDirectory;
+        if (freshPrefs) File.Delete(Path.Combine(dir, "playerprefs.json"));
+        ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(dir, "Example.dll") + "\" " + string.Join(" ", args));
+        psi.RedirectStandardInput = psi.RedirectStandardOutput = true;
+        psi.UseShellExecute = false;
+        psi.StandardOutputEncoding = Encoding.UTF8;
+        psi.Environment["http_proxy"] = "http://127.0.0.1:" + GameConfig.PortalPort;
+        game = Process.Start(psi);
+        game.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
+        game.BeginOutputReadLine();
+    }
+
+    /// <summary>Types the lines, then "show" until every text has been printed since the last call.</summary>
+    public string Do(string lines, params string[] expect)
+    {
+        foreach (string l in lines.Split('\n')) if (l.Trim().Length > 0) game.StandardInput.WriteLine(l.Trim());
+        DateTime end = DateTime.Now.AddSeconds(30);
+        while (true)
+        {
+            game.StandardInput.WriteLine("show");
+            Thread.Sleep(400);
+            string seen;
+            lock (output) seen = output.ToString(mark, output.Length - mark);
+            if (Array.TrueForAll(expect, seen.Contains))
+            {
+                lock (output) mark = output.Length;
+                return seen;
+            }
+            Assert.True(DateTime.Now < end, "not printed: " + string.Join(", ", Array.FindAll(expect, x => !seen.Contains(x))) + "\n" + seen);
+        }
+    }
+
+    public void Dispose()
+    {
+        try { game.StandardInput.Close(); if (!game.WaitForExit(5000)) game.Kill(); } catch (Exception) { }
+        Server.Stop();
+    }
+}
