@@ -3,9 +3,9 @@ public static class GameConfig
 {
     // 游戏服务器
     public const string ServerHost = "127.0.0.1";
-    public const int ServerPort = 9527;
+    public static readonly int ServerPort = Port("GAME_SERVER_PORT", 9527);
     // 门户网站(注册、奖励列表等)
-    public const int PortalPort = 9528;
+    public static readonly int PortalPort = Port("GAME_PORTAL_PORT", 9528);
     public static readonly string PortalUrl = "http://" + ServerHost + ":" + PortalPort + "/";
 
     public const int GameId = 1001;
@@ -17,4 +17,11 @@ public static class GameConfig
     public static readonly string URL_FindPassword = PortalUrl + "findpwd.html";
     public static readonly string URL_AwardList = PortalUrl + "award.xml";
     public static readonly string URL_Regist = PortalUrl + "reg.php";
+
+    // 端口可由环境变量改写(同机多个服务器替身时)
+    static int Port(string name, int def)
+    {
+        string v = System.Environment.GetEnvironmentVariable(name);
+        return string.IsNullOrEmpty(v) ? def : int.Parse(v);
+    }
 }

@@ -1,4 +1,4 @@
-// Runs a job as a player does with run.sh: the server stand-in (in this process, on GameConfig's ports) and the
+// Runs a job as a player does with run.sh: the server stand-in (in this process, on free ports) and the
 // example started as its own program, fed typed lines; the test reads what it prints.
 using System;
 using System.Diagnostics;
@@ -18,14 +18,16 @@ public sealed class Play : IDisposable
     {
         Server.Log = TextWriter.Null;
         Server.BotDelayMs = 20;
-        Server.Start(GameConfig.ServerPort, GameConfig.PortalPort, 7, wall);
+        (int tcp, int http) = Server.Start(0, 0, 7, wall);
         string dir = AppContext.BaseDirectory;
         if (freshPrefs) File.Delete(Path.Combine(dir, "playerprefs.json"));
         ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(dir, "Example.dll") + "\" " + string.Join(" ", args));
         psi.RedirectStandardInput = psi.RedirectStandardOutput = true;
         psi.UseShellExecute = false;
         psi.StandardOutputEncoding = Encoding.UTF8;
-        psi.Environment["http_proxy"] = "http://127.0.0.1:" + GameConfig.PortalPort;
+        psi.Environment["GAME_SERVER_PORT"] = tcp.ToString();
+        psi.Environment["GAME_PORTAL_PORT"] = http.ToString();
+        psi.Environment["http_proxy"] = "http://127.0.0.1:" + http;
         game = Process.Start(psi);
         game.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
         game.BeginOutputReadLine();
