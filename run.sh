@@ -2,7 +2,7 @@
 # Builds, starts the server stand-in (stubs/GameServer) on 127.0.0.1 in the background and runs the
 # game (example/) in the foreground with stdin as its typed input. Options go to the game:
 #   bash run.sh [--pad|--android] [--screen WxH]
-# Server log: /tmp/gameserver.log; its console reads lines written to /tmp/gameserver.in.
+# Server log: /tmp/gameserver.log; its console reads the typed `server LINE` lines (written to /tmp/gameserver.in).
 set -e
 cd "$(dirname "$0")"
 dotnet build stubs/GameServer/GameServer.csproj -nologo -v q -clp:ErrorsOnly >/tmp/gameserver-build.log \
@@ -31,4 +31,4 @@ for i in $(seq 100); do
     sleep 0.1
 done
 
-http_proxy=http://127.0.0.1:9528 dotnet example/bin/Debug/net10.0/Example.dll "$@"
+GAME_SERVER_CONSOLE=/tmp/gameserver.in http_proxy=http://127.0.0.1:9528 dotnet example/bin/Debug/net10.0/Example.dll "$@"

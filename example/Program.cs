@@ -1,7 +1,8 @@
 /*
  * The start: loads the scene, runs the frame loop (about 30 frames a second, real time, so network
  * messages are handled while waiting) and turns typed lines into the input a mouse or touch gives.
- *   click|hover|unhover|press|release|touch PATH, type PATH TEXT, wait SECONDS, show [PATH], quit
+ *   click|hover|unhover|press|release|touch PATH, type PATH TEXT, wait SECONDS, show [PATH], quit,
+ *   server LINE (a line for the server stand-in's console)
  * PATH is the object's path from a scene root ("UIRoot/Center/Login/btnLogin"); "name[2]" picks the
  * third child of that name.
  */
@@ -94,6 +95,14 @@ public static class Program
         string[] parts = line.Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
         string cmd = parts[0];
         if (cmd == "quit") return true;
+        if (cmd == "server")
+        {
+            // an operator line for the server stand-in's console (run.sh names its input in GAME_SERVER_CONSOLE)
+            string console = Environment.GetEnvironmentVariable("GAME_SERVER_CONSOLE");
+            if (console == null || parts.Length < 2) Console.WriteLine("error: no server console");
+            else System.IO.File.AppendAllText(console, line.Substring(7) + "\n");
+            return false;
+        }
         if (cmd == "wait")
         {
             double s;
