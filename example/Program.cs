@@ -29,6 +29,10 @@ public static class Program
             {
                 EngineHost.Platform = RuntimePlatform.Android;
             }
+            else if (args[i] == "--web")
+            {
+                EngineHost.Platform = RuntimePlatform.WindowsWebPlayer;
+            }
             else if (args[i] == "--screen" && i + 1 < args.Length)
             {
                 string[] wh = args[++i].Split('x');
@@ -36,7 +40,7 @@ public static class Program
             }
             else
             {
-                Console.Error.WriteLine("usage: Example [--pad|--android] [--screen WxH]");
+                Console.Error.WriteLine("usage: Example [--pad|--android|--web] [--screen WxH]");
                 return 2;
             }
         }

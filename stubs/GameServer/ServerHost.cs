@@ -411,7 +411,7 @@ namespace GameServer
                     }
                     case "match":
                         matchOn = true;
-                        matchBegin = Now() + 600;
+                        matchBegin = Now() + (w.Length > 1 ? int.Parse(w[1]) : 600);
                         matchEnd = Now() + 3600;
                         foreach (Account a in on) a.Conn.Send(MatchInfo(2, 40, a, 0, null));
                         break;
@@ -440,7 +440,7 @@ namespace GameServer
                         WallFile = w.Length > 1 ? w[1] : null;
                         break;
                     default:
-                        Print("commands: subsidy STATE VALUE | match | chat SEAT TEXT | drop | liang SEAT | zahu | prize | wall FILE");
+                        Print("commands: subsidy STATE VALUE | match [SECONDS] | chat SEAT TEXT | drop | liang SEAT | zahu | prize | wall FILE");
                         return;
                 }
                 Print("ok " + w[0]);

@@ -19,6 +19,7 @@ namespace GameServer
         public List<byte> Hand = new List<byte>();
         public List<byte> AGang = new List<byte>();
         public List<byte> Liang;            // tiles shown by liangdao (4_13)
+        public List<byte> Peng = new List<byte>();
     }
 
     public class Table
@@ -32,10 +33,10 @@ namespace GameServer
         readonly int id;
         readonly Seat[] seats = new Seat[3];
         Phase phase;
-        int zhuang, turn, lastFrom = -1, gen;
+        int zhuang, turn, lastFrom = -1, gen, bugang = -1;     // bugang: the bot seat that pengs and adds a gang (wall file)
         byte lastTile, pizi, laizi;
         byte[] dice = new byte[4];
-        bool waitClaim, haidi, gangDraw;
+        bool waitClaim, haidi, gangDraw, robbing;
         List<byte> wall = new List<byte>();
         readonly List<byte[]> recs = new List<byte[]>();    // table history for 4_60: oper, site, tile, 0
         readonly List<int[]> gangs = new List<int[]>();     // site, kind (1 ming, 2 an, 3 bu), from
@@ -241,6 +242,7 @@ namespace GameServer
                 byte t = all[i]; all[i] = all[j]; all[j] = t;
             }
             zhuang = host.Rng.Next(3);
+            bugang = -1;
             List<byte> head = new List<byte>();
             if (host.WallFile != null)
             {
@@ -250,6 +252,7 @@ namespace GameServer
                 for (int i = 0; i < w.Length; i++)
                 {
                     if (w[i] == "zhuang" && i + 1 < w.Length) zhuang = int.Parse(w[++i]) % 3;
+                    else if (w[i] == "bugang" && i + 1 < w.Length) bugang = int.Parse(w[++i]) % 3;
                     else if (all.Remove(byte.Parse(w[i]))) head.Add(byte.Parse(w[i]));
                     else host.Print("wall: no tile " + w[i] + " left, skipped");
                 }
@@ -274,6 +277,7 @@ namespace GameServer
             {
                 s.Hand.Clear();
                 s.AGang.Clear();
+                s.Peng.Clear();
                 s.Liang = null;
                 s.State = 18;
             }
@@ -289,7 +293,7 @@ namespace GameServer
             recs.Clear();
             gangs.Clear();
             lastFrom = -1;
-            waitClaim = haidi = gangDraw = false;
+            waitClaim = haidi = gangDraw = robbing = false;
             host.Print("game: desk " + id + " zhuang " + zhuang + " pizi " + pizi + " laizi " + laizi + " hand " + string.Join(",", seats[H].Hand));
             Send(DeskEvent(4));
             MessageDate st = ServerHost.Msg(3, 4);
@@ -337,7 +341,20 @@ namespace GameServer
             gangDraw = tail;
             Send(Pack(20, (byte)site, (int)oper, site == H ? t : HIDDEN, wall.Count));
             if (s.Acc != null) return;
-            if (haidi) Later(host.BotDelayMs, () => End(-1, -1, 0));
+            if (s.Peng.Contains(t))
+            {
+                Later(host.BotDelayMs, () =>
+                {
+                    s.Hand.Remove(t);
+                    recs.Add(new byte[] { BGANG, (byte)site, t, 0 });
+                    gangs.Add(new[] { site, 3, site });
+                    Send(Pack(21, (byte)site, BGANG, t, (byte)0));
+                    waitClaim = robbing = true;     // the client robs it (hu) or passes
+                    lastTile = t;
+                    lastFrom = site;
+                });
+            }
+            else if (haidi) Later(host.BotDelayMs, () => End(-1, -1, 0));
             else Later(host.BotDelayMs, () => BotDiscard(site));
         }
 
@@ -355,7 +372,22 @@ namespace GameServer
             lastTile = t;
             lastFrom = site;
             Send(Pack(21, (byte)site, CHUPAI, t, (byte)0));
-            if (site == H) Later(Math.Max(host.BotDelayMs, 200), () => Draw((site + 1) % 3, false, ZHUA));
+            if (site == H && bugang > 0 && seats[bugang].Hand.Count(x => x == t) >= 2)
+            {
+                Seat b = seats[bugang];
+                b.Hand.Remove(t);
+                b.Hand.Remove(t);
+                b.Peng.Add(t);
+                recs.RemoveAt(recs.Count - 1);
+                recs.Add(new byte[] { PENG, H, t, 0 });
+                recs.Add(new byte[] { PENG, (byte)bugang, t, 0 });
+                recs.Add(new byte[] { PENG, (byte)bugang, t, 0 });
+                turn = bugang;
+                Send(Pack(21, (byte)bugang, PENG, t, (byte)0));
+                int site2 = bugang;
+                Later(host.BotDelayMs, () => BotDiscard(site2));
+            }
+            else if (site == H) Later(Math.Max(host.BotDelayMs, 200), () => Draw((site + 1) % 3, false, ZHUA));
             else waitClaim = true;      // the client answers every discard: guo or a claim
         }
 
@@ -366,7 +398,12 @@ namespace GameServer
             switch (oper)
             {
                 case GUO:
-                    if (waitClaim)
+                    if (robbing)
+                    {
+                        waitClaim = robbing = false;
+                        Later(host.BotDelayMs, () => Draw(lastFrom, true, BGANG));
+                    }
+                    else if (waitClaim)
                     {
                         waitClaim = false;
                         Later(host.BotDelayMs, () => Draw((lastFrom + 1) % 3, false, ZHUA));
@@ -472,6 +509,7 @@ namespace GameServer
             if (zimo && gangDraw) b |= 1L << 6;
             if (haidi) b |= 1L << 5;
             if (s.Liang != null) b |= 1L << 20;
+            if (robbing) b |= 1L << 21;
             return b;
         }
 

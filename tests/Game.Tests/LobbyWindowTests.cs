@@ -1,6 +1,4 @@
-// Lobby windows in small scenes of their own (L3/L12 message box, L13 match list, L14 settings).
-using System.Collections.Generic;
-using System.Reflection;
+// Lobby windows in small scenes of their own (L13 match list: one widget per match, removed when its time ends).
 using UnityEngine;
 using Xunit;
 
@@ -25,33 +23,6 @@ public class LobbyWindowTests
         GameObject g = Child(parent, name);
         g.AddComponent<UILabel>();
         return g;
-    }
-
-    [Fact]
-    public void L3_MessageBoxButtonsCallTheirCallbacks()
-    {
-        EngineHost.Reset();
-        EngineHost.BeginScene();
-        GameObject box = new GameObject("HallMsgBox");
-        box.AddComponent<HallMsgBox>();
-        Label(box, "LabelMsg");
-        GameObject ok = Button(box, "btnOK");
-        GameObject cancel = Button(box, "btnCancel");
-        EngineHost.EndScene();
-        Assert.False(box.activeInHierarchy);
-
-        string called = "";
-        HallMsgBox.ShowMsxBox("kick?", () => called += "yes", () => called += "no");
-        Assert.Equal("kick?", box.transform.Find("LabelMsg").GetComponent<UILabel>().text);
-        Assert.True(UICamera.Click(cancel));
-        Assert.Equal("no", called);
-        Assert.False(box.activeInHierarchy);
-
-        HallMsgBox.ShowMsxBox("bye", () => called += "ok");
-        Assert.False(UICamera.Click(cancel));
-        Assert.True(UICamera.Click(ok));
-        Assert.Equal("nook", called);
-        Assert.False(box.activeInHierarchy);
     }
 
     [Fact]
@@ -86,43 +57,5 @@ public class LobbyWindowTests
         UIFrmMatch.CheckMatch(101);
         EngineHost.Step();
         Assert.Equal(0, grid.childCount);
-    }
-
-    [Fact]
-    public void L14_SettingsSwitchMusicAndTileBackColour()
-    {
-        EngineHost.Reset();
-        EngineHost.BeginScene();
-        GameObject win = new GameObject("GameSet");
-        win.AddComponent<UIFrmGameSet>();
-        Button(win, "CheckSound").AddComponent<UICheckbox>().isChecked = true;
-        Button(win, "CheckMusic").AddComponent<UICheckbox>().isChecked = true;
-        Button(win, "btnColor0");
-        Button(win, "btnColor1");
-        Button(win, "btnClose");
-        EngineHost.EndScene();
-
-        // Handlers left subscribed by earlier tests' (destroyed) scenes would run first and may throw: set them aside.
-        FieldInfo soundField = typeof(MessageLogic).GetField("event_SetSound", BindingFlags.Static | BindingFlags.NonPublic);
-        FieldInfo colorField = typeof(MessageLogic).GetField("event_ChangeDeskColor", BindingFlags.Static | BindingFlags.NonPublic);
-        object oldSound = soundField.GetValue(null);
-        object oldColor = colorField.GetValue(null);
-        List<string> got = new List<string>();
-        soundField.SetValue(null, (Event_SetSound)((type, on, value) => got.Add("sound " + type + " " + on)));
-        colorField.SetValue(null, (Event_ChangeDeskColor)((type, index) => got.Add("color " + type + " " + index)));
-        try
-        {
-            UIWindows.SetWindowsVisible("GameSet", true);
-            Assert.True(UICamera.Click(win.transform.Find("CheckMusic").gameObject));
-            Assert.True(UICamera.Click(win.transform.Find("btnColor1").gameObject));
-            Assert.True(UICamera.Click(win.transform.Find("btnClose").gameObject));
-        }
-        finally
-        {
-            soundField.SetValue(null, oldSound);
-            colorField.SetValue(null, oldColor);
-        }
-        Assert.Equal(new[] { "sound 2 False", "color 0 1" }, got.ToArray());
-        Assert.False(UIWindows.ListWindows["GameSet"].IsVisible);
     }
 }

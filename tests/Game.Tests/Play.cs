@@ -9,16 +9,27 @@ using Xunit;
 
 public sealed class Play : IDisposable
 {
-    public readonly GameServer.ServerHost Server = new GameServer.ServerHost();
+    public readonly GameServer.ServerHost Server;
+    readonly bool ownServer;
     readonly Process game;
     readonly StringBuilder output = new StringBuilder();
     int mark;
 
-    public Play(bool freshPrefs = true, string wall = null, params string[] args)
+    public Play(bool freshPrefs = true, string wall = null, params string[] args) : this(null, freshPrefs, wall, args)
     {
-        Server.Log = TextWriter.Null;
-        Server.BotDelayMs = 20;
-        (int tcp, int http) = Server.Start(0, 0, 7, wall);
+    }
+
+    /// <summary>A second client of the given server (e.g. the same account logged in elsewhere).</summary>
+    public Play(GameServer.ServerHost server, params string[] args) : this(server, false, null, args)
+    {
+    }
+
+    Play(GameServer.ServerHost server, bool freshPrefs, string wall, string[] args)
+    {
+        ownServer = server == null;
+        Server = server ?? new GameServer.ServerHost { Log = TextWriter.Null, BotDelayMs = 20 };
+        if (ownServer) Server.Start(0, 0, 7, wall);
+        int tcp = Server.TcpPort, http = Server.HttpPort;
         string dir = AppContext.BaseDirectory;
         if (freshPrefs) File.Delete(Path.Combine(dir, "playerprefs.json"));
         ProcessStartInfo psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(dir, "Example.dll") + "\" " + string.Join(" ", args));
@@ -53,9 +64,15 @@ public sealed class Play : IDisposable
         }
     }
 
+    /// <summary>True when the game has ended (exited) within the given milliseconds.</summary>
+    public bool Ended(int ms)
+    {
+        return game.WaitForExit(ms);
+    }
+
     public void Dispose()
     {
         try { game.StandardInput.Close(); if (!game.WaitForExit(5000)) game.Kill(); } catch (Exception) { }
-        Server.Stop();
+        if (ownServer) Server.Stop();
     }
 }

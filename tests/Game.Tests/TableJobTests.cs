@@ -1,0 +1,265 @@
+// Table jobs (shared/JOBS.md T1-T12) run as a player runs them: typed lines into the example, the server stand-in
+// behind it, hands arranged by a wall file written here (zhuang's 14, next seat's 13, previous seat's 13, the flipped
+// pizi, then the draws in order).
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+public class TableJobTests
+{
+    const string Run = "GameRoot/GameRun/", Oper = "UIGame/UIOperHelper/", Main = "UIGame/UIMainOper/";
+    const string Tile = Run + "Hands0/Majiang(Clone)";
+    static readonly int[] Kinds = { 5, 6, 7, 10, 11, 12, 13, 14, 15, 16, 17, 18, 32, 33, 34, 35, 36, 37, 38, 39, 40 };
+
+    /// <summary>A wall file: my hand (zhuang 0: 14 tiles), the bots' hands filled from what is left, the pizi
+    /// (7: laizi 5), then the draws; extra lines (e.g. "bugang 1") go first.</summary>
+    static string Wall(int[] mine, int[] draws, int[] bot1 = null, int[] bot2 = null, int pizi = 7, string extra = "")
+    {
+        List<int> left = Kinds.SelectMany(k => Enumerable.Repeat(k, 4)).ToList();
+        foreach (int t in mine.Concat(draws).Concat(bot1 ?? new int[0]).Concat(bot2 ?? new int[0]).Append(pizi)) Assert.True(left.Remove(t), "tile " + t);
+        left.RemoveAll(t => t == 5);    // laizi stay out of the bots' hands
+        Func<int[], int[]> fill = b => { List<int> h = (b ?? new int[0]).ToList(); while (h.Count < 13) { h.Add(left[0]); left.RemoveAt(0); } return h.ToArray(); };
+        int[] b1 = fill(bot1), b2 = fill(bot2);
+        string file = Path.GetTempFileName();
+        File.WriteAllText(file, extra + "\nzhuang 0\n" + string.Join(" ", mine.Concat(b1).Concat(b2).Append(pizi).Concat(draws)));
+        return file;
+    }
+
+    /// <summary>Logs in, enters room 1 and clicks Begin; returns when the deal is done (laizi shown).</summary>
+    static Play Table(string wall, params string[] args)
+    {
+        Play p = new Play(true, wall, args);
+        const string L = "UIRoot/Center/Login/";
+        p.Do("type " + L + "InputUName tqa001\ntype " + L + "InputPwd 123456\nclick " + L + "btnLogin", "新手场");
+        p.Do("click UIRoot/Center/roomList/Grid/room1", "开始游戏", "电脑1", "电脑2");
+        p.Do("click " + Main + "btnBegin", "lbJiabei  label: X 1");
+        return p;
+    }
+
+    /// <summary>The last dump in the text (after the last "> show").</summary>
+    static string Last(string seen)
+    {
+        return seen.Substring(seen.LastIndexOf("> show\n", StringComparison.Ordinal) + 1);
+    }
+
+    /// <summary>The tile values shown under an area of the last dump, e.g. "Hands0".</summary>
+    static List<int> Tiles(string seen, string area)
+    {
+        string d = Last(seen);
+        Match m = Regex.Match(d, "\n    " + area + "\n((?:      .*\n)*)");
+        return Regex.Matches(m.Groups[1].Value, "tex:(\\d+)").Cast<Match>().Select(x => int.Parse(x.Groups[1].Value)).ToList();
+    }
+
+    /// <summary>The child index of my hand tile showing the value (hidden tiles keep their index).</summary>
+    static int Index(Play p, int value)
+    {
+        string lines = string.Join("\n", Enumerable.Range(0, 14).Select(i => "show " + Tile + "[" + i + "]"));
+        string seen = p.Do(lines, "> show " + Tile + "[13]");
+        for (int i = 0; i < 14; i++)
+        {
+            int a = seen.IndexOf("> show " + Tile + "[" + i + "]\n", StringComparison.Ordinal);
+            int b = seen.IndexOf("> ", a + 3, StringComparison.Ordinal);
+            if (a >= 0 && seen.Substring(a, (b < 0 ? seen.Length : b) - a).Contains("tex:" + value + "\n")) return i;
+        }
+        throw new Xunit.Sdk.XunitException("no tile " + value + " in my hand");
+    }
+
+    static void Discard(Play p, int value, params string[] expect)
+    {
+        p.Do("click " + Tile + "[" + Index(p, value) + "]", expect);
+    }
+
+    /// <summary>Clicks the first of my hand tiles that takes the click (hidden ones are refused).</summary>
+    static void ClickAny(Play p)
+    {
+        for (int i = 13; i >= 0; i--)
+        {
+            if (!p.Do("click " + Tile + "[" + i + "]", "> click " + Tile + "[" + i + "]").Contains("takes no input")) return;
+        }
+    }
+
+    static void Absent(string seen, params string[] texts)
+    {
+        foreach (string t in texts) Assert.False(Last(seen).Contains(t), t + " still shown\n" + Last(seen));
+    }
+
+    // a winning hand as zhuang (pair 39), and one that waits on 6 or 39 with a concealed triplet of 32
+    static readonly int[] Won = { 10, 11, 12, 14, 15, 16, 32, 33, 34, 36, 37, 38, 39, 39 };
+    static readonly int[] Waiting = { 10, 11, 12, 14, 15, 16, 32, 32, 32, 36, 37, 38, 6, 39 };
+
+    [Fact]
+    public void T1_BeginReadyCountdownStandsUpAndBeginSitsAtANewDesk()
+    {
+        using (Play p = Table(Wall(Won, new int[0])))
+        {
+            p.Do("click " + Oper + "btnHu", "frmSuanfen");
+            p.Do("click UIGame/UISuanfen/frmSuanfen/btnOK", "label: 准备", "label: 换桌", "UIDaojishi");
+            p.Do("wait 10.5", "label: 开始游戏");           // the ready countdown ran out: stood up
+            p.Do("click " + Main + "btnBegin", "电脑3", "电脑4");   // sit down again: a new desk
+            p.Do("click " + Main + "btnBegin", "lbJiabei  label: X 1");
+        }
+    }
+
+    [Fact]
+    public void T2_DealShowsHandsDiceLaiziAndPlayBegins()
+    {
+        int[] mine = { 10, 11, 12, 14, 15, 16, 32, 33, 34, 36, 37, 38, 6, 39 };
+        using (Play p = Table(Wall(mine, new[] { 40, 40 })))
+        {
+            string seen = p.Do("", "mjLaizi", "tex:5");
+            Assert.Equal(mine.OrderBy(x => x), Tiles(seen, "Hands0").OrderBy(x => x));
+        }
+    }
+
+    [Fact]
+    public void T3_ClickDiscardsAndOthersDrawAndDiscard()
+    {
+        int[] mine = { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 };
+        using (Play p = Table(Wall(mine, new[] { 6, 6, 13 })))
+        {
+            int i = Index(p, 40);
+            p.Do("hover " + Tile + "[" + i + "]", "majiangSound mouseIn");
+            p.Do("unhover " + Tile + "[" + i + "]\nclick " + Tile + "[" + i + "]", "majiangSound mouseClick");
+            string seen = p.Do("", "Dachu1", "Dachu2", "UIDaojishi");
+            Assert.Equal(new[] { 40 }, Tiles(seen, "Dachu0"));
+            Assert.Equal(new[] { 6 }, Tiles(seen, "Dachu1"));
+            Assert.Contains(13, Tiles(seen, "Hands0"));
+        }
+    }
+
+    [Fact]
+    public void T4_ClaimsGangWithScoreThenChiChoiceRow()
+    {
+        int[] mine = { 11, 12, 14, 15, 33, 33, 33, 36, 37, 38, 6, 16, 18, 39 };
+        using (Play p = Table(Wall(mine, new[] { 33, 6, 13 })))
+        {
+            Discard(p, 39, "btnGang", "btnPeng", "btnGuo");
+            p.Do("click " + Oper + "btnGang", "lbGangfen0", "effChi");
+            Discard(p, 6, "tex:6");
+            p.Do("", "btnChi");
+            p.Do("click " + Oper + "btnChi", "OperSelect");
+            string seen = p.Do("click " + Oper + "OperSelect/mj0", "effChi");
+            Assert.Contains(13, Tiles(seen, "Cpg0"));
+        }
+    }
+
+    [Fact]
+    public void T5_OwnGangsConcealedLaiziPiziThenAdded()
+    {
+        int[] mine = { 33, 33, 33, 33, 5, 7, 36, 36, 10, 12, 14, 16, 18, 39 };
+        using (Play p = Table(Wall(mine, new[] { 36, 6, 36 })))
+        {
+            for (int k = 0; k < 3; k++)
+            {
+                p.Do("", "btnGang");
+                if (Last(p.Do("click " + Oper + "btnGang", "> click")).Contains("OperSelect")) p.Do("click " + Oper + "OperSelect/mj0", "> click");
+            }
+            string seen = p.Do("", "Buhua0", "Cpg0");
+            Assert.Contains(5, Tiles(seen, "Buhua0"));
+            Assert.Contains(7, Tiles(seen, "Buhua0"));
+            Assert.Contains(33, Tiles(seen, "Cpg0"));
+            Discard(p, 39, "Dachu0");
+            p.Do("", "btnPeng");
+            p.Do("click " + Oper + "btnPeng", "effChi");
+            Discard(p, 10, "tex:10");
+            p.Do("", "btnGang");
+            seen = p.Do("click " + Oper + "btnGang", "lbGangfen0");
+            Assert.Equal(4, Tiles(seen, "Cpg0").Count(t => t == 36));
+        }
+    }
+
+    [Fact]
+    public void T6_LiangWithAnpuDiscardKeepsWaitingAndOthersLiangListsWinningTiles()
+    {
+        int[] bot1 = { 10, 11, 12, 14, 15, 16, 33, 33, 33, 36, 37, 38, 40 };
+        using (Play p = Table(Wall(Waiting, new[] { 6, 17, 17, 17 }, bot1)))
+        {
+            p.Do("", "btnLiang");
+            p.Do("click " + Oper + "btnLiang", "btnQueding", "btnQuxiao");
+            p.Do("click " + Tile + "[" + Index(p, 32) + "]\nclick " + Oper + "Anpu/btnQueding", "LiangLabel");
+            int i = Index(p, 10);
+            p.Do("click " + Tile + "[" + i + "]", "> click");       // 10 would break the wait: refused
+            Discard(p, 39, "btnCanhu0");
+            string seen = p.Do("click " + Oper + "btnCanhu0", "Canhu0");
+            Assert.Equal(new[] { 39 }, Tiles(seen, "Dachu0"));
+            p.Server.Command("liang 1");
+            p.Do("", "btnCanhu1");
+            seen = p.Do("click " + Oper + "btnCanhu1", "Canhu1");
+            Assert.Contains("tex:40", Last(seen).Substring(Last(seen).IndexOf("Canhu1")));
+        }
+    }
+
+    [Fact]
+    public void T7_HuOnADiscardShowsSettlement()
+    {
+        using (Play p = Table(Wall(Waiting, new[] { 6 })))
+        {
+            Discard(p, 39, "Dachu0");
+            p.Do("", "btnHu");
+            string seen = p.Do("click " + Oper + "btnHu", "frmSuanfen", "label: tqa001", "label: 电脑1", "label: 电脑2");
+            Assert.Contains("屁胡", Last(seen));
+        }
+    }
+
+    [Fact]
+    public void T7_FalseHuPlaysItsAnimation()
+    {
+        using (Play p = new Play(true, Wall(Won, new int[0])))
+        {
+            p.Server.Command("zahu");
+            const string L = "UIRoot/Center/Login/";
+            p.Do("type " + L + "InputUName tqa001\ntype " + L + "InputPwd 123456\nclick " + L + "btnLogin", "新手场");
+            p.Do("click UIRoot/Center/roomList/Grid/room1", "开始游戏");
+            p.Do("click " + Main + "btnBegin", "btnHu");
+            p.Do("click " + Oper + "btnHu", "zhaHuAni  label: 诈胡");
+        }
+    }
+
+    [Fact]
+    public void T8_TwoTimeoutsPlayOnItsOwnUntilUnautoAndADrawGameHasNoWinner()
+    {
+        using (Play p = Table(Wall(new[] { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 }, new int[0])))
+        {
+            p.Do("wait 21", "btnUnAuto");
+            string seen = p.Do("wait 1", "frmSuanfen", "huangzhuang");
+            Assert.DoesNotContain("屁胡", Last(seen));
+        }
+    }
+
+    [Fact]
+    public void T9_ReconnectRebuildsTheTable()
+    {
+        int[] mine = { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 };
+        using (Play p = Table(Wall(mine, new[] { 6, 6 })))
+        {
+            Discard(p, 40, "Dachu2");
+            p.Server.Command("drop");
+            p.Do("", "HallMsgBox");
+        }
+    }
+
+    [Fact]
+    public void T11_ChatShowsInTheSeatsBubbleWithSoundFor10Seconds()
+    {
+        using (Play p = Table(Wall(Won, new int[0])))
+        {
+            p.Server.Command("chat 1 hello");
+            p.Do("", "labelTip  label: hello", "chatSound 2_0");
+            Absent(p.Do("wait 10", "> wait"), "hello");
+        }
+    }
+
+    [Fact]
+    public void T12_TouchRaisesAndReleaseDiscardsOnPad()
+    {
+        int[] mine = { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 };
+        using (Play p = Table(Wall(mine, new[] { 6, 6 }), "--pad"))
+        {
+            string seen = p.Do("touch " + Tile + "[" + Index(p, 40) + "]", "Dachu0");
+            Assert.Equal(new[] { 40 }, Tiles(seen, "Dachu0"));
+        }
+    }
+}
