@@ -25,6 +25,15 @@ public class LobbyJobTests
         return p.Do(LogIn(id), "新手场");
     }
 
+    /// <summary>Types the lines and returns what a `show` after them prints.</summary>
+    static string ShowAfter(Play p, string lines)
+    {
+        string s = p.Do(lines + "\nshow\nwait 0", "> wait 0");
+        int end = s.LastIndexOf("> wait 0");
+        int begin = s.LastIndexOf("> show", end);
+        return s.Substring(begin, end - begin);
+    }
+
     /// <summary>The last `show` of what Do returned.</summary>
     static string Last(string seen)
     {
@@ -226,16 +235,14 @@ public class LobbyJobTests
             Assert.DoesNotContain("matchTips", s);
             p.Do("click UIRoot/Center/matchListRoot/Grid/match3\nclick UIRoot/Center/matchListRoot/btnSign", "matchTips1", "距比赛开始还有");
             // signed up, not begun: holding shows the signup tips until release; the strip rotates every 5 s
-            s = p.Do("click UIRoot/matchTips1/btnOK");
-            Assert.DoesNotContain("matchTips1", Last(s));
+            Assert.DoesNotContain("matchTips1", ShowAfter(p, "click UIRoot/matchTips1/btnOK"));
             p.Do("press " + Strip, "LabelDesc  label: 已报名人数:1");
             s = p.Do("release " + Strip, "frmTips\n        Label  label: 按住查看比赛详情");
             Assert.DoesNotContain("matchTips1", Last(s));
             // begun: holding shows the standing
             p.Server.Command("match 0");
             p.Do("wait 0.5\npress " + Strip, "matchTips2", "当前排名:0/30");
-            s = p.Do("release " + Strip);
-            Assert.DoesNotContain("matchTips2", Last(s));
+            Assert.DoesNotContain("matchTips2", ShowAfter(p, "release " + Strip));
         }
     }
 

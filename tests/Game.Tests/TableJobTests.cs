@@ -31,12 +31,26 @@ public class TableJobTests
     /// <summary>Logs in, enters room 1 and clicks Begin; returns when the deal is done (laizi shown).</summary>
     static Play Table(string wall, params string[] args)
     {
-        Play p = new Play(true, wall, args);
+        return Table(new Play(true, wall, args), null);
+    }
+
+    static Play Table(Play p, string beforeBegin)
+    {
         const string L = "UIRoot/Center/Login/";
-        p.Do("type " + L + "InputUName tqa001\ntype " + L + "InputPwd 123456\nclick " + L + "btnLogin", "新手场");
-        p.Do("click UIRoot/Center/roomList/Grid/room1", "开始游戏", "电脑1", "电脑2");
-        p.Do("click " + Main + "btnBegin", "lbJiabei  label: X 1");
-        return p;
+        try
+        {
+            p.Do("", "input: [guest");      // the first start's guest account has filled the fields
+            p.Do("type " + L + "InputUName tqa001\ntype " + L + "InputPwd 123456\nclick " + L + "btnLogin", "新手场");
+            p.Do("click UIRoot/Center/roomList/Grid/room1", "开始游戏", "电脑1", "电脑2");
+            if (beforeBegin != null) p.Server.Command(beforeBegin);
+            p.Do("click " + Main + "btnBegin", "lbJiabei  label: X 1");
+            return p;
+        }
+        catch (Exception)
+        {
+            p.Dispose();
+            throw;
+        }
     }
 
     /// <summary>The last dump in the text (after the last "> show").</summary>
@@ -175,9 +189,11 @@ public class TableJobTests
     public void T6_LiangWithAnpuDiscardKeepsWaitingAndOthersLiangListsWinningTiles()
     {
         int[] bot1 = { 10, 11, 12, 14, 15, 16, 33, 33, 33, 36, 37, 38, 40 };
-        using (Play p = Table(Wall(Waiting, new[] { 6, 17, 17, 17 }, bot1)))
+        int[] mine = { 10, 11, 12, 14, 15, 16, 32, 32, 32, 36, 37, 38, 40, 39 };
+        using (Play p = Table(Wall(mine, new[] { 6, 7, 6 }, bot1)))
         {
-            p.Do("", "btnLiang");
+            Discard(p, 40, "Dachu0");
+            p.Do("", "btnLiang", "tex:6");
             p.Do("click " + Oper + "btnLiang", "btnQueding", "btnQuxiao");
             p.Do("click " + Tile + "[" + Index(p, 32) + "]\nclick " + Oper + "Anpu/btnQueding", "LiangLabel");
             int i = Index(p, 10);
@@ -205,15 +221,26 @@ public class TableJobTests
     }
 
     [Fact]
+    public void T7_RobbingAnAddedGang()
+    {
+        int[] mine = { 11, 12, 13, 14, 15, 16, 32, 33, 34, 36, 37, 38, 39, 39 };
+        int[] bot1 = { 13, 13, 6, 6, 6, 40, 40, 40, 35, 35, 35, 18, 10 };
+        using (Play p = Table(Wall(mine, new[] { 6, 17, 13 }, bot1, null, 7, "bugang 1")))
+        {
+            Discard(p, 13, "Cpg1");                 // the next seat pengs it
+            p.Do("", "tex:17");
+            Discard(p, 17, "btnHu");                // it draws the fourth 13 and adds it to its peng: rob it
+            string seen = p.Do("click " + Oper + "btnHu", "frmSuanfen");
+            Assert.Contains("抢杠", Last(seen));
+        }
+    }
+
+    [Fact]
     public void T7_FalseHuPlaysItsAnimation()
     {
-        using (Play p = new Play(true, Wall(Won, new int[0])))
+        using (Play p = Table(new Play(true, Wall(Won, new int[0])), "zahu"))
         {
-            p.Server.Command("zahu");
-            const string L = "UIRoot/Center/Login/";
-            p.Do("type " + L + "InputUName tqa001\ntype " + L + "InputPwd 123456\nclick " + L + "btnLogin", "新手场");
-            p.Do("click UIRoot/Center/roomList/Grid/room1", "开始游戏");
-            p.Do("click " + Main + "btnBegin", "btnHu");
+            p.Do("", "btnHu");
             p.Do("click " + Oper + "btnHu", "zhaHuAni  label: 诈胡");
         }
     }
@@ -233,11 +260,16 @@ public class TableJobTests
     public void T9_ReconnectRebuildsTheTable()
     {
         int[] mine = { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 };
-        using (Play p = Table(Wall(mine, new[] { 6, 6 })))
+        using (Play p = Table(Wall(mine, new[] { 6, 7 }), "--android"))
         {
-            Discard(p, 40, "Dachu2");
+            Discard(p, 40, "Dachu1");
             p.Server.Command("drop");
             p.Do("", "HallMsgBox");
+            string seen = p.Do("click UIRoot/HallMsgBox/btnOK", "mjLaizi", "Dachu1");   // Android: log in again
+            Assert.Equal(new[] { 40 }, Tiles(seen, "Dachu0"));
+            Assert.Equal(new[] { 6 }, Tiles(seen, "Dachu1"));
+            List<int> hand = Tiles(seen, "Hands0");
+            Assert.All(mine.Where(t => t != 40), t => Assert.True(hand.Remove(t), "no " + t + " in the rebuilt hand"));
         }
     }
 
