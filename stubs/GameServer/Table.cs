@@ -1,6 +1,8 @@
 // Stand-in for the game's server: one desk (the client at site 0, two bots that are always ready and only draw and
 // discard) and the table game. Bodies of cmd 4 are exactly what src/GameMsg.cs reads and writes. Not a rules engine:
 // the client decides which operations it offers, this desk accepts what the client sends.
+// Wall file words besides the tiles: "zhuang S"; "bugang S" (bot S pengs my discard when it holds a pair of it and adds
+// the fourth when it draws it, so the client may rob that gang); "left N" (only N draws after the deal: a quick draw game).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -243,6 +245,7 @@ namespace GameServer
             }
             zhuang = host.Rng.Next(3);
             bugang = -1;
+            int left = 84;
             List<byte> head = new List<byte>();
             if (host.WallFile != null)
             {
@@ -253,11 +256,12 @@ namespace GameServer
                 {
                     if (w[i] == "zhuang" && i + 1 < w.Length) zhuang = int.Parse(w[++i]) % 3;
                     else if (w[i] == "bugang" && i + 1 < w.Length) bugang = int.Parse(w[++i]) % 3;
+                    else if (w[i] == "left" && i + 1 < w.Length) left = int.Parse(w[++i]);
                     else if (all.Remove(byte.Parse(w[i]))) head.Add(byte.Parse(w[i]));
                     else host.Print("wall: no tile " + w[i] + " left, skipped");
                 }
             }
-            wall = head.Concat(all).ToList();
+            wall = head.Concat(all).Take(41 + left).ToList();
         }
 
         byte Take(bool tail)

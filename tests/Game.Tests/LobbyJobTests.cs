@@ -194,18 +194,14 @@ public class LobbyJobTests
         using (Play p = new Play())
         {
             Enter(p, "hal111");
-            p.Server.Command("subsidy 0 500");
-            p.Do("", "系统赠送您500金币低保!");
-            p.Do("click " + Box);
-            p.Server.Command("subsidy 2 0");
-            p.Do("", "您的金币还没有达到领取低保的条件!");
-            p.Do("click " + Box);
-            p.Server.Command("subsidy 3 0");
-            p.Do("", "您今天的低保已经领完了!");
-            p.Do("click " + Box);
-            p.Server.Command("drop");
-            p.Do("", "与服务器的连接已断开,请重新登录!");
-            p.Do("click " + Box);
+            string[] notices = { "subsidy 0 500", "系统赠送您500金币低保!", "subsidy 2 0", "您的金币还没有达到领取低保的条件!",
+                "subsidy 3 0", "您今天的低保已经领完了!", "drop", "与服务器的连接已断开,请重新登录!" };
+            for (int i = 0; i < notices.Length; i += 2)
+            {
+                p.Server.Command(notices[i]);
+                p.Do("", notices[i + 1]);
+                p.Do("click " + Box);
+            }
             Assert.True(p.Ended(5000));
         }
     }
@@ -239,6 +235,8 @@ public class LobbyJobTests
             p.Do("press " + Strip, "LabelDesc  label: 已报名人数:1");
             s = p.Do("release " + Strip, "frmTips\n        Label  label: 按住查看比赛详情");
             Assert.DoesNotContain("matchTips1", Last(s));
+            p.Do("click UIRoot/Center/matchListRoot/btnCancel", "取消报名成功!");
+            p.Do("click " + Box + "\nclick UIRoot/Center/matchListRoot/btnSign", "LabelDesc  label: 已报名人数:1");
             // begun: holding shows the standing
             p.Server.Command("match 0");
             p.Do("wait 0.5\npress " + Strip, "matchTips2", "当前排名:0/30");
@@ -258,8 +256,9 @@ public class LobbyJobTests
 
     // ---------------------------------------------------------------- in-process scene
 
-    /// <summary>Loads the example's scene here as the given device; handlers left on the static events by earlier scenes are dropped.</summary>
-    static void Scene(RuntimePlatform platform, int width, int height)
+    /// <summary>Loads the example's scene here as the given device and runs the checks; handlers left on the static
+    /// events by earlier scenes are dropped first, the PC is restored after.</summary>
+    static void Scene(RuntimePlatform platform, int width, int height, Action check)
     {
         EngineHost.Reset();
         foreach (Type t in new[] { typeof(MessageLogic), typeof(UIPad) })
@@ -272,15 +271,18 @@ public class LobbyJobTests
         UIPad.CurrPadScreen = ScreenType.ReadIng;
         EngineHost.Platform = platform;
         EngineHost.SetScreen(width, height);
-        SceneBuilder.Build();
-        EngineHost.Run(0.3f);
-    }
-
-    static void PcAgain()
-    {
-        EngineHost.Platform = RuntimePlatform.WindowsPlayer;
-        EngineHost.SetScreen(1024, 768);
-        UIPad.CurrPadScreen = ScreenType.ReadIng;
+        try
+        {
+            SceneBuilder.Build();
+            EngineHost.Run(0.3f);
+            check();
+        }
+        finally
+        {
+            EngineHost.Platform = RuntimePlatform.WindowsPlayer;
+            EngineHost.SetScreen(1024, 768);
+            UIPad.CurrPadScreen = ScreenType.ReadIng;
+        }
     }
 
     static Transform T(string path)
@@ -291,9 +293,8 @@ public class LobbyJobTests
     [Fact]
     public void L9_PadHidesItsButtonsAfterTenSecondsUnused()
     {
-        try
+        Scene(RuntimePlatform.IPhonePlayer, 1024, 768, () =>
         {
-            Scene(RuntimePlatform.IPhonePlayer, 1024, 768);
             Delegate login = (Delegate)typeof(MessageLogic).GetField("event_LoginGame", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             login.DynamicInvoke(1, Desk.Players[0]);
             Transform panel = T("UIRoot/BottomLeftAnchor/MainFuncPad/PanelBtns");
@@ -302,19 +303,14 @@ public class LobbyJobTests
             Assert.True(panel.localPosition.y < -299f);
             EngineHost.Run(3f);
             Assert.Equal(0f, panel.localPosition.y, 3);
-        }
-        finally
-        {
-            PcAgain();
-        }
+        });
     }
 
     [Fact]
     public void L10_TabletLayoutScalesByAspectRatio()
     {
-        try
+        Scene(RuntimePlatform.IPhonePlayer, 1024, 768, () =>
         {
-            Scene(RuntimePlatform.IPhonePlayer, 1024, 768);
             Assert.Equal(0.8f, T("UIRoot/Center").localScale.x, 3);
             Assert.Equal(0.8f, T("UIRoot/TopLeftAnchor").localScale.x, 3);
             Assert.Equal(1.2f, T("UIGame/UIMainOper").localScale.x, 3);
@@ -323,27 +319,22 @@ public class LobbyJobTests
             UIAniTransform slide = T("UIRoot/Center/roomList").GetComponent<UIAniTransform>();
             Assert.Same(T("UIRoot/FromPadAniPos"), slide.from);
             Assert.Same(T("UIRoot/ToPadAniPos"), slide.to);
-
-            Scene(RuntimePlatform.IPhonePlayer, 1920, 1080);
+        });
+        Scene(RuntimePlatform.IPhonePlayer, 1920, 1080, () =>
+        {
             Assert.Equal(1f, T("UIRoot/Center").localScale.x, 3);
             Assert.Equal(1.2f, T("UIRoot/TopLeftAnchor").localScale.x, 3);
             Assert.Equal(1.5f, T("UIGame/UIMainOper").localScale.x, 3);
             Assert.Equal(1.25f, T("GameRoot/HandPaiClick").GetComponent<HandPaiClick>().handsCamera.orthographicSize, 3);
-        }
-        finally
-        {
-            PcAgain();
-        }
+        });
     }
 
     [Fact]
     public void L14_SettingsSwitchSoundsAndTileBacks()
     {
-        try
+        Scene(RuntimePlatform.WindowsPlayer, 1024, 768, () =>
         {
-            Scene(RuntimePlatform.WindowsPlayer, 1024, 768);
             UIWindows.SetWindowsVisible("GameSet", true);
-            SoundHelper sound = T("GameRoot/SoundHelper").GetComponent<SoundHelper>();
             AudioSource music = T("GameRoot/SoundHelper/backSound").GetComponent<AudioSource>();
             Assert.True(music.isPlaying);
             Assert.True(UICamera.Click(T("UIRoot/Center/GameSet/CheckMusic").gameObject));
@@ -351,16 +342,12 @@ public class LobbyJobTests
             Assert.True(UICamera.Click(T("UIRoot/Center/GameSet/CheckMusic").gameObject));
             Assert.True(music.isPlaying);
             Assert.True(UICamera.Click(T("UIRoot/Center/GameSet/CheckSound").gameObject));
-            Assert.False(sound.OtherSoundEnable);
+            Assert.False(T("GameRoot/SoundHelper").GetComponent<SoundHelper>().OtherSoundEnable);
 
             Assert.True(UICamera.Click(T("UIRoot/Center/GameSet/btnColor2").gameObject));
             Majiang[] tiles = T("GameRoot/GameRun").GetComponentsInChildren<Majiang>(true);
             Assert.True(tiles.Length >= 84);
             Assert.All(tiles, m => Assert.Equal("back2", m.currMesh.mesh.name));
-        }
-        finally
-        {
-            PcAgain();
-        }
+        });
     }
 }

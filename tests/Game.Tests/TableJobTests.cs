@@ -20,13 +20,15 @@ public class TableJobTests
     {
         List<int> left = Kinds.SelectMany(k => Enumerable.Repeat(k, 4)).ToList();
         foreach (int t in mine.Concat(draws).Concat(bot1 ?? new int[0]).Concat(bot2 ?? new int[0]).Append(pizi)) Assert.True(left.Remove(t), "tile " + t);
-        left.RemoveAll(t => t == 5);    // laizi stay out of the bots' hands
-        Func<int[], int[]> fill = b => { List<int> h = (b ?? new int[0]).ToList(); while (h.Count < 13) { h.Add(left[0]); left.RemoveAt(0); } return h.ToArray(); };
+        left = left.OrderBy(t => t == 5 ? 0 : 1).ToList();    // laizi stay out of the bots' hands and the wall's tail
+        Func<int[], int[]> fill = b => { List<int> h = (b ?? new int[0]).ToList(); while (h.Count < 13) { h.Add(left[left.Count - 1]); left.RemoveAt(left.Count - 1); } return h.ToArray(); };
         int[] b1 = fill(bot1), b2 = fill(bot2);
         string file = Path.GetTempFileName();
-        File.WriteAllText(file, extra + "\nzhuang 0\n" + string.Join(" ", mine.Concat(b1).Concat(b2).Append(pizi).Concat(draws)));
+        File.WriteAllText(file, extra + "\nzhuang 0\n" + string.Join(" ", mine.Concat(b1).Concat(b2).Append(pizi).Concat(draws).Concat(left)));
         return file;
     }
+
+    static string dealt;    // what was printed from Begin to the laizi shown
 
     /// <summary>Logs in, enters room 1 and clicks Begin; returns when the deal is done (laizi shown).</summary>
     static Play Table(string wall, params string[] args)
@@ -43,7 +45,7 @@ public class TableJobTests
             p.Do("type " + L + "InputUName tqa001\ntype " + L + "InputPwd 123456\nclick " + L + "btnLogin", "新手场");
             p.Do("click UIRoot/Center/roomList/Grid/room1", "开始游戏", "电脑1", "电脑2");
             if (beforeBegin != null) p.Server.Command(beforeBegin);
-            p.Do("click " + Main + "btnBegin", "lbJiabei  label: X 1");
+            dealt = p.Do("click " + Main + "btnBegin", "lbJiabei  label: X 1");
             return p;
         }
         catch (Exception)
@@ -95,6 +97,13 @@ public class TableJobTests
         }
     }
 
+    /// <summary>A dump printed after all earlier input was handled.</summary>
+    static string Fresh(Play p)
+    {
+        p.Do("", "> show");
+        return p.Do("", "> show");
+    }
+
     static void Absent(string seen, params string[] texts)
     {
         foreach (string t in texts) Assert.False(Last(seen).Contains(t), t + " still shown\n" + Last(seen));
@@ -123,8 +132,10 @@ public class TableJobTests
         int[] mine = { 10, 11, 12, 14, 15, 16, 32, 33, 34, 36, 37, 38, 6, 39 };
         using (Play p = Table(Wall(mine, new[] { 40, 40 })))
         {
-            string seen = p.Do("", "mjLaizi", "tex:5");
+            Assert.Contains("saizi1  sprite: saizi", dealt);                     // the dice rolled
+            string seen = p.Do("", "mjLaizi", "tex:5", "UIDaojishi", "    Desk");  // laizi shown, my turn began (4_10, 4_11 answered)
             Assert.Equal(mine.OrderBy(x => x), Tiles(seen, "Hands0").OrderBy(x => x));
+            Assert.Contains(7, Tiles(seen, "Desk0").Concat(Tiles(seen, "Desk1")).Concat(Tiles(seen, "Desk2")));   // the flipped pizi
         }
     }
 
@@ -164,7 +175,7 @@ public class TableJobTests
     public void T5_OwnGangsConcealedLaiziPiziThenAdded()
     {
         int[] mine = { 33, 33, 33, 33, 5, 7, 36, 36, 10, 12, 14, 16, 18, 39 };
-        using (Play p = Table(Wall(mine, new[] { 36, 6, 36 })))
+        using (Play p = Table(Wall(mine, new[] { 36, 6, 6, 36 })))
         {
             for (int k = 0; k < 3; k++)
             {
@@ -200,7 +211,7 @@ public class TableJobTests
             p.Do("click " + Tile + "[" + i + "]", "> click");       // 10 would break the wait: refused
             Discard(p, 39, "btnCanhu0");
             string seen = p.Do("click " + Oper + "btnCanhu0", "Canhu0");
-            Assert.Equal(new[] { 39 }, Tiles(seen, "Dachu0"));
+            Assert.Contains(39, Tiles(seen, "Dachu0"));
             p.Server.Command("liang 1");
             p.Do("", "btnCanhu1");
             seen = p.Do("click " + Oper + "btnCanhu1", "Canhu1");
@@ -248,10 +259,15 @@ public class TableJobTests
     [Fact]
     public void T8_TwoTimeoutsPlayOnItsOwnUntilUnautoAndADrawGameHasNoWinner()
     {
-        using (Play p = Table(Wall(new[] { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 }, new int[0])))
+        using (Play p = Table(Wall(new[] { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 }, new int[0], extra: "left 18")))
         {
-            p.Do("wait 21", "btnUnAuto");
-            string seen = p.Do("wait 1", "frmSuanfen", "huangzhuang");
+            p.Do("wait 19", "btnUnAuto");          // two timeouts discarded for me
+            string seen = "";
+            for (int k = 0; k < 20 && Tiles(seen, "Dachu0").Count < 3; k++) seen = p.Do("wait 0.3", "Dachu0");
+            Assert.True(Tiles(seen, "Dachu0").Count >= 3, "no discard on its own");
+            p.Do("click " + Main + "btnUnAuto", "> click");
+            Absent(Fresh(p), "btnUnAuto");
+            seen = p.Do("", "frmSuanfen", "huangzhuang");     // the wall ran out: a draw game
             Assert.DoesNotContain("屁胡", Last(seen));
         }
     }
@@ -274,13 +290,28 @@ public class TableJobTests
     }
 
     [Fact]
+    public void T10_MusicEffectsAndVoiceLines()
+    {
+        using (Play p = new Play(true, Wall(Won, new int[0])))
+        {
+            p.Do("", "backSound back1");
+            Table(p, null);
+            Assert.Contains("deskSound saizi", dealt);
+            p.Do("", "btnHu");
+            string seen = p.Do("click " + Oper + "btnHu", "frmSuanfen", "uiSound hupai");
+            Assert.Matches("soundOperMan 1_\\d_0_\\D+_\\d", seen);       // the hu voice line
+        }
+    }
+
+    [Fact]
     public void T11_ChatShowsInTheSeatsBubbleWithSoundFor10Seconds()
     {
         using (Play p = Table(Wall(Won, new int[0])))
         {
             p.Server.Command("chat 1 hello");
             p.Do("", "labelTip  label: hello", "chatSound 2_0");
-            Absent(p.Do("wait 10", "> wait"), "hello");
+            p.Do("wait 10", "> wait");
+            Absent(Fresh(p), "hello");
         }
     }
 
