@@ -520,6 +520,7 @@ namespace GameServer
         void End(int winner, int from, byte tile)
         {
             long bits = winner >= 0 ? HuBits(winner, from < 0, tile) : 0;
+            if (robbing) gangs.RemoveAt(gangs.Count - 1);      // a robbed gang scores nothing
             gen++;
             phase = Phase.Over;
             int bs = Room.Base;

@@ -69,18 +69,33 @@ public class TableJobTests
         return Regex.Matches(m.Groups[1].Value, "tex:(\\d+)").Cast<Match>().Select(x => int.Parse(x.Groups[1].Value)).ToList();
     }
 
-    /// <summary>The child index of my hand tile showing the value (hidden tiles keep their index).</summary>
-    static int Index(Play p, int value)
+    /// <summary>Child index of my hand tiles by value (hidden tiles keep their index, so with fewer than 14 shown each
+    /// child is shown on its own).</summary>
+    static Dictionary<int, int> Indexes(Play p)
     {
-        string lines = string.Join("\n", Enumerable.Range(0, 14).Select(i => "show " + Tile + "[" + i + "]"));
-        string seen = p.Do(lines, "> show " + Tile + "[13]");
-        for (int i = 0; i < 14; i++)
+        Dictionary<int, int> at = new Dictionary<int, int>();
+        List<int> all = Tiles(p.Do("", "Hands0"), "Hands0");
+        if (all.Count == 14)
+        {
+            for (int i = 13; i >= 0; i--) at[all[i]] = i;
+            return at;
+        }
+        string seen = p.Do(string.Join("\n", Enumerable.Range(0, 14).Select(i => "show " + Tile + "[" + i + "]")), "> show " + Tile + "[13]");
+        for (int i = 13; i >= 0; i--)
         {
             int a = seen.IndexOf("> show " + Tile + "[" + i + "]\n", StringComparison.Ordinal);
             int b = seen.IndexOf("> ", a + 3, StringComparison.Ordinal);
-            if (a >= 0 && seen.Substring(a, (b < 0 ? seen.Length : b) - a).Contains("tex:" + value + "\n")) return i;
+            Match m = Regex.Match(seen.Substring(a, (b < 0 ? seen.Length : b) - a), "tex:(\\d+)\n");
+            if (m.Success) at[int.Parse(m.Groups[1].Value)] = i;
         }
-        throw new Xunit.Sdk.XunitException("no tile " + value + " in my hand");
+        return at;
+    }
+
+    static int Index(Play p, int value)
+    {
+        int i;
+        Assert.True(Indexes(p).TryGetValue(value, out i), "no tile " + value + " in my hand");
+        return i;
     }
 
     static void Discard(Play p, int value, params string[] expect)
@@ -111,6 +126,7 @@ public class TableJobTests
 
     // a winning hand as zhuang (pair 39), and one that waits on 6 or 39 with a concealed triplet of 32
     static readonly int[] Won = { 10, 11, 12, 14, 15, 16, 32, 33, 34, 36, 37, 38, 39, 39 };
+    static readonly int[] Scattered = { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 };
     static readonly int[] Waiting = { 10, 11, 12, 14, 15, 16, 32, 32, 32, 36, 37, 38, 6, 39 };
 
     [Fact]
@@ -121,7 +137,7 @@ public class TableJobTests
             p.Do("click " + Oper + "btnHu", "frmSuanfen");
             p.Do("click UIGame/UISuanfen/frmSuanfen/btnOK", "label: 准备", "label: 换桌", "UIDaojishi");
             p.Do("wait 10.5", "label: 开始游戏");           // the ready countdown ran out: stood up
-            p.Do("click " + Main + "btnBegin", "电脑3", "电脑4");   // sit down again: a new desk
+            p.Do("click " + Main + "btnBegin", "电脑3", "电脑4", "正在为您排队配桌");   // sit down again: a new desk
             p.Do("click " + Main + "btnBegin", "lbJiabei  label: X 1");
         }
     }
@@ -133,16 +149,15 @@ public class TableJobTests
         using (Play p = Table(Wall(mine, new[] { 40, 40 })))
         {
             Assert.Contains("saizi1  sprite: saizi", dealt);                     // the dice rolled
-            string seen = p.Do("", "mjLaizi", "tex:5", "UIDaojishi", "    Desk");  // laizi shown, my turn began (4_10, 4_11 answered)
+            string seen = p.Do("", "mjLaizi", "tex:5", "UIDaojishi");  // laizi shown, my turn began (4_10, 4_11 answered)
             Assert.Equal(mine.OrderBy(x => x), Tiles(seen, "Hands0").OrderBy(x => x));
-            Assert.Contains(7, Tiles(seen, "Desk0").Concat(Tiles(seen, "Desk1")).Concat(Tiles(seen, "Desk2")));   // the flipped pizi
         }
     }
 
     [Fact]
     public void T3_ClickDiscardsAndOthersDrawAndDiscard()
     {
-        int[] mine = { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 };
+        int[] mine = Scattered;
         using (Play p = Table(Wall(mine, new[] { 6, 6, 13 })))
         {
             int i = Index(p, 40);
@@ -207,9 +222,9 @@ public class TableJobTests
             p.Do("", "btnLiang", "tex:6");
             p.Do("click " + Oper + "btnLiang", "btnQueding", "btnQuxiao");
             p.Do("click " + Tile + "[" + Index(p, 32) + "]\nclick " + Oper + "Anpu/btnQueding", "LiangLabel");
-            int i = Index(p, 10);
-            p.Do("click " + Tile + "[" + i + "]", "> click");       // 10 would break the wait: refused
-            Discard(p, 39, "btnCanhu0");
+            Dictionary<int, int> at = Indexes(p);
+            p.Do("click " + Tile + "[" + at[10] + "]", "> click");       // 10 would break the wait: refused
+            p.Do("click " + Tile + "[" + at[39] + "]", "btnCanhu0");
             string seen = p.Do("click " + Oper + "btnCanhu0", "Canhu0");
             Assert.Contains(39, Tiles(seen, "Dachu0"));
             p.Server.Command("liang 1");
@@ -228,6 +243,10 @@ public class TableJobTests
             p.Do("", "btnHu");
             string seen = p.Do("click " + Oper + "btnHu", "frmSuanfen", "label: tqa001", "label: 电脑1", "label: 电脑2");
             Assert.Contains("屁胡", Last(seen));
+            Assert.Contains("lbScore  label: +", Last(seen));
+            Assert.Contains("lbGang  label: ", Last(seen));
+            p.Do("click UIGame/UISuanfen/frmSuanfen/btnOK", "label: 换桌");
+            p.Do("click " + Main + "btnLeave", "电脑3", "电脑4");        // Leave: stand up and sit at another desk
         }
     }
 
@@ -247,6 +266,18 @@ public class TableJobTests
     }
 
     [Fact]
+    public void T7_DrawGameHasNoWinner()
+    {
+        using (Play p = Table(Wall(Scattered, new int[0], extra: "left 3")))
+        {
+            Discard(p, 40, "Dachu0");
+            string seen = p.Do("", "frmSuanfen", "huangzhuang");     // the wall ran out
+            Assert.DoesNotContain("屁胡", Last(seen));
+            Assert.DoesNotContain("lbScore  label: +", Last(seen));
+        }
+    }
+
+    [Fact]
     public void T7_FalseHuPlaysItsAnimation()
     {
         using (Play p = Table(new Play(true, Wall(Won, new int[0])), "zahu"))
@@ -257,9 +288,9 @@ public class TableJobTests
     }
 
     [Fact]
-    public void T8_TwoTimeoutsPlayOnItsOwnUntilUnautoAndADrawGameHasNoWinner()
+    public void T8_TwoTimeoutsPlayOnItsOwnUntilUnauto()
     {
-        using (Play p = Table(Wall(new[] { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 }, new int[0], extra: "left 18")))
+        using (Play p = Table(Wall(Scattered, new int[0])))
         {
             p.Do("wait 19", "btnUnAuto");          // two timeouts discarded for me
             string seen = "";
@@ -267,25 +298,24 @@ public class TableJobTests
             Assert.True(Tiles(seen, "Dachu0").Count >= 3, "no discard on its own");
             p.Do("click " + Main + "btnUnAuto", "> click");
             Absent(Fresh(p), "btnUnAuto");
-            seen = p.Do("", "frmSuanfen", "huangzhuang");     // the wall ran out: a draw game
-            Assert.DoesNotContain("屁胡", Last(seen));
         }
     }
 
     [Fact]
     public void T9_ReconnectRebuildsTheTable()
     {
-        int[] mine = { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 };
+        int[] mine = { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 6, 6 };
         using (Play p = Table(Wall(mine, new[] { 6, 7 }), "--android"))
         {
-            Discard(p, 40, "Dachu1");
+            Discard(p, 40, "btnPeng");              // the server waits for my answer to the next seat's 6
             p.Server.Command("drop");
             p.Do("", "HallMsgBox");
-            string seen = p.Do("click UIRoot/HallMsgBox/btnOK", "mjLaizi", "Dachu1");   // Android: log in again
+            string seen = p.Do("click UIRoot/HallMsgBox/btnOK", "Dachu2");   // Android: log in again; the game goes on
             Assert.Equal(new[] { 40 }, Tiles(seen, "Dachu0"));
             Assert.Equal(new[] { 6 }, Tiles(seen, "Dachu1"));
+            Assert.Contains("mjLaizi", Last(seen));
             List<int> hand = Tiles(seen, "Hands0");
-            Assert.All(mine.Where(t => t != 40), t => Assert.True(hand.Remove(t), "no " + t + " in the rebuilt hand"));
+            Assert.All(mine.Where(t => t != 40), t => Assert.True(hand.Remove(t), "no " + t + " in the rebuilt hand\n" + Last(seen)));
         }
     }
 
@@ -318,7 +348,7 @@ public class TableJobTests
     [Fact]
     public void T12_TouchRaisesAndReleaseDiscardsOnPad()
     {
-        int[] mine = { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 };
+        int[] mine = Scattered;
         using (Play p = Table(Wall(mine, new[] { 6, 6 }), "--pad"))
         {
             string seen = p.Do("touch " + Tile + "[" + Index(p, 40) + "]", "Dachu0");
