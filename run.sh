@@ -1,7 +1,7 @@
 #!/bin/bash
 # Builds, starts the server stand-in (stubs/GameServer) on 127.0.0.1 in the background and runs the
 # game (example/) in the foreground with stdin as its typed input. Options go to the game:
-#   bash run.sh [--pad|--android] [--screen WxH]
+#   bash run.sh [--pad|--android|--web] [--screen WxH]
 # Server log: /tmp/gameserver.log; its console reads the typed `server LINE` lines (written to /tmp/gameserver.in).
 set -e
 cd "$(dirname "$0")"

@@ -171,14 +171,16 @@ public class TableJobTests
     }
 
     [Fact]
-    public void T4_ClaimsGangWithScoreThenChiChoiceRow()
+    public void T4_ClaimsGangWithScoreGuoThenChiChoiceRow()
     {
-        int[] mine = { 11, 12, 14, 15, 33, 33, 33, 36, 37, 38, 6, 16, 18, 39 };
-        using (Play p = Table(Wall(mine, new[] { 33, 6, 13 })))
+        int[] mine = { 11, 12, 14, 15, 33, 33, 33, 36, 37, 38, 6, 16, 16, 39 };
+        using (Play p = Table(Wall(mine, new[] { 33, 16, 13 })))
         {
             Discard(p, 39, "btnGang", "btnPeng", "btnGuo");
             p.Do("click " + Oper + "btnGang", "lbGangfen0", "effChi");
-            Discard(p, 6, "tex:6");
+            Discard(p, 6, "Dachu0");
+            p.Do("", "btnPeng");
+            p.Do("click " + Oper + "btnGuo", "> click");        // pass on the next seat's 16
             p.Do("", "btnChi");
             p.Do("click " + Oper + "btnChi", "OperSelect");
             string seen = p.Do("click " + Oper + "OperSelect/mj0", "effChi");
@@ -245,6 +247,8 @@ public class TableJobTests
             Assert.Contains("屁胡", Last(seen));
             Assert.Contains("lbScore  label: +", Last(seen));
             Assert.Contains("lbGang  label: ", Last(seen));
+            Assert.Equal(13, Tiles(seen, "Hands1").Count);      // the others' hands and the rest of the wall revealed
+            Assert.True(Tiles(seen, "Desk0").Count + Tiles(seen, "Desk1").Count + Tiles(seen, "Desk2").Count > 30);
             p.Do("click UIGame/UISuanfen/frmSuanfen/btnOK", "label: 换桌");
             p.Do("click " + Main + "btnLeave", "电脑3", "电脑4");        // Leave: stand up and sit at another desk
         }
