@@ -103,15 +103,6 @@ public class TableJobTests
         p.Do("click " + Tile + "[" + Index(p, value) + "]", expect);
     }
 
-    /// <summary>Clicks the first of my hand tiles that takes the click (hidden ones are refused).</summary>
-    static void ClickAny(Play p)
-    {
-        for (int i = 13; i >= 0; i--)
-        {
-            if (!p.Do("click " + Tile + "[" + i + "]", "> click " + Tile + "[" + i + "]").Contains("takes no input")) return;
-        }
-    }
-
     /// <summary>A dump printed after all earlier input was handled.</summary>
     static string Fresh(Play p)
     {
@@ -124,7 +115,7 @@ public class TableJobTests
         foreach (string t in texts) Assert.False(Last(seen).Contains(t), t + " still shown\n" + Last(seen));
     }
 
-    // a winning hand as zhuang (pair 39), and one that waits on 6 or 39 with a concealed triplet of 32
+    // a winning hand as zhuang (pair 39), one far from waiting, one that waits after discarding 6 or 39
     static readonly int[] Won = { 10, 11, 12, 14, 15, 16, 32, 33, 34, 36, 37, 38, 39, 39 };
     static readonly int[] Scattered = { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 35, 37 };
     static readonly int[] Waiting = { 10, 11, 12, 14, 15, 16, 32, 32, 32, 36, 37, 38, 6, 39 };
