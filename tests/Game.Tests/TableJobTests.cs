@@ -127,7 +127,7 @@ public class TableJobTests
         {
             p.Do("click " + Oper + "btnHu", "frmSuanfen");
             p.Do("click UIGame/UISuanfen/frmSuanfen/btnOK", "label: 准备", "label: 换桌", "UIDaojishi");
-            p.Do("wait 10.5", "label: 开始游戏");           // the ready countdown ran out: stood up
+            p.Do("", "label: 开始游戏");           // the 10 s ready countdown ran out: stood up
             p.Do("click " + Main + "btnBegin", "电脑3", "电脑4", "正在为您排队配桌");   // sit down again: a new desk
             p.Do("click " + Main + "btnBegin", "lbJiabei  label: X 1");
         }
@@ -287,9 +287,9 @@ public class TableJobTests
     {
         using (Play p = Table(Wall(Scattered, new int[0])))
         {
-            p.Do("wait 19", "btnUnAuto");          // two timeouts discarded for me
+            p.Do("", "btnUnAuto");                 // two timeouts (8 s, 12 s) discarded for me
             string seen = "";
-            for (int k = 0; k < 20 && Tiles(seen, "Dachu0").Count < 3; k++) seen = p.Do("wait 0.3", "Dachu0");
+            for (int k = 0; k < 20 && Tiles(seen, "Dachu0").Count < 3; k++) seen = p.Do("", "Dachu0");
             Assert.True(Tiles(seen, "Dachu0").Count >= 3, "no discard on its own");
             p.Do("click " + Main + "btnUnAuto", "> click");
             Absent(Fresh(p), "btnUnAuto");
@@ -335,7 +335,7 @@ public class TableJobTests
         {
             p.Server.Command("chat 1 hello");
             p.Do("", "labelTip  label: hello", "chatSound 2_0");
-            p.Do("wait 10", "> wait");
+            System.Threading.Thread.Sleep(10000);
             Absent(Fresh(p), "hello");
         }
     }
