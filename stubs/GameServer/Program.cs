@@ -9,7 +9,7 @@
 //   host.Log is where one short line per received message goes (default Console.Out).
 // Command line: --port 9527 --http 9528 --seed N --wall FILE --botdelay MS; then console lines on stdin:
 //   subsidy STATE VALUE | match [SECONDS to start, default 600] | chat SEAT TEXT | drop | liang SEAT | zahu | prize | wall FILE | help
-// Wall file: tile numbers (whitespace/commas, '#' comments), optional "zhuang SEAT" (default 0 with a file).
+// Wall file: tile numbers (whitespace/commas, '#' comments), optional "zhuang SEAT" (default 0 with a file), "bugang SEAT", "left N" (see Table.cs).
 //   Order: the zhuang's 14 (last = its first "draw"), 13 for zhuang+1, 13 for zhuang+2, the flipped pizi, then the
 //   draws in order; gang replacements come from the end. Missing tiles are appended shuffled.
 using System;
