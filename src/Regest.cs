@@ -1,5 +1,5 @@
 /*
- * 在门户注册账号: POST 到 GameConfig.PortalUrl + "reg.php", 表单 type(Reg_Type), userid, pwd(明文), nick, sp, sex,
+ * 在门户注册账号: POST 到 GameConfig.URL_Regist, 表单 type(Reg_Type), userid, pwd(明文), nick, sp, sex,
  * head, extra; 回答 "结果码|说明": 0 成功, 1 账号已存在, 2 账号或密码不对。登录时服务器比较密码的 MD5。
  * 成功后把账号存为本地游客账号(GameSDK.GetPlayerInfo 读取)。回调结果码 -1 = 门户连不上或回答不对。
  */
@@ -19,7 +19,7 @@ public static class Regest
         form.AddField("sex", sex);
         form.AddField("head", head);
         form.AddField("extra", extra);
-        WWW www = new WWW(GameConfig.PortalUrl + "reg.php", form);
+        WWW www = new WWW(GameConfig.URL_Regist, form);
         yield return www;
 
         int result;

@@ -14,7 +14,6 @@ public abstract class UITweener : MonoBehaviour
     float mDirection = 1f;
     bool mPlaying;
 
-    public float tweenFactor { get { return mFactor; } }
     public bool isPlaying { get { return mPlaying; } }
 
     public void Play(bool forward)

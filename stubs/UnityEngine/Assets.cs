@@ -36,7 +36,6 @@ namespace UnityEngine
         internal readonly Dictionary<string, Object> assets = new Dictionary<string, Object>();
         public Object Load(string name) { return assets.TryGetValue(name, out Object o) ? o : null; }
         public Object Load(string name, Type type) { Object o = Load(name); return o != null && type.IsInstanceOfType(o) ? o : null; }
-        public void Unload(bool unloadAllLoadedObjects) { assets.Clear(); }
     }
 
     // Loads from the folder "Resources" beside the program (EngineHost.ResourcesPath); null when missing.
@@ -95,13 +94,9 @@ namespace UnityEngine
 
         public static void SetInt(string key, int value) { Data[key] = "i:" + value; }
         public static int GetInt(string key, int defaultValue = 0) { string v = Get(key, 'i'); return v == null ? defaultValue : int.Parse(v); }
-        public static void SetFloat(string key, float value) { Data[key] = "f:" + value.ToString("R", System.Globalization.CultureInfo.InvariantCulture); }
-        public static float GetFloat(string key, float defaultValue = 0f) { string v = Get(key, 'f'); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
         public static void SetString(string key, string value) { Data[key] = "s:" + value; }
         public static string GetString(string key, string defaultValue = "") { return Get(key, 's') ?? defaultValue; }
         public static bool HasKey(string key) { return Data.ContainsKey(key); }
-        public static void DeleteKey(string key) { Data.Remove(key); }
-        public static void DeleteAll() { Data.Clear(); }
         public static void Save()
         {
             if (data == null) return;

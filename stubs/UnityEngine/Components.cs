@@ -106,7 +106,6 @@ namespace UnityEngine
     {
         public bool orthographic;
         public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
-        public int cullingMask = -1;
         public float aspect { get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; } }
         public static Camera main
         {
@@ -142,14 +141,12 @@ namespace UnityEngine
     {
         public Vector2 position { get; internal set; }
         public TouchPhase phase { get; internal set; }
-        public int fingerId { get { return 0; } }
     }
     public static class Input
     {
         internal static Touch[] touchList = new Touch[0];
         public static int touchCount { get { return touchList.Length; } }
         public static Touch[] touches { get { return (Touch[])touchList.Clone(); } }
-        public static Touch GetTouch(int index) { return touchList[index]; }
     }
 
     public struct LayerMask
@@ -165,7 +162,6 @@ namespace UnityEngine
             if (i < 0 && names.Count < 32 && layerName.Length > 0) { names.Add(layerName); i = names.Count - 1; }
             return i;
         }
-        public static string LayerToName(int layer) { return layer >= 0 && layer < names.Count ? names[layer] : ""; }
     }
 
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
@@ -191,7 +187,6 @@ namespace UnityEngine
     {
         private List<AnimationState> states = new List<AnimationState>();
         public AnimationClip clip;
-        public bool playAutomatically = true;
         public WrapMode wrapMode;
         // The state last played (what the host's dump or a test may look at).
         public string playing { get; private set; }
@@ -222,7 +217,6 @@ namespace UnityEngine
             playing = animation;
             return true;
         }
-        public bool IsPlaying(string name) { return playing == name; }
         public void Stop()
         {
             foreach (AnimationState s in states) { s.enabled = false; s.normalizedTime = 0; }
@@ -249,9 +243,7 @@ namespace UnityEngine
             isPlaying = true;
             EngineHost.Played(this, clip);
         }
-        public void PlayOneShot(AudioClip c) { EngineHost.Played(this, c); }
         public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
     }
 
     public class AudioListener : Behaviour
@@ -269,7 +261,6 @@ namespace UnityEngine
     {
         public static int width = 1024, height = 768;
         public static bool fullScreen;
-        public static Resolution currentResolution { get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; } }
         public static Resolution[] resolutions
         {
             get
@@ -297,8 +288,6 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform { get { return EngineHost.Platform; } }
-        public static bool isEditor { get { return platform == RuntimePlatform.WindowsEditor || platform == RuntimePlatform.OSXEditor; } }
-        public static bool isWebPlayer { get { return platform == RuntimePlatform.WindowsWebPlayer || platform == RuntimePlatform.OSXWebPlayer; } }
         public static bool isPlaying { get { return true; } }
         public static void ExternalCall(string functionName, params object[] args)
         {

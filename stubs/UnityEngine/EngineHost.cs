@@ -27,7 +27,6 @@ namespace UnityEngine
     {
         public static float time { get { return (float)EngineHost.time; } }
         public static float deltaTime { get; internal set; }
-        public static float realtimeSinceStartup { get { return (float)EngineHost.time; } }
         public static int frameCount { get { return EngineHost.frame; } }
     }
 
@@ -39,7 +38,6 @@ namespace UnityEngine
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogError(object message) { System.Threading.Interlocked.Increment(ref EngineHost.ErrorCount); Console.WriteLine("ERROR: " + message); }
         public static void LogError(object message, Object context) { LogError(message); }
-        public static void LogException(Exception e) { LogError(e); }
     }
 
     // The host's side of the engine: scene loading, the frame loop, screen/platform/touch, and the screen dump.

@@ -43,7 +43,6 @@ namespace UnityEngine
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (obj != null) EngineHost.QueueDestroy(obj, t); }
         public static void DestroyImmediate(Object obj) { if (obj != null) EngineHost.DestroyNow(obj); }
-        public static void DontDestroyOnLoad(Object obj) { }
     }
 
     public sealed class GameObject : Object
@@ -137,7 +136,6 @@ namespace UnityEngine
         public Collider collider { get { return GetComponent<Collider>(); } }
         public Camera camera { get { return GetComponent<Camera>(); } }
         public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-        public bool CompareTag(string t) { return tag == t; }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
@@ -192,7 +190,6 @@ namespace UnityEngine
         public Collider collider { get { return m_go.collider; } }
         public Camera camera { get { return m_go.camera; } }
         public AudioSource audio { get { return m_go.audio; } }
-        public bool CompareTag(string t) { return m_go.tag == t; }
 
         public Component GetComponent(Type type) { return m_go.GetComponent(type); }
         public T GetComponent<T>() where T : Component { return m_go.GetComponent<T>(); }

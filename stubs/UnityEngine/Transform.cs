@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public class Transform : Component, IEnumerable
+    public class Transform : Component
     {
         internal Transform parentT;
         internal readonly List<Transform> children = new List<Transform>();
@@ -33,10 +33,6 @@ namespace UnityEngine
             Vector3 v = Quaternion.Inverse(rotation) * (p - position), s = lossyScale;
             return new Vector3(s.x == 0 ? 0 : v.x / s.x, s.y == 0 ? 0 : v.y / s.y, s.z == 0 ? 0 : v.z / s.z);
         }
-        public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public void Translate(Vector3 v) { position += TransformDirection(v); }
-        public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
         // Setting the parent keeps the world position, rotation and scale (as Unity does).
         public Transform parent
@@ -59,7 +55,6 @@ namespace UnityEngine
         public int childCount { get { return children.Count; } }
         public int GetChildCount() { return children.Count; }
         public Transform GetChild(int index) { return children[index]; }
-        public bool IsChildOf(Transform p) { for (Transform t = this; t != null; t = t.parentT) if (t == p) return true; return false; }
 
         // Direct child by name, or a "a/b" path of children.
         public Transform Find(string name)
@@ -75,6 +70,5 @@ namespace UnityEngine
             return t;
         }
         public Transform FindChild(string name) { return Find(name); }
-        public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
     }
 }
