@@ -13,6 +13,7 @@ public static class SceneBuilder
         "mjMoveToAni", "mjMoveUpAni", "mjStandBigAni", "mjDaopai", "mjPupai" };
     /// <summary>Tile back colours: one mesh in ChangeCol and one button in the settings window each.</summary>
     static readonly string[] BackColors = { "绿色", "蓝色", "黄色" };
+    static readonly Mesh[] BackMeshes = Array.ConvertAll(BackColors, c => new Mesh());
 
     /// <summary>Builds and loads the scene (Awake on all active objects); Starts run on the first frame.</summary>
     public static List<GameObject> Build()
@@ -226,7 +227,12 @@ public static class SceneBuilder
         GameObject run = Child(root, "GameRun");
         Anim(run, "DeskAni1");
         Pais<DeskPai>(run, "Desk", tile);
-        Pais<HandsPai>(run, "Hands", tile);
+        HandsPai hands = Pais<HandsPai>(run, "Hands", tile);
+        // the hands stand: mine faces me, the others face their players
+        for (int i = 0; i < 3; i++)
+        {
+            hands.KeyPoint[i].localRotation = Quaternion.Euler(-90f, i == 2 ? -90f : i * 90f, 0f);
+        }
         DachuPai dachu = Pais<DachuPai>(run, "Dachu", tile);
         dachu.DachuPoint = Points(run, "DachuPoint");
         Pais<CpgPai>(run, "Cpg", tile);
@@ -241,10 +247,12 @@ public static class SceneBuilder
         run.transform.FindChild("Hands0").localPosition = new Vector3(2.1f, 2.2f, -10f);
 
         DeskShowOper show = Child(root, "DeskShowOper").AddComponent<DeskShowOper>();
+        // the seats' marks (4-7: the zhuang's), the turn bars and the two digits of the tiles left (offset picks the digit)
         show.transSeat = Points(show.gameObject, "Seat", 8);
         show.colorBar = Points(show.gameObject, "colorBar", 4);
-        foreach (Transform t in show.colorBar) Anim(t.gameObject, "colorBar");
-        show.num_rect = new Renderer[] { Render(show.gameObject, "num1"), Render(show.gameObject, "num2") };
+        for (int i = 0; i < 8; i++) Textured(show.transSeat[i].gameObject, i < 4 ? "seat" : "zhuang");
+        foreach (Transform t in show.colorBar) Textured(Anim(t.gameObject, "colorBar").gameObject, "colorBar");
+        show.num_rect = new Renderer[] { Textured(Child(show.gameObject, "num1"), "num"), Textured(Child(show.gameObject, "num2"), "num") };
 
         EffectHelper eff = Child(root, "EffectHelper").AddComponent<EffectHelper>();
         eff.KeyPoint = Points(eff.gameObject, "EffectPoint");
@@ -267,12 +275,14 @@ public static class SceneBuilder
         }
         sound.targets[(int)SoundType.backSound].loop = true;
 
-        Anim(Child(root, "MJAniRes"), AniNames).gameObject.AddComponent<MJAniRes>();
+        Animation ani = Anim(Child(root, "MJAniRes"), AniNames);
+        ani["mjDaopai"].clip.pose = Quaternion.Euler(90f, 0f, 0f);      // a standing tile laid face up
+        ani["mjPupai"].clip.pose = Quaternion.Euler(-90f, 0f, 0f);      // or face down
+        ani.gameObject.AddComponent<MJAniRes>();
         ChangeCol col = Child(root, "ChangeCol").AddComponent<ChangeCol>();
-        col.AllMesh = new Mesh[BackColors.Length];
+        col.AllMesh = BackMeshes;
         for (int i = 0; i < BackColors.Length; i++)
         {
-            col.AllMesh[i] = new Mesh();
             col.AllMesh[i].name = "back" + i;
         }
         GameObject click = Child(root, "HandPaiClick");
@@ -464,7 +474,9 @@ public static class SceneBuilder
         Majiang mj = go.AddComponent<Majiang>();
         mj.colliderEnable = box;
         GameObject r = Child(go, "PaiRender");
+        r.transform.localRotation = Quaternion.Euler(0f, -180f, 90f);     // face up, as Majiang.Init lays it
         mj.currMesh = r.AddComponent<MeshFilter>();
+        mj.currMesh.sharedMesh = BackMeshes[0];
         mj.PaiRender = r.AddComponent<MeshRenderer>();
         mj.PaiRender.material = new Material();
         mj.Shaoguang = Child(go, "Shaoguang");
@@ -559,10 +571,12 @@ public static class SceneBuilder
         return a;
     }
 
-    static Renderer Render(GameObject parent, string name)
+    static Renderer Textured(GameObject go, string texture)
     {
-        Renderer r = Child(parent, name).AddComponent<MeshRenderer>();
+        Renderer r = go.AddComponent<MeshRenderer>();
         r.material = new Material();
+        r.material.mainTexture = new Texture2D(1, 1);
+        r.material.mainTexture.name = texture;
         return r;
     }
 

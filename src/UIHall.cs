@@ -82,7 +82,8 @@ public class UIHall : MonoBehaviour
 
     public static void ReStartGame()
     {
-        // 断线后重新连接, 用上次的账号再登录(带踢号, 服务器可能还留着旧连接)
+        // 断线后重新连接, 先清桌(重连会重建牌桌), 再用上次的账号登录(带踢号, 服务器可能还留着旧连接)
+        GameRun.Self.G_Init();
         MessageLogic.Start_SendReLogin(0f);
     }
 

@@ -6,7 +6,7 @@ using System.Collections.Generic;
 /// </summary>
 public class UISuanfen : MonoBehaviour
 {
-    public bool needSend4_100 = false;      //关闭时发送 4_100 (断线重连后)
+    public bool needSend4_100 = false;      //关闭时发送 4_100 (断线重连后), 否则关闭时清桌
 
     GameObject frm;
     GameObject imgHuang;
@@ -88,11 +88,16 @@ public class UISuanfen : MonoBehaviour
     void btnOK_OnClick(GameObject obj)
     {
         frm.SetActiveRecursively(false);
-        UIMainOper.Self.ShowGameOper(2);
         if (needSend4_100)
         {
             needSend4_100 = false;
-            GameMsg.Self.SendMsg_4_100();
+            GameMsg.Self.SendMsg_4_100();   //回复 2 时清桌
+            return;
+        }
+        GameRun.Self.G_Init();
+        if (MessageLogic.OnGameOver() == 0)
+        {
+            UIMainOper.Self.ShowGameOper(2);
         }
     }
 

@@ -598,7 +598,7 @@ namespace GameServer
             Send(m);
             if (seats[H].Acc != null) seats[H].Acc.Coin = seats[H].Coin;
             Send(Pack(1, (byte)H, (byte)1));
-            Send(PlayerMsg(3, H));
+            for (int i = 0; i < 3; i++) Send(PlayerMsg(1, i));     // the seats' new coins
             zhuang = winner >= 0 ? winner : (zhuang + 1) % 3;
             host.Print("game over: winner " + winner + " from " + from + " tile " + tile + " bits " + bits);
         }

@@ -34,9 +34,21 @@ namespace UnityEngine
             }
             set { sharedMaterial = value; }
         }
+        // What it draws: its mesh (a tile's body, whose back shows the colour), the texture when the side that carries it
+        // (a mesh's local +X) turns toward EngineHost.Viewer, the tint when not white, the texture offset when not zero.
         public override string HostDescribe()
         {
-            return enabled && sharedMaterial != null && sharedMaterial.mainTexture != null ? "tex:" + sharedMaterial.mainTexture.name : null;
+            if (!enabled || sharedMaterial == null) return null;
+            MeshFilter f = GetComponent<MeshFilter>();
+            bool mesh = f != null && f.sharedMesh != null;
+            string d = mesh ? " mesh:" + f.sharedMesh.name : "";
+            if (sharedMaterial.mainTexture != null && (!mesh || Vector3.Dot(transform.rotation * Vector3.right, EngineHost.Viewer) > 0.01f))
+                d += " tex:" + sharedMaterial.mainTexture.name;
+            Color32 c = sharedMaterial.color;
+            if (sharedMaterial.color != Color.white) d += " tint:" + c.r.ToString("x2") + c.g.ToString("x2") + c.b.ToString("x2") + c.a.ToString("x2");
+            Vector2 o = sharedMaterial.mainTextureOffset;
+            if (o.x != 0 || o.y != 0) d += string.Format(System.Globalization.CultureInfo.InvariantCulture, " offset:{0:0.###},{1:0.###}", o.x, o.y);
+            return d.Length == 0 ? null : d.Substring(1);
         }
     }
     public class MeshRenderer : Renderer { }
@@ -170,6 +182,8 @@ namespace UnityEngine
     {
         public float length = 1f;
         public WrapMode wrapMode;
+        // Stand-in: the local rotation the clip leaves its object in (set by the host's scene), put on by Play.
+        public Quaternion? pose;
     }
 
     public class AnimationState
@@ -214,6 +228,7 @@ namespace UnityEngine
             AnimationState s = this[animation];
             if (s == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
             foreach (AnimationState o in states) o.enabled = o == s;
+            if (s.clip.pose.HasValue) transform.localRotation = s.clip.pose.Value;
             playing = animation;
             return true;
         }

@@ -58,6 +58,8 @@ namespace UnityEngine
 
         public static RuntimePlatform Platform = RuntimePlatform.WindowsPlayer;
         public static bool QuitRequested;
+        // Toward the eye of the table's camera (above the table, in front of player 0): a tile's face shows when it turns this way.
+        public static Vector3 Viewer = new Vector3(0, 1, -1);
         public static int ErrorCount;
         public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
         public static string PlayerPrefsPath
