@@ -2,6 +2,9 @@
 using UnityEngine;
 using Xunit;
 
+// The engine (and the game's statics) is one world per process: test classes must not run in parallel.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 public class JobTests
 {
     [Fact]

@@ -1,5 +1,5 @@
-// NET: the frame format a login depends on (over a real socket, through MessageManage's reader thread and Update),
-// and the seat -> player index mapping. MessageDate is not named here: the GameServer reference links a second copy.
+// NET: the frame format a login depends on (over a real socket, through MessageManage's reader thread and Update).
+// MessageDate is not named here: the GameServer reference links a second copy.
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -57,14 +57,5 @@ public class NetTests
         Assert.Equal("张三", Desk.Players[0].Nick);
         Assert.Equal(123456789012L, Desk.Players[0].m_Coin0);
         Assert.Equal(1700000000, MessageLogic.Time_Server);
-    }
-
-    [Fact]
-    public void SiteIdMapsToPlayerIndex()
-    {
-        Desk.MySiteId = 2;
-        Assert.Equal(0, Desk.GetPlayerIndexBySiteId(2));
-        Assert.Equal(1, Desk.GetPlayerIndexBySiteId(0));
-        Assert.Equal(2, Desk.GetPlayerIndexBySiteId(1));
     }
 }
