@@ -15,20 +15,19 @@ public static class SceneBuilder
     static readonly string[] BackColors = { "绿色", "蓝色", "黄色" };
 
     /// <summary>Builds and loads the scene (Awake on all active objects); Starts run on the first frame.</summary>
-    public static List<GameObject> Build()
+    public static void Build()
     {
         EngineHost.BeginScene();
         GameObject tile = TilePrefab();
-        GameObject hall = Hall();
-        GameObject table = Table(tile);
-        GameObject ui = TableUI();
+        Hall();
+        Table(tile);
+        TableUI();
         EngineHost.EndScene();
         HidePlainWindows();
-        return new List<GameObject> { hall, table, ui };
     }
 
     // ---------------------------------------------------------------- lobby
-    static GameObject Hall()
+    static void Hall()
     {
         GameObject root = Child(null, "UIRoot");
         GameObject cam = Child(root, "Camera");
@@ -65,7 +64,6 @@ public static class SceneBuilder
         pad.TopLeft = topLeft.transform;
         pad.TopRight = topRight.transform;
         pad.BottomLeft = bottomLeft.transform;
-        return root;
     }
 
     static void Login(GameObject center)
@@ -220,7 +218,7 @@ public static class SceneBuilder
     }
 
     // ---------------------------------------------------------------- table
-    static GameObject Table(GameObject tile)
+    static void Table(GameObject tile)
     {
         GameObject root = Child(null, "GameRoot");
         GameObject run = Child(root, "GameRun");
@@ -283,12 +281,10 @@ public static class SceneBuilder
         click.AddComponent<HandPaiClick>().handsCamera = hc;
         Child(root, "MessageManage").AddComponent<MessageManage>();
         Child(root, "GameMsg").AddComponent<GameMsg>();
-
-        return root;
     }
 
     /// <summary>The table's 2D UI: main buttons, operations, countdown, laizi, tips, chat, seats, dice, settlement.</summary>
-    static GameObject TableUI()
+    static void TableUI()
     {
         GameObject ui = Child(null, "UIGame");
         MainOper(ui);
@@ -300,7 +296,6 @@ public static class SceneBuilder
         tips.AddComponent<UIFrmTips>();
         ChatBoxes(ui);
         TableWindows(ui);
-        return ui;
     }
 
     /// <summary>A tile area: its component with the tile prefab and one key point per player.</summary>

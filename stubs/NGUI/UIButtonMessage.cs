@@ -4,7 +4,7 @@ using UnityEngine;
 
 public class UIButtonMessage : MonoBehaviour
 {
-    public enum Trigger { OnClick, OnMouseOver, OnMouseOut, OnPress, OnRelease }
+    public enum Trigger { OnClick, OnMouseOver, OnMouseOut }
 
     public GameObject target;
     public string functionName;
@@ -13,11 +13,6 @@ public class UIButtonMessage : MonoBehaviour
     void OnHover(bool isOver)
     {
         if ((isOver && trigger == Trigger.OnMouseOver) || (!isOver && trigger == Trigger.OnMouseOut)) Send();
-    }
-
-    void OnPress(bool isPressed)
-    {
-        if ((isPressed && trigger == Trigger.OnPress) || (!isPressed && trigger == Trigger.OnRelease)) Send();
     }
 
     void OnClick()

@@ -1,11 +1,10 @@
-// Small replacement for NGUI 2's UIButtonTween: a click toggles the tweens of tweenTarget (this object if unset)
-// whose tweenGroup matches, i.e. plays them forward, then back on the next click.
+// Small replacement for NGUI 2's UIButtonTween: a click toggles the tweens of tweenTarget (this object if unset),
+// i.e. plays them forward, then back on the next click.
 using UnityEngine;
 
 public class UIButtonTween : MonoBehaviour
 {
     public GameObject tweenTarget;
-    public int tweenGroup;
 
     void OnClick()
     {
@@ -13,7 +12,7 @@ public class UIButtonTween : MonoBehaviour
         GameObject go = tweenTarget != null ? tweenTarget : gameObject;
         foreach (UITweener tw in go.GetComponents<UITweener>())
         {
-            if (tw.tweenGroup == tweenGroup) tw.Toggle();
+            tw.Toggle();
         }
     }
 }

@@ -7,7 +7,6 @@ using UnityEngine;
 public class UICamera : MonoBehaviour
 {
     public static GameObject selectedObject;
-    public static GameObject hoveredObject;
 
     public static bool CanReceive(GameObject go)
     {
@@ -19,7 +18,6 @@ public class UICamera : MonoBehaviour
     public static bool Hover(GameObject go, bool isOver)
     {
         if (!CanReceive(go)) return false;
-        hoveredObject = isOver ? go : null;
         go.SendMessage("OnHover", isOver, SendMessageOptions.DontRequireReceiver);
         return true;
     }

@@ -3,7 +3,6 @@ using UnityEngine;
 
 public class UISprite : UIWidget
 {
-    public UIAtlas atlas;
     public string spriteName;
 
     public override string HostDescribe()

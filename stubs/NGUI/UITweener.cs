@@ -1,20 +1,16 @@
 // Small replacement for NGUI 2's UITweener: runs a factor from 0 (from) to 1 (to) over duration seconds in Update,
-// forward or reverse; when it arrives it sends callWhenFinished (by name) to eventReceiver, or to its own object.
+// forward or reverse; when it arrives it sends callWhenFinished (by name) to its own object.
 // Unlike NGUI a tween waits for Play/Toggle instead of playing when the scene starts.
 using UnityEngine;
 
 public abstract class UITweener : MonoBehaviour
 {
     public float duration = 1f;
-    public int tweenGroup;
-    public GameObject eventReceiver;
     public string callWhenFinished;
 
     float mFactor;
     float mDirection = 1f;
     bool mPlaying;
-
-    public bool isPlaying { get { return mPlaying; } }
 
     public void Play(bool forward)
     {
@@ -47,8 +43,7 @@ public abstract class UITweener : MonoBehaviour
             mPlaying = false;
             if (!string.IsNullOrEmpty(callWhenFinished))
             {
-                GameObject go = eventReceiver != null ? eventReceiver : gameObject;
-                go.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
+                gameObject.SendMessage(callWhenFinished, this, SendMessageOptions.DontRequireReceiver);
             }
         }
     }

@@ -13,23 +13,11 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         public string text { get; internal set; }
-        public byte[] bytes { get; internal set; }
     }
 
-    public class Texture : Object
-    {
-        public virtual int width { get; set; }
-        public virtual int height { get; set; }
-    }
-    public class Texture2D : Texture
-    {
-        public Texture2D(int width, int height) { this.width = width; this.height = height; }
-    }
+    public class Texture : Object { }
 
-    public class AudioClip : Object
-    {
-        public float length { get; internal set; }
-    }
+    public class AudioClip : Object { }
 
     public class AssetBundle : Object
     {
@@ -45,7 +33,6 @@ namespace UnityEngine
         private static readonly string[] exts = { ".txt", ".xml", ".bytes", ".json", ".png", ".jpg", ".wav", ".ogg", ".mp3" };
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
-        public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
         public static Object Load(string path, Type systemTypeInstance)
         {
             string full = Path.Combine(EngineHost.ResourcesPath, path);
@@ -60,26 +47,17 @@ namespace UnityEngine
 
         static Object Read(string file, string ext)
         {
-            byte[] b = File.ReadAllBytes(file);
-            if (ext == ".png" || ext == ".jpg")
-            {
-                bool png = b.Length >= 24 && b[1] == 'P';
-                return new Texture2D(png ? b[16] << 24 | b[17] << 16 | b[18] << 8 | b[19] : 0, png ? b[20] << 24 | b[21] << 16 | b[22] << 8 | b[23] : 0);
-            }
-            if (ext == ".wav" || ext == ".ogg" || ext == ".mp3")
-            {
-                int rate = b.Length >= 44 && ext == ".wav" ? BitConverter.ToInt32(b, 28) : 0;
-                return new AudioClip { length = rate > 0 ? (b.Length - 44f) / rate : 0f };
-            }
-            return new TextAsset { bytes = b, text = File.ReadAllText(file) };
+            if (ext == ".png" || ext == ".jpg") return new Texture();
+            if (ext == ".wav" || ext == ".ogg" || ext == ".mp3") return new AudioClip();
+            return new TextAsset { text = File.ReadAllText(file) };
         }
     }
 
-    // Kept in a small JSON file (EngineHost.PlayerPrefsPath); written by Save (and Application.Quit).
+    // Kept in a small JSON file beside the program (playerprefs.json); written by Save (and Application.Quit).
     public static class PlayerPrefs
     {
-        internal static string path = Path.Combine(AppContext.BaseDirectory, "playerprefs.json");
-        internal static Dictionary<string, string> data;
+        private static readonly string path = Path.Combine(AppContext.BaseDirectory, "playerprefs.json");
+        private static Dictionary<string, string> data;
 
         static Dictionary<string, string> Data
         {
@@ -111,7 +89,6 @@ namespace UnityEngine
         internal readonly List<KeyValuePair<string, string>> fields = new List<KeyValuePair<string, string>>();
         public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
         public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-        public byte[] data { get { return new FormUrlEncodedContent(fields).ReadAsByteArrayAsync().Result; } }
     }
 
     // An HTTP GET (or urlencoded POST with a form) over HttpClient, through http_proxy when that is set.
@@ -122,7 +99,6 @@ namespace UnityEngine
         private volatile bool done;
         private byte[] m_bytes = new byte[0];
         private string m_error;
-        public readonly string url;
 
         static HttpClient MakeClient()
         {
@@ -135,7 +111,6 @@ namespace UnityEngine
         public WWW(string url) : this(url, (WWWForm)null) { }
         public WWW(string url, WWWForm form)
         {
-            this.url = url;
             Task.Run(async () =>
             {
                 try
@@ -150,9 +125,7 @@ namespace UnityEngine
         }
 
         public bool isDone { get { return done; } }
-        public float progress { get { return done ? 1f : 0f; } }
         public string error { get { return done ? m_error : null; } }
-        public byte[] bytes { get { return done ? m_bytes : new byte[0]; } }
         public string text { get { return done ? Encoding.UTF8.GetString(m_bytes) : ""; } }
         // Unity asset bundles cannot be read here: there is never a bundle.
         public AssetBundle assetBundle { get { return null; } }

@@ -9,13 +9,12 @@ namespace UnityEngine
         internal Renderer owner;
         public Texture mainTexture;
         public Vector2 mainTextureOffset;
-        public Vector2 mainTextureScale = Vector2.one;
         public Color color = Color.white;
         public Material() { }
         public Material(Material source)
         {
             name = source.name; mainTexture = source.mainTexture; mainTextureOffset = source.mainTextureOffset;
-            mainTextureScale = source.mainTextureScale; color = source.color;
+            color = source.color;
         }
     }
 
@@ -95,7 +94,7 @@ namespace UnityEngine
                     if (c is Collider col && col.enabled && col.Hit(ray, out float d) && d <= best)
                     {
                         best = d; hit = true;
-                        hitInfo = new RaycastHit { collider = col, distance = d, point = ray.GetPoint(d) };
+                        hitInfo = new RaycastHit { collider = col };
                     }
             }
             return hit;
@@ -105,17 +104,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public bool orthographic;
-        public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+        public float orthographicSize = 5f, fieldOfView = 60f;
         public float aspect { get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; } }
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject g in EngineHost.objects)
-                    if (g.tag == "MainCamera" && g.activeInHierarchy) { Camera c = g.GetComponent<Camera>(); if (c != null && c.enabled) return c; }
-                return null;
-            }
-        }
         // Full-screen viewport; screen (0,0) is the bottom left.
         public Ray ScreenPointToRay(Vector3 p)
         {
@@ -136,11 +126,9 @@ namespace UnityEngine
         }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
         public Vector2 position { get; internal set; }
-        public TouchPhase phase { get; internal set; }
     }
     public static class Input
     {
@@ -152,9 +140,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         private static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-        public int value;
-        public static implicit operator int(LayerMask m) { return m.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
         // The project's own layers (its tag manager is missing) get user layers 8.. on first use.
         public static int NameToLayer(string layerName)
         {
@@ -166,31 +151,21 @@ namespace UnityEngine
 
     public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
 
-    public class AnimationClip : Object
-    {
-        public float length = 1f;
-        public WrapMode wrapMode;
-    }
+    public class AnimationClip : Object { }
 
     public class AnimationState
     {
         public string name;
         public AnimationClip clip;
-        public float speed = 1f, normalizedTime, weight;
+        public float speed = 1f, normalizedTime;
         public bool enabled;
         public WrapMode wrapMode;
-        public float length { get { return clip == null ? 0 : clip.length; } }
-        public float time { get { return normalizedTime * length; } set { normalizedTime = length == 0 ? 0 : value / length; } }
     }
 
     public class Animation : Behaviour
     {
         private List<AnimationState> states = new List<AnimationState>();
         public AnimationClip clip;
-        public WrapMode wrapMode;
-        // The state last played (what the host's dump or a test may look at).
-        public string playing { get; private set; }
-        public bool isPlaying { get { return playing != null; } }
 
         public AnimationState this[string name]
         {
@@ -200,7 +175,7 @@ namespace UnityEngine
         {
             if (clip == null) { Debug.LogError("AddClip: clip is null (" + newName + ")"); return; }
             AnimationState s = this[newName];
-            if (s == null) { s = new AnimationState { name = newName, wrapMode = clip.wrapMode }; states.Add(s); }
+            if (s == null) { s = new AnimationState { name = newName }; states.Add(s); }
             s.clip = clip;
         }
         public bool Play()
@@ -214,13 +189,11 @@ namespace UnityEngine
             AnimationState s = this[animation];
             if (s == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
             foreach (AnimationState o in states) o.enabled = o == s;
-            playing = animation;
             return true;
         }
         public void Stop()
         {
             foreach (AnimationState s in states) { s.enabled = false; s.normalizedTime = 0; }
-            playing = null;
         }
         internal override void AfterClone()
         {
@@ -234,8 +207,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute, playOnAwake = true;
-        public float volume = 1f, pitch = 1f;
+        public bool loop;
+        public float volume = 1f;
         public bool isPlaying { get; private set; }
         public void Play()
         {
@@ -249,12 +222,11 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume = 1f;
-        public static bool pause;
     }
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
+        public int width, height;
     }
 
     public static class Screen
@@ -267,7 +239,7 @@ namespace UnityEngine
             {
                 var r = new List<Resolution>();
                 foreach (int[] s in new[] { new[] { 800, 600 }, new[] { 1024, 768 }, new[] { 1280, 720 }, new[] { 1280, 800 }, new[] { 1366, 768 }, new[] { 1440, 900 }, new[] { 1600, 900 }, new[] { 1680, 1050 }, new[] { 1920, 1080 } })
-                    r.Add(new Resolution { width = s[0], height = s[1], refreshRate = 60 });
+                    r.Add(new Resolution { width = s[0], height = s[1] });
                 return r.ToArray();
             }
         }
@@ -288,7 +260,6 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform { get { return EngineHost.Platform; } }
-        public static bool isPlaying { get { return true; } }
         public static void ExternalCall(string functionName, params object[] args)
         {
             Console.WriteLine("ExternalCall: " + functionName + "(" + string.Join(", ", args ?? new object[0]) + ")");

@@ -27,17 +27,13 @@ namespace UnityEngine
     {
         public static float time { get { return (float)EngineHost.time; } }
         public static float deltaTime { get; internal set; }
-        public static int frameCount { get { return EngineHost.frame; } }
     }
 
     public static class Debug
     {
         public static void Log(object message) { Console.WriteLine(message); }
-        public static void Log(object message, Object context) { Log(message); }
         public static void LogWarning(object message) { Console.WriteLine("WARNING: " + message); }
-        public static void LogWarning(object message, Object context) { LogWarning(message); }
-        public static void LogError(object message) { System.Threading.Interlocked.Increment(ref EngineHost.ErrorCount); Console.WriteLine("ERROR: " + message); }
-        public static void LogError(object message, Object context) { LogError(message); }
+        public static void LogError(object message) { Console.WriteLine("ERROR: " + message); }
     }
 
     // The host's side of the engine: scene loading, the frame loop, screen/platform/touch, and the screen dump.
@@ -58,19 +54,12 @@ namespace UnityEngine
 
         public static RuntimePlatform Platform = RuntimePlatform.WindowsPlayer;
         public static bool QuitRequested;
-        public static int ErrorCount;
         public static string ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        public static string PlayerPrefsPath
-        {
-            get { return PlayerPrefs.path; }
-            set { PlayerPrefs.path = value; PlayerPrefs.data = null; }
-        }
 
         public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
         public static void SetTouch(Vector2 screenPos)
         {
-            TouchPhase ph = Input.touchList.Length == 0 ? TouchPhase.Began : TouchPhase.Moved;
-            Input.touchList = new[] { new Touch { position = screenPos, phase = ph } };
+            Input.touchList = new[] { new Touch { position = screenPos } };
         }
         public static void ClearTouch() { Input.touchList = new Touch[0]; }
 
@@ -98,25 +87,11 @@ namespace UnityEngine
             get { foreach (GameObject g in objects.ToArray()) if (!g.destroyed && !g.isAsset && g.transform.parentT == null) yield return g; }
         }
 
-        public static GameObject Find(string path)
-        {
-            int i = path.IndexOf('/');
-            string first = i < 0 ? path : path.Substring(0, i);
-            foreach (GameObject r in Roots)
-                if (r.name == first)
-                {
-                    if (i < 0) return r;
-                    Transform t = r.transform.Find(path.Substring(i + 1));
-                    if (t != null) return t.gameObject;
-                }
-            return null;
-        }
-
         public static void Reset()
         {
             foreach (GameObject g in objects.ToArray()) if (g.transform.parentT == null && !g.destroyed) DestroyNow(g);
             objects.Clear(); behaviours.Clear(); coroutines.Clear(); invokes.Clear(); destroys.Clear(); sounds.Clear();
-            time = 0; frame = 0; loading = false; QuitRequested = false; ErrorCount = 0; ClearTouch();
+            time = 0; frame = 0; loading = false; QuitRequested = false; ClearTouch();
         }
 
         public static void Run(float seconds, float dt = 1f / 30f)

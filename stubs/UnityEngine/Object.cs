@@ -9,7 +9,6 @@ namespace UnityEngine
     public enum SendMessageOptions { RequireReceiver = 0, DontRequireReceiver = 1 }
 
     [AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
-    [AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 
     public class Object
     {
@@ -25,7 +24,6 @@ namespace UnityEngine
             return ReferenceEquals(x, y);
         }
         public static bool operator !=(Object x, Object y) { return !(x == y); }
-        public static implicit operator bool(Object o) { return o != null; }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 
         public static Object Instantiate(Object original)
@@ -42,7 +40,6 @@ namespace UnityEngine
         }
         public static void Destroy(Object obj) { Destroy(obj, 0f); }
         public static void Destroy(Object obj, float t) { if (obj != null) EngineHost.QueueDestroy(obj, t); }
-        public static void DestroyImmediate(Object obj) { if (obj != null) EngineHost.DestroyNow(obj); }
     }
 
     public sealed class GameObject : Object
@@ -53,7 +50,6 @@ namespace UnityEngine
         public int layer;
         public string tag = "Untagged";
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name, params Type[] components)
         {
             this.name = name;
@@ -64,7 +60,6 @@ namespace UnityEngine
         }
 
         public Transform transform { get { return m_transform; } }
-        public GameObject gameObject { get { return this; } }
         public bool activeSelf { get { return activeSelfFlag; } }
         public bool activeInHierarchy
         {
@@ -132,13 +127,8 @@ namespace UnityEngine
         }
 
         public Animation animation { get { return GetComponent<Animation>(); } }
-        public Renderer renderer { get { return GetComponent<Renderer>(); } }
-        public Collider collider { get { return GetComponent<Collider>(); } }
-        public Camera camera { get { return GetComponent<Camera>(); } }
-        public AudioSource audio { get { return GetComponent<AudioSource>(); } }
 
         public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         // Every MonoBehaviour on the object (disabled ones too), private methods too; not on inactive objects.
         public void SendMessage(string methodName, object value, SendMessageOptions options)
@@ -167,14 +157,6 @@ namespace UnityEngine
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver! (" + name + ")");
         }
-
-        // Active objects only, by name or by "root/child" path.
-        public static GameObject Find(string name)
-        {
-            if (name.Contains("/")) { GameObject g = EngineHost.Find(name.TrimStart('/')); return g != null && g.activeInHierarchy ? g : null; }
-            foreach (GameObject g in EngineHost.objects) if (g.name == name && g.activeInHierarchy) return g;
-            return null;
-        }
     }
 
     public class Component : Object
@@ -186,19 +168,11 @@ namespace UnityEngine
         public string tag { get { return m_go.tag; } set { m_go.tag = value; } }
         public bool active { get { return m_go.active; } set { m_go.active = value; } }
         public Animation animation { get { return m_go.animation; } }
-        public Renderer renderer { get { return m_go.renderer; } }
-        public Collider collider { get { return m_go.collider; } }
-        public Camera camera { get { return m_go.camera; } }
-        public AudioSource audio { get { return m_go.audio; } }
 
-        public Component GetComponent(Type type) { return m_go.GetComponent(type); }
         public T GetComponent<T>() where T : Component { return m_go.GetComponent<T>(); }
         public T[] GetComponents<T>() where T : Component { return m_go.GetComponents<T>(); }
         public T GetComponentInChildren<T>() where T : Component { return m_go.GetComponentInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) where T : Component { return m_go.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName) { m_go.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { m_go.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { m_go.SendMessage(methodName, value, options); }
 
         // What the host's dump shows for this component (null: nothing).
         public virtual string HostDescribe() { return null; }
@@ -243,12 +217,8 @@ namespace UnityEngine
 
         public void Invoke(string methodName, float time) { EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, name = methodName, due = EngineHost.time + time, rate = -1 }); }
         public void InvokeRepeating(string methodName, float time, float repeatRate) { EngineHost.invokes.Add(new EngineHost.Invocation { owner = this, name = methodName, due = EngineHost.time + time, rate = repeatRate }); }
-        public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => i.owner == (object)this); }
         public void CancelInvoke(string methodName) { EngineHost.invokes.RemoveAll(i => i.owner == (object)this && i.name == methodName); }
-        public bool IsInvoking() { return EngineHost.invokes.Exists(i => i.owner == (object)this); }
         public bool IsInvoking(string methodName) { return EngineHost.invokes.Exists(i => i.owner == (object)this && i.name == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     // Instantiate: copies a whole object tree; references into the copied tree are pointed at the copy.

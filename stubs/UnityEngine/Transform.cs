@@ -51,7 +51,6 @@ namespace UnityEngine
                 EngineHost.Refresh(gameObject);
             }
         }
-        public Transform root { get { return parentT == null ? this : parentT.root; } }
         public int childCount { get { return children.Count; } }
         public int GetChildCount() { return children.Count; }
         public Transform GetChild(int index) { return children[index]; }

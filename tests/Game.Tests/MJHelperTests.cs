@@ -31,7 +31,7 @@ public class MJHelperTests : IDisposable
     {
         MJHelper.AskHuCallBack(0, 1);
         MJHelper.CurrOper.Clear();
-        UnityEngine.Object.DestroyImmediate(go);
+        UnityEngine.Object.Destroy(go);
         runSelf.SetValue(null, oldRun);
         msgSelf.SetValue(null, oldMsg);
     }
