@@ -1,10 +1,9 @@
 /*
  * 网络消息包。帧格式: int32 后面部分的长度(cmd+scmd+body), byte MessageCmd, byte MessageSCmd, body。
  * 小端; 字符串 = int16 字节数 + UTF-8; bool = 1 字节 0/1。
- * 只用 System.*: 服务器替身也链接这个文件。
+ * 只用 Unity 4 的 Mono (.NET 2.0/3.5) 也有的 System.*: 服务器替身也链接这个文件。
  */
 using System;
-using System.Buffers.Binary;
 using System.Collections.Generic;
 using System.IO;
 using System.Security.Cryptography;
@@ -36,23 +35,17 @@ public class MessageDate
 
     public void WriteDate(short v)
     {
-        byte[] b = new byte[2];
-        BinaryPrimitives.WriteInt16LittleEndian(b, v);
-        body.AddRange(b);
+        body.AddRange(Little(BitConverter.GetBytes(v)));
     }
 
     public void WriteDate(int v)
     {
-        byte[] b = new byte[4];
-        BinaryPrimitives.WriteInt32LittleEndian(b, v);
-        body.AddRange(b);
+        body.AddRange(Little(BitConverter.GetBytes(v)));
     }
 
     public void WriteDate(long v)
     {
-        byte[] b = new byte[8];
-        BinaryPrimitives.WriteInt64LittleEndian(b, v);
-        body.AddRange(b);
+        body.AddRange(Little(BitConverter.GetBytes(v)));
     }
 
     public void WriteDate(string s)
@@ -76,23 +69,36 @@ public class MessageDate
 
     public short ReadInt16()
     {
-        short v = BinaryPrimitives.ReadInt16LittleEndian(new ReadOnlySpan<byte>(data, pos, 2));
-        pos += 2;
-        return v;
+        return BitConverter.ToInt16(Take(2), 0);
     }
 
     public int ReadInt32()
     {
-        int v = BinaryPrimitives.ReadInt32LittleEndian(new ReadOnlySpan<byte>(data, pos, 4));
-        pos += 4;
-        return v;
+        return BitConverter.ToInt32(Take(4), 0);
     }
 
     public long ReadInt64()
     {
-        long v = BinaryPrimitives.ReadInt64LittleEndian(new ReadOnlySpan<byte>(data, pos, 8));
-        pos += 8;
-        return v;
+        return BitConverter.ToInt64(Take(8), 0);
+    }
+
+    //读 n 个字节, 按本机字节序排好
+    byte[] Take(int n)
+    {
+        byte[] b = new byte[n];
+        Array.Copy(data, pos, b, 0, n);
+        pos += n;
+        return Little(b);
+    }
+
+    //协议是小端, BitConverter 按本机字节序: 大端机器上翻转(就地)
+    static byte[] Little(byte[] b)
+    {
+        if (!BitConverter.IsLittleEndian)
+        {
+            Array.Reverse(b);
+        }
+        return b;
     }
 
     public string ReadString()
@@ -115,7 +121,7 @@ public class MessageDate
     public byte[] ToBytes()
     {
         byte[] frame = new byte[6 + body.Count];
-        BinaryPrimitives.WriteInt32LittleEndian(frame, 2 + body.Count);
+        Little(BitConverter.GetBytes(2 + body.Count)).CopyTo(frame, 0);
         frame[4] = MessageCmd;
         frame[5] = MessageSCmd;
         body.CopyTo(frame, 6);
@@ -141,7 +147,7 @@ public class MessageDate
         {
             return null;
         }
-        int len = BinaryPrimitives.ReadInt32LittleEndian(head);
+        int len = BitConverter.ToInt32(Little(head), 0);
         if (len < 2)
         {
             throw new IOException("bad frame length " + len);
@@ -172,7 +178,16 @@ public class MessageDate
     //密码: UTF-8 的 MD5, 32 位小写十六进制
     public static string JalrevexPwdMd5(string pwd)
     {
-        byte[] hash = MD5.HashData(Encoding.UTF8.GetBytes(pwd ?? string.Empty));
-        return Convert.ToHexString(hash).ToLowerInvariant();
+        byte[] hash;
+        using (MD5 md5 = MD5.Create())
+        {
+            hash = md5.ComputeHash(Encoding.UTF8.GetBytes(pwd ?? string.Empty));
+        }
+        StringBuilder sb = new StringBuilder();
+        foreach (byte b in hash)
+        {
+            sb.Append(b.ToString("x2"));
+        }
+        return sb.ToString();
     }
 }

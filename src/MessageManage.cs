@@ -1,5 +1,6 @@
 /*
- * 网络连接: 场景里的一个组件(见 SCENE-NOTES)。静态方法连接/发送/关闭; 读线程把收到的帧放进队列,
+ * 网络连接: 场景里的一个组件(GameRoot 下的 MessageManage 物体; 帧格式见 MessageDate.cs 开头)。
+ * 静态方法连接/发送/关闭; 读线程把收到的帧放进队列,
  * Update 在主线程把每帧交给 MessageLogic (cmd 1-3) 并触发 event_MessageArrivaled (GameMsg 取 cmd 4)。
  * 连接意外断开时走 MessageLogic.OnSocketClose(2)。
  */
