@@ -1,7 +1,7 @@
 // 游戏公共枚举(值与服务器约定一致)
 public static class MJCommData
 {
-    public enum MJ_PlayerState { MPS_Init = 0, MPS_Sit = 1, MPS_Playing = 18, MPS_Hu = 19, MPS_Ready = 20 }
+    public enum MJ_PlayerState { MPS_Init = 0, MPS_Playing = 18 }
     public enum UserScenesType { USTYPE_FreeScenes = 0, USTYPE_RoomScenes = 1 }
     public enum PlayerEvent { PUE_SitDown = 1, PUE_StandUp = 2 }
     public enum RoomEvents { SC_EnterRoom = 1, SC_BeginQuitMj = 2 }
@@ -11,16 +11,17 @@ public static class MJCommData
 public enum LOGINRESULTS { GAME_LOGIN = 1 }
 
 // 桌子类型 (Desk.DeskType 为 byte)
-public enum DeskType { Normal = 0, Match = 2 }
-
-// 玩家状态 (Player.State 为 byte, 取值同 MJCommData.MJ_PlayerState)
-public enum PlayerState { Init = 0, Sit = 1, Playing = 18, Hu = 19, Ready = 20 }
+public static class DeskType
+{
+    public const byte Normal = 0;
+    public const byte Match = 2;
+}
 
 // 桌子事件
 public enum DeskEnum { Zhunbei = 1, Full = 2, StartGame = 3, Checkout = 4 }
 
 // 桌上玩家变化
-public enum DeskPlayerChange { Enter = 1, Leave = 2, State = 3 }
+public enum DeskPlayerChange { Leave = 2, State = 3 }
 
 // 重连时等待的操作
 public enum WAITING_FOR { OPER = 1, CHUPAI = 2 }

@@ -135,7 +135,7 @@ public class GameRun : MonoBehaviour{
                 {
                     GameMsg.Self.SendMsg_4_1(true);
                 }
-				if (Desk.DeskType == (byte)DeskType.Normal) {
+				if (Desk.DeskType == DeskType.Normal) {
 					UIMainOper.Self.Hide();
 					UIFrmTips.Self.HideTip();
 				} else {

@@ -20,7 +20,7 @@
  *        string prizeDesc, int showBegin, int showEnd
  *   2_50 聊天     byte siteId, int uid, string text
  *   3_2  桌子事件 int type(DeskEnum), byte deskType, int owner, int deskPwd, byte mySiteId, string desc
- *   3_3  玩家变化 int type(DeskPlayerChange), byte siteId, int uid, string nick, long coin, int soundId, byte state
+ *   3_3  玩家变化 int type(1 进入, 2 离开, 3 状态; DeskPlayerChange), byte siteId, int uid, string nick, long coin, int soundId, byte state
  *   3_4  游戏状态 int state
  */
 using System.Collections;
@@ -81,7 +81,6 @@ public static class MessageLogic
     public static int G_SuanFenOverState = 0;       //8 = 比赛桌一局算分结束, 回到准备时自动准备
     public static bool IsHidden_InputPanel = false; //隐藏充值和个人信息按钮(渠道设置, 这里不隐藏)
     public static bool IsHidden_AwardPanel = false; //隐藏领奖按钮
-    public static bool IsShowScore = false;         //桌上显示分数
     public static MyGameInfoType MyGameInfo = new MyGameInfoType();
 
     static int serverTime;
@@ -418,7 +417,7 @@ public static class MessageLogic
 
     public static void OnGameSuanFen()
     {
-        if (Desk.DeskType == (byte)DeskType.Match)
+        if (Desk.DeskType == DeskType.Match)
         {
             G_SuanFenOverState = 8;
         }
@@ -427,12 +426,11 @@ public static class MessageLogic
     //0 = 普通桌, 显示准备按钮; 1 = 比赛桌, 比赛自动继续
     public static int OnGameOver()
     {
-        return Desk.DeskType == (byte)DeskType.Match ? 1 : 0;
+        return Desk.DeskType == DeskType.Match ? 1 : 0;
     }
 
     public static void OnShowScore(bool show)
     {
-        IsShowScore = show;
         if (event_ShowScore != null) event_ShowScore(show);
     }
 }

@@ -94,11 +94,6 @@ public class MessageManage : MonoBehaviour
         }
     }
 
-    public static bool IsConnected
-    {
-        get { return client != null; }
-    }
-
     public static void InitMessageHead(MessageDate msg, byte cmd, byte scmd)
     {
         msg.MessageCmd = cmd;

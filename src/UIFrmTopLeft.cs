@@ -40,7 +40,7 @@ public class UIFrmTopLeft : UIWindows
         // reads false once Desk.DeskType changes.
         get
         {
-            if (Desk.DeskType == (byte)DeskType.Match)
+            if (Desk.DeskType == DeskType.Match)
             {
                 return flgEnable;
             }
@@ -97,7 +97,7 @@ public class UIFrmTopLeft : UIWindows
         // it is.
         if (type == 1)
         {
-            if (Desk.DeskType == (byte)DeskType.Match)
+            if (Desk.DeskType == DeskType.Match)
             {
                 MatchEnable = true;
                 ShowTips();
@@ -123,7 +123,7 @@ public class UIFrmTopLeft : UIWindows
         // unsubscribes, so later 2_20 messages are ignored here.
         if (Desk.Players[0].IsReConnect)
         {
-            if (Desk.DeskType == (byte)DeskType.Match)
+            if (Desk.DeskType == DeskType.Match)
             {
                 MatchEnable = true;
                 ShowTips();
@@ -140,7 +140,7 @@ public class UIFrmTopLeft : UIWindows
         {
             if (opt == 1)
             {
-                if (Desk.DeskType == (byte)DeskType.Match)
+                if (Desk.DeskType == DeskType.Match)
                 {
                     MatchEnable = true;
                     ShowTips();
