@@ -9,13 +9,12 @@ namespace UnityEngine
         internal Renderer owner;
         public Texture mainTexture;
         public Vector2 mainTextureOffset;
-        public Vector2 mainTextureScale = Vector2.one;
         public Color color = Color.white;
         public Material() { }
         public Material(Material source)
         {
             name = source.name; mainTexture = source.mainTexture; mainTextureOffset = source.mainTextureOffset;
-            mainTextureScale = source.mainTextureScale; color = source.color;
+            color = source.color;
         }
     }
 
@@ -44,8 +43,8 @@ namespace UnityEngine
             string d = mesh ? " mesh:" + f.sharedMesh.name : "";
             if (sharedMaterial.mainTexture != null && (!mesh || Vector3.Dot(transform.rotation * Vector3.right, EngineHost.Viewer) > 0.01f))
                 d += " tex:" + sharedMaterial.mainTexture.name;
-            Color32 c = sharedMaterial.color;
-            if (sharedMaterial.color != Color.white) d += " tint:" + c.r.ToString("x2") + c.g.ToString("x2") + c.b.ToString("x2") + c.a.ToString("x2");
+            Color c = sharedMaterial.color;
+            if (c != Color.white) d += " tint:" + string.Concat(Array.ConvertAll(new[] { c.r, c.g, c.b, c.a }, v => ((int)Math.Round(v * 255)).ToString("x2")));
             Vector2 o = sharedMaterial.mainTextureOffset;
             if (o.x != 0 || o.y != 0) d += string.Format(System.Globalization.CultureInfo.InvariantCulture, " offset:{0:0.###},{1:0.###}", o.x, o.y);
             return d.Length == 0 ? null : d.Substring(1);
@@ -107,7 +106,7 @@ namespace UnityEngine
                     if (c is Collider col && col.enabled && col.Hit(ray, out float d) && d <= best)
                     {
                         best = d; hit = true;
-                        hitInfo = new RaycastHit { collider = col, distance = d, point = ray.GetPoint(d) };
+                        hitInfo = new RaycastHit { collider = col };
                     }
             }
             return hit;
@@ -117,17 +116,8 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public bool orthographic;
-        public float orthographicSize = 5f, fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, depth;
+        public float orthographicSize = 5f, fieldOfView = 60f;
         public float aspect { get { return Screen.height == 0 ? 1f : (float)Screen.width / Screen.height; } }
-        public static Camera main
-        {
-            get
-            {
-                foreach (GameObject g in EngineHost.objects)
-                    if (g.tag == "MainCamera" && g.activeInHierarchy) { Camera c = g.GetComponent<Camera>(); if (c != null && c.enabled) return c; }
-                return null;
-            }
-        }
         // Full-screen viewport; screen (0,0) is the bottom left.
         public Ray ScreenPointToRay(Vector3 p)
         {
@@ -148,11 +138,9 @@ namespace UnityEngine
         }
     }
 
-    public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
     public struct Touch
     {
         public Vector2 position { get; internal set; }
-        public TouchPhase phase { get; internal set; }
     }
     public static class Input
     {
@@ -164,9 +152,6 @@ namespace UnityEngine
     public struct LayerMask
     {
         private static readonly List<string> names = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "" };
-        public int value;
-        public static implicit operator int(LayerMask m) { return m.value; }
-        public static implicit operator LayerMask(int v) { return new LayerMask { value = v }; }
         // The project's own layers (its tag manager is missing) get user layers 8.. on first use.
         public static int NameToLayer(string layerName)
         {
@@ -180,8 +165,6 @@ namespace UnityEngine
 
     public class AnimationClip : Object
     {
-        public float length = 1f;
-        public WrapMode wrapMode;
         // Stand-in: the local rotation the clip leaves its object in (set by the host's scene), put on by Play.
         public Quaternion? pose;
     }
@@ -190,21 +173,15 @@ namespace UnityEngine
     {
         public string name;
         public AnimationClip clip;
-        public float speed = 1f, normalizedTime, weight;
+        public float speed = 1f, normalizedTime;
         public bool enabled;
         public WrapMode wrapMode;
-        public float length { get { return clip == null ? 0 : clip.length; } }
-        public float time { get { return normalizedTime * length; } set { normalizedTime = length == 0 ? 0 : value / length; } }
     }
 
     public class Animation : Behaviour
     {
         private List<AnimationState> states = new List<AnimationState>();
         public AnimationClip clip;
-        public WrapMode wrapMode;
-        // The state last played (what the host's dump or a test may look at).
-        public string playing { get; private set; }
-        public bool isPlaying { get { return playing != null; } }
 
         public AnimationState this[string name]
         {
@@ -214,7 +191,7 @@ namespace UnityEngine
         {
             if (clip == null) { Debug.LogError("AddClip: clip is null (" + newName + ")"); return; }
             AnimationState s = this[newName];
-            if (s == null) { s = new AnimationState { name = newName, wrapMode = clip.wrapMode }; states.Add(s); }
+            if (s == null) { s = new AnimationState { name = newName }; states.Add(s); }
             s.clip = clip;
         }
         public bool Play()
@@ -229,13 +206,11 @@ namespace UnityEngine
             if (s == null) { Debug.LogWarning("The animation state " + animation + " could not be played because it couldn't be found!"); return false; }
             foreach (AnimationState o in states) o.enabled = o == s;
             if (s.clip.pose.HasValue) transform.localRotation = s.clip.pose.Value;
-            playing = animation;
             return true;
         }
         public void Stop()
         {
             foreach (AnimationState s in states) { s.enabled = false; s.normalizedTime = 0; }
-            playing = null;
         }
         internal override void AfterClone()
         {
@@ -249,8 +224,8 @@ namespace UnityEngine
     public class AudioSource : Behaviour
     {
         public AudioClip clip;
-        public bool loop, mute, playOnAwake = true;
-        public float volume = 1f, pitch = 1f;
+        public bool loop;
+        public float volume = 1f;
         public bool isPlaying { get; private set; }
         public void Play()
         {
@@ -264,12 +239,11 @@ namespace UnityEngine
     public class AudioListener : Behaviour
     {
         public static float volume = 1f;
-        public static bool pause;
     }
 
     public struct Resolution
     {
-        public int width, height, refreshRate;
+        public int width, height;
     }
 
     public static class Screen
@@ -282,7 +256,7 @@ namespace UnityEngine
             {
                 var r = new List<Resolution>();
                 foreach (int[] s in new[] { new[] { 800, 600 }, new[] { 1024, 768 }, new[] { 1280, 720 }, new[] { 1280, 800 }, new[] { 1366, 768 }, new[] { 1440, 900 }, new[] { 1600, 900 }, new[] { 1680, 1050 }, new[] { 1920, 1080 } })
-                    r.Add(new Resolution { width = s[0], height = s[1], refreshRate = 60 });
+                    r.Add(new Resolution { width = s[0], height = s[1] });
                 return r.ToArray();
             }
         }
@@ -303,7 +277,6 @@ namespace UnityEngine
     public static class Application
     {
         public static RuntimePlatform platform { get { return EngineHost.Platform; } }
-        public static bool isPlaying { get { return true; } }
         public static void ExternalCall(string functionName, params object[] args)
         {
             Console.WriteLine("ExternalCall: " + functionName + "(" + string.Join(", ", args ?? new object[0]) + ")");
