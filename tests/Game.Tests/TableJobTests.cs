@@ -61,12 +61,18 @@ public class TableJobTests
         return seen.Substring(seen.LastIndexOf("> show\n", StringComparison.Ordinal) + 1);
     }
 
-    /// <summary>The tile values shown under an area of the last dump, e.g. "Hands0".</summary>
+    /// <summary>What each tile under an area of the last dump (e.g. "Hands0") shows: "mesh:back0 tex:11" face up,
+    /// "mesh:back0" its back.</summary>
+    static List<string> Shown(string seen, string area)
+    {
+        Match m = Regex.Match(Last(seen), "\n    " + area + "\n((?:      .*\n)*)");
+        return Regex.Matches(m.Groups[1].Value, "PaiRender  (.*)\n").Cast<Match>().Select(x => x.Groups[1].Value).ToList();
+    }
+
+    /// <summary>The face-up tile values under an area of the last dump.</summary>
     static List<int> Tiles(string seen, string area)
     {
-        string d = Last(seen);
-        Match m = Regex.Match(d, "\n    " + area + "\n((?:      .*\n)*)");
-        return Regex.Matches(m.Groups[1].Value, "tex:(\\d+)").Cast<Match>().Select(x => int.Parse(x.Groups[1].Value)).ToList();
+        return Shown(seen, area).Select(x => Regex.Match(x, "tex:(\\d+)")).Where(x => x.Success).Select(x => int.Parse(x.Groups[1].Value)).ToList();
     }
 
     /// <summary>Child index of my hand tiles by value (hidden tiles keep their index, so with fewer than 14 shown each
@@ -85,7 +91,7 @@ public class TableJobTests
         {
             int a = seen.IndexOf("> show " + Tile + "[" + i + "]\n", StringComparison.Ordinal);
             int b = seen.IndexOf("> ", a + 3, StringComparison.Ordinal);
-            Match m = Regex.Match(seen.Substring(a, (b < 0 ? seen.Length : b) - a), "tex:(\\d+)\n");
+            Match m = Regex.Match(seen.Substring(a, (b < 0 ? seen.Length : b) - a), "tex:(\\d+)");
             if (m.Success) at[int.Parse(m.Groups[1].Value)] = i;
         }
         return at;
@@ -121,14 +127,23 @@ public class TableJobTests
     static readonly int[] Waiting = { 10, 11, 12, 14, 15, 16, 32, 32, 32, 36, 37, 38, 6, 39 };
 
     [Fact]
-    public void T1_BeginReadyCountdownStandsUpAndBeginSitsAtANewDesk()
+    public void T1_ReadyDealsOnACleanTableCountdownStandsUpAndBeginSitsAtANewDesk()
     {
         using (Play p = Table(Wall(Won, new int[0])))
         {
             p.Do("click " + Oper + "btnHu", "frmSuanfen");
+            p.Do("", "tex:", "Hands1");                            // the others' hands revealed
             p.Do("click UIGame/UISuanfen/frmSuanfen/btnOK", "label: 准备", "label: 换桌", "UIDaojishi");
+            string seen = p.Do("click " + Main + "btnReady", "lbJiabei  label: X 1", "Hands1");    // the next game on this desk
+            Assert.Equal(13, Shown(seen, "Hands1").Count);
+            Assert.Empty(Tiles(seen, "Hands1"));                   // backs again
+            Assert.Equal(Won.OrderBy(x => x), Tiles(seen, "Hands0").OrderBy(x => x));
+            Assert.DoesNotContain("frmSuanfen", Last(seen));
+            p.Do("", "btnHu");
+            p.Do("click " + Oper + "btnHu", "frmSuanfen");
+            p.Do("click UIGame/UISuanfen/frmSuanfen/btnOK", "label: 准备");
             p.Do("", "label: 开始游戏");           // the 10 s ready countdown ran out: stood up
-            p.Do("click " + Main + "btnBegin", "电脑3", "电脑4", "正在为您排队配桌");   // sit down again: a new desk
+            p.Do("click " + Main + "btnBegin", "电脑3", "电脑4", "正在为您排队配桌", "label: 开始游戏");   // sit down again: a new desk
             p.Do("click " + Main + "btnBegin", "lbJiabei  label: X 1");
         }
     }
@@ -142,6 +157,10 @@ public class TableJobTests
             Assert.Contains("saizi1  sprite: saizi", dealt);                     // the dice rolled
             string seen = p.Do("", "mjLaizi", "tex:5", "UIDaojishi");  // laizi shown, my turn began (4_10, 4_11 answered)
             Assert.Equal(mine.OrderBy(x => x), Tiles(seen, "Hands0").OrderBy(x => x));
+            Assert.Equal(new[] { 13, 13 }, new[] { Shown(seen, "Hands1").Count, Shown(seen, "Hands2").Count });
+            Assert.Empty(Tiles(seen, "Hands1").Concat(Tiles(seen, "Hands2")));       // their backs
+            Assert.Equal(44, Shown(seen, "Desk0").Count + Shown(seen, "Desk1").Count + Shown(seen, "Desk2").Count);  // the wall: 43 and the pizi
+            Assert.Contains("Seat4  tex:zhuang", Last(seen));          // I am zhuang
         }
     }
 
@@ -149,15 +168,19 @@ public class TableJobTests
     public void T3_ClickDiscardsAndOthersDrawAndDiscard()
     {
         int[] mine = Scattered;
-        using (Play p = Table(Wall(mine, new[] { 6, 6, 13 })))
+        using (Play p = Table(Wall(mine, new[] { 12, 6, 13 })))
         {
             int i = Index(p, 40);
             p.Do("hover " + Tile + "[" + i + "]", "majiangSound mouseIn");
             p.Do("unhover " + Tile + "[" + i + "]\nclick " + Tile + "[" + i + "]", "majiangSound mouseClick");
-            string seen = p.Do("", "Dachu1", "Dachu2", "UIDaojishi");
+            string seen = p.Do("", "Dachu1", "Dachu2", "UIDaojishi", "colorBar0");
             Assert.Equal(new[] { 40 }, Tiles(seen, "Dachu0"));
-            Assert.Equal(new[] { 6 }, Tiles(seen, "Dachu1"));
+            Assert.Equal(new[] { 12 }, Tiles(seen, "Dachu1"));
             Assert.Contains(13, Tiles(seen, "Hands0"));
+            Assert.Contains("num1  tex:num offset:0.193,0", Last(seen));     // 40 left
+            Assert.Contains("num2  tex:num offset:0.588,0", Last(seen));
+            seen = p.Do("hover " + Tile + "[" + Index(p, 12) + "]", "tint:");  // my 12 highlights the one discarded
+            Assert.Equal(new[] { "mesh:back0 tex:12 tint:00e7dfff" }, Shown(seen, "Dachu1"));
         }
     }
 
@@ -176,6 +199,7 @@ public class TableJobTests
             p.Do("click " + Oper + "btnChi", "OperSelect");
             string seen = p.Do("click " + Oper + "OperSelect/mj0", "effChi");
             Assert.Contains(13, Tiles(seen, "Cpg0"));
+            Assert.DoesNotContain(16, Tiles(seen, "Cpg0"));     // the 16 was passed
         }
     }
 
@@ -217,6 +241,7 @@ public class TableJobTests
             p.Do("click " + Tile + "[" + Index(p, 32) + "]\nclick " + Oper + "Anpu/btnQueding", "LiangLabel");
             Dictionary<int, int> at = Indexes(p);
             p.Do("click " + Tile + "[" + at[10] + "]", "> click");       // 10 would break the wait: refused
+            Assert.DoesNotContain(10, Tiles(Fresh(p), "Dachu0"));
             p.Do("click " + Tile + "[" + at[39] + "]", "btnCanhu0");
             string seen = p.Do("click " + Oper + "btnCanhu0", "Canhu0");
             Assert.Contains(39, Tiles(seen, "Dachu0"));
@@ -241,7 +266,10 @@ public class TableJobTests
             Assert.Equal(13, Tiles(seen, "Hands1").Count);      // the others' hands and the rest of the wall revealed
             Assert.True(Tiles(seen, "Desk0").Count + Tiles(seen, "Desk1").Count + Tiles(seen, "Desk2").Count > 30);
             p.Do("click UIGame/UISuanfen/frmSuanfen/btnOK", "label: 换桌");
-            p.Do("click " + Main + "btnLeave", "电脑3", "电脑4");        // Leave: stand up and sit at another desk
+            p.Do("click " + Main + "btnLeave", "电脑3", "电脑4", "label: 开始游戏");      // Leave: stand up and sit at another desk
+            seen = p.Do("click " + Main + "btnBegin", "lbJiabei  label: X 1", "Hands0");
+            Assert.Empty(Tiles(seen, "Hands1"));
+            Assert.Empty(Tiles(seen, "Dachu0"));
         }
     }
 
@@ -302,15 +330,19 @@ public class TableJobTests
         int[] mine = { 10, 12, 14, 16, 18, 32, 34, 36, 38, 40, 11, 33, 6, 6 };
         using (Play p = Table(Wall(mine, new[] { 6, 7 }), "--android"))
         {
-            Discard(p, 40, "btnPeng");              // the server waits for my answer to the next seat's 6
-            p.Server.Command("drop");
-            p.Do("", "HallMsgBox");
-            string seen = p.Do("click UIRoot/HallMsgBox/btnOK", "Dachu2");   // Android: log in again; the game goes on
-            Assert.Equal(new[] { 40 }, Tiles(seen, "Dachu0"));
-            Assert.Equal(new[] { 6 }, Tiles(seen, "Dachu1"));
-            Assert.Contains("mjLaizi", Last(seen));
-            List<int> hand = Tiles(seen, "Hands0");
-            Assert.All(mine.Where(t => t != 40), t => Assert.True(hand.Remove(t), "no " + t + " in the rebuilt hand\n" + Last(seen)));
+            Discard(p, 40, "btnPeng");              // the next seat's 6
+            p.Do("click " + Oper + "btnPeng", "effChi", "Cpg0");
+            for (int k = 0; k < 2; k++)             // Android: log in again after each drop; the same table is rebuilt
+            {
+                p.Server.Command("drop");
+                p.Do("", "HallMsgBox");
+                string seen = p.Do("click UIRoot/HallMsgBox/btnOK", "Cpg0", "mjLaizi", "UIDaojishi");
+                Assert.Equal(new[] { 40 }, Tiles(seen, "Dachu0"));
+                Assert.Equal(new[] { 6, 6, 6 }, Tiles(seen, "Cpg0"));
+                Assert.Equal(new[] { 10, 11, 12, 14, 16, 18, 32, 33, 34, 36, 38 }, Tiles(seen, "Hands0").OrderBy(x => x));
+            }
+            Discard(p, 38, "Dachu0");              // the game goes on
+            Assert.Equal(new[] { 40, 38 }, Tiles(p.Do("", "Dachu1"), "Dachu0"));
         }
     }
 
