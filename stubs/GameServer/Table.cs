@@ -599,6 +599,7 @@ namespace GameServer
             if (seats[H].Acc != null) seats[H].Acc.Coin = seats[H].Coin;
             Send(Pack(1, (byte)H, (byte)1));
             for (int i = 0; i < 3; i++) Send(PlayerMsg(1, i));     // the seats' new coins
+            if (Room.DeskType == 2) Later(15000, () => Send(DeskEvent(1)));     // a match goes on: the client readies itself
             zhuang = winner >= 0 ? winner : (zhuang + 1) % 3;
             host.Print("game over: winner " + winner + " from " + from + " tile " + tile + " bits " + bits);
         }
