@@ -133,7 +133,7 @@ public class TableJobTests
         {
             p.Do("click " + Oper + "btnHu", "frmSuanfen");
             p.Do("", "tex:", "Hands1");                            // the others' hands revealed
-            p.Do("click UIGame/UISuanfen/frmSuanfen/btnOK", "label: 准备", "label: 换桌", "UIDaojishi");
+            p.Do("click UIGame/UISuanfen/frmSuanfen/btnOK", "label: 准备", "label: 换桌", "UIDaojishi", "lbCoin  label: 10540");  // +40 shown
             string seen = p.Do("click " + Main + "btnReady", "lbJiabei  label: X 1", "Hands1");    // the next game on this desk
             Assert.Equal(13, Shown(seen, "Hands1").Count);
             Assert.Empty(Tiles(seen, "Hands1"));                   // backs again
