@@ -13,7 +13,7 @@ public static class SceneBuilder
         "mjMoveToAni", "mjMoveUpAni", "mjStandBigAni", "mjDaopai", "mjPupai" };
     /// <summary>Tile back colours: one mesh in ChangeCol and one button in the settings window each.</summary>
     static readonly string[] BackColors = { "绿色", "蓝色", "黄色" };
-    static readonly Mesh[] BackMeshes = Array.ConvertAll(BackColors, c => new Mesh());
+    static readonly Mesh[] BackMeshes = Array.ConvertAll(BackColors, c => new Mesh { name = "back" + Array.IndexOf(BackColors, c) });
 
     /// <summary>Builds and loads the scene (Awake on all active objects); Starts run on the first frame.</summary>
     public static void Build()
@@ -279,10 +279,6 @@ public static class SceneBuilder
         ani.gameObject.AddComponent<MJAniRes>();
         ChangeCol col = Child(root, "ChangeCol").AddComponent<ChangeCol>();
         col.AllMesh = BackMeshes;
-        for (int i = 0; i < BackColors.Length; i++)
-        {
-            col.AllMesh[i].name = "back" + i;
-        }
         GameObject click = Child(root, "HandPaiClick");
         Camera hc = Child(click, "handsCamera").AddComponent<Camera>();
         hc.orthographic = true;
@@ -569,9 +565,7 @@ public static class SceneBuilder
     static Renderer Textured(GameObject go, string texture)
     {
         Renderer r = go.AddComponent<MeshRenderer>();
-        r.material = new Material();
-        r.material.mainTexture = new Texture();
-        r.material.mainTexture.name = texture;
+        r.material = new Material { mainTexture = new Texture { name = texture } };
         return r;
     }
 
