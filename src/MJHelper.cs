@@ -175,7 +175,7 @@ public class MJHelper
         {
             AddGang();
         }
-        if (IsHu(cnt))
+        if (IsHu(Hand()))
         {
             AddHu(pai);
         }
@@ -212,7 +212,7 @@ public class MJHelper
     public void CheckHaidinao(byte pai)
     {
         Begin();
-        if (IsHu(cnt))
+        if (IsHu(Hand()))
         {
             AddHu(pai);
         }
@@ -446,9 +446,23 @@ public class MJHelper
 
     bool HuWith(byte pai)
     {
-        int[] t = (int[])cnt.Clone();
+        int[] t = Hand();
         t[pai]++;
         return IsHu(t);
+    }
+
+    // 算胡的手牌: 暗铺的刻子(GameRun.Anpu)只当刻子, 不参与, 和Dachu一样; 暗杠之后已不在手里
+    int[] Hand()
+    {
+        int[] t = (int[])cnt.Clone();
+        foreach (byte a in GameRun.Self.Anpu)
+        {
+            if (t[a] >= 3)
+            {
+                t[a] -= 3;
+            }
+        }
+        return t;
     }
 
     // 3n+2张: 七对(满手14张), 或者n组刻子/顺子加一对; 癞子补任何空缺

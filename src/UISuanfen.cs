@@ -45,6 +45,17 @@ public class UISuanfen : MonoBehaviour
         }
         UIEventListener.Get(frm.transform.FindChild("btnOK").gameObject).onClick = btnOK_OnClick;
         frm.SetActiveRecursively(false);
+        MessageLogic.event_Desk += MessageLogic_event_Desk;
+    }
+
+    // 比赛桌一局结束后自动准备下一局(G_SuanFenOverState 8): 结算还开着就像确定那样关掉并清桌, 不等 4_100 的回复
+    void MessageLogic_event_Desk(int type, string desc)
+    {
+        if (type == (int)DeskEnum.Zhunbei && MessageLogic.G_SuanFenOverState == 8 && frm.active)
+        {
+            needSend4_100 = false;
+            btnOK_OnClick(null);
+        }
     }
 
     /// <summary>

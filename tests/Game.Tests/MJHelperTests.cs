@@ -247,6 +247,21 @@ public class MJHelperTests : IDisposable
     }
 
     [Fact]
+    public void After_liangdao_hidden_triplets_stay_triplets_for_hu()
+    {
+        Hand("10 11 12 14 15 16 32 32 32 33 36 37 38");
+        g.Liangdao[0] = true;
+        g.Anpu.Add(32);
+        h.CheckOper(Tile(34, 1), false);                                        // 34 要拆开暗铺的 32
+        Assert.Equal("", Ops());
+        h.CheckOper(Tile(33, 1), false);
+        Assert.Equal("HU:33", Ops());
+        h.AddPai(PaiOper.OPER_ZHUA, 34);
+        h.CheckOperZimo(34, false);
+        Assert.Equal("", Ops());
+    }
+
+    [Fact]
     public void Reconnect_rebuilds_hand_laizi_pizi_and_pengs()
     {
         h.ReConncet(L("33"), L("7"), L("32 10 11 7 13"), L("32 21"),

@@ -38,11 +38,9 @@ public class TableJobTests
 
     static Play Table(Play p, string beforeBegin)
     {
-        const string L = "UIRoot/Center/Login/";
         try
         {
-            p.Do("", "input: [guest");      // the first start's guest account has filled the fields
-            p.Do("type " + L + "InputUName tqa001\ntype " + L + "InputPwd 123456\nclick " + L + "btnLogin", "新手场");
+            Login(p);
             p.Do("click UIRoot/Center/roomList/Grid/room1", "开始游戏", "电脑1", "电脑2");
             if (beforeBegin != null) p.Server.Command(beforeBegin);
             dealt = p.Do("click " + Main + "btnBegin", "lbJiabei  label: X 1");
@@ -53,6 +51,13 @@ public class TableJobTests
             p.Dispose();
             throw;
         }
+    }
+
+    static void Login(Play p)
+    {
+        const string L = "UIRoot/Center/Login/";
+        p.Do("", "input: [guest");      // the first start's guest account has filled the fields
+        p.Do("type " + L + "InputUName tqa001\ntype " + L + "InputPwd 123456\nclick " + L + "btnLogin", "新手场");
     }
 
     /// <summary>The last dump in the text (after the last "> show").</summary>
@@ -145,6 +150,24 @@ public class TableJobTests
             p.Do("", "label: 开始游戏");           // the 10 s ready countdown ran out: stood up
             p.Do("click " + Main + "btnBegin", "电脑3", "电脑4", "正在为您排队配桌", "label: 开始游戏");   // sit down again: a new desk
             p.Do("click " + Main + "btnBegin", "lbJiabei  label: X 1");
+        }
+    }
+
+    [Fact]
+    public void T1_MatchDeskDealsTheNextGameOnACleanTableWhileTheSettlementIsOpen()
+    {
+        using (Play p = new Play(true, Wall(Won, new int[0])))
+        {
+            Login(p);
+            p.Do("click UIRoot/Center/roomList/Grid/room3", "btnHu");          // a match desk: the game starts on its own
+            p.Do("click " + Oper + "btnHu", "frmSuanfen");
+            p.Do("", "deskSound saizi");                                        // the next game, the settlement left open
+            string seen = p.Do("", "lbJiabei  label: X 1", "btnHu");
+            Assert.Equal(new[] { 13, 13 }, new[] { Shown(seen, "Hands1").Count, Shown(seen, "Hands2").Count });
+            Assert.Empty(Tiles(seen, "Hands1").Concat(Tiles(seen, "Hands2")));
+            Assert.Equal(Won.OrderBy(x => x), Tiles(seen, "Hands0").OrderBy(x => x));
+            Assert.DoesNotContain("frmSuanfen", Last(seen));                    // closed by itself, the table kept
+            p.Do("click " + Oper + "btnHu", "frmSuanfen");
         }
     }
 
