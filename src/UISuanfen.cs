@@ -48,7 +48,7 @@ public class UISuanfen : MonoBehaviour
         MessageLogic.event_Desk += MessageLogic_event_Desk;
     }
 
-    // 比赛桌一局结束后自动准备下一局(G_SuanFenOverState 8): 结算还开着就像确定那样关掉并清桌, 不等 4_100 的回复
+    // 比赛桌一局结束后自动准备下一局(G_SuanFenOverState 8): 结算还开着就像确定那样关掉并清桌; 重连后的 4_100 不再发(它的回复会清掉新的一局)
     void MessageLogic_event_Desk(int type, string desc)
     {
         if (type == (int)DeskEnum.Zhunbei && MessageLogic.G_SuanFenOverState == 8 && frm.active)
