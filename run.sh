@@ -13,7 +13,7 @@ dotnet build example/Example.csproj -nologo -v q -clp:ErrorsOnly >/tmp/example-b
 if (exec 4<>/dev/tcp/127.0.0.1/9527) 2>/dev/null; then
     echo "port 9527 is in use (another server stand-in running?)"; exit 1
 fi
-rm -f /tmp/gameserver.in && mkfifo /tmp/gameserver.in
+rm -f /tmp/gameserver.in /tmp/gameportal-9528.pem && mkfifo /tmp/gameserver.in
 exec 3<>/tmp/gameserver.in
 dotnet stubs/GameServer/bin/Debug/net10.0/GameServer.dll </tmp/gameserver.in >/tmp/gameserver.log 2>&1 3>&- &
 SERVER=$!
@@ -26,9 +26,9 @@ stop() {
 }
 trap stop EXIT
 for i in $(seq 100); do
-    (exec 4<>/dev/tcp/127.0.0.1/9527) 2>/dev/null && break
+    [ -s /tmp/gameportal-9528.pem ] && (exec 4<>/dev/tcp/127.0.0.1/9527) 2>/dev/null && break
     kill -0 $SERVER 2>/dev/null || { echo "server stand-in failed, see /tmp/gameserver.log"; exit 1; }
     sleep 0.1
 done
 
-GAME_SERVER_CONSOLE=/tmp/gameserver.in http_proxy=http://127.0.0.1:9528 dotnet example/bin/Debug/net10.0/Example.dll "$@"
+GAME_SERVER_CONSOLE=/tmp/gameserver.in http_proxy=http://127.0.0.1:9528 SSL_CERT_FILE=/tmp/gameportal-9528.pem dotnet example/bin/Debug/net10.0/Example.dll "$@"

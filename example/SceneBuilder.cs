@@ -398,6 +398,9 @@ public static class SceneBuilder
         l.twe[0].to = l.twe[1].from = Child(ui, "LaiziTo").transform;
         Label(w, "lbJiabei", "");
         Tile(Child(w, "mjLaizi"));
+        GameObject pizi = Child(w, "Pizi");
+        Tile(Child(pizi, "mj0"));
+        Tile(Child(pizi, "mj1"));
         Label(w, "lbBei", "底金");
         Label(w, "Label", "癞子");
         Sprite(w, "imgAni", "jiabei");

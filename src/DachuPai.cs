@@ -96,7 +96,7 @@ public class DachuPai : PaiArr
     {
         for (int i = 0; i < 3; i++)
         {
-            if (player == i)
+            if (player == i && DacPai[i].Count > 0)
             {
                 // For the given player all but the last value go straight to their slots and the
                 // last goes through Chupai, so it shows at DachuPoint with the arrow: [3, 7, 9]

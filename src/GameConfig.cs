@@ -4,9 +4,8 @@ public static class GameConfig
     // 游戏服务器
     public const string ServerHost = "127.0.0.1";
     public static readonly int ServerPort = Port("GAME_SERVER_PORT", 9527);
-    // 门户网站(注册、奖励列表等)
-    public static readonly int PortalPort = Port("GAME_PORTAL_PORT", 9528);
-    public static readonly string PortalUrl = "http://" + ServerHost + ":" + PortalPort + "/";
+    // 门户网站(注册、奖励列表等), 与游客注册同一主机
+    public const string PortalUrl = "https://static.gameportal.example/";
 
     public const int GameId = 1001;
     public const string GameName = "三人麻将";

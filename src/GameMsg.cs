@@ -210,8 +210,8 @@ public class GameMsg : MonoBehaviour
 		{
 			for(int j = 0; leftcount2 > 1 && j < 100;j++)
 			{
-				int a = Random.Range(1,100)%(leftcount2 - 1);
-				int b = Random.Range(1,100)%(leftcount2 - 1);
+				int a = Random.Range(1,100)%leftcount2;
+				int b = Random.Range(1,100)%leftcount2;
 				byte keepOneVar = leftpais[a];
 				leftpais[a] = leftpais[b];
 				leftpais[b] = keepOneVar;
@@ -472,7 +472,7 @@ public class GameMsg : MonoBehaviour
 				byte targetsite = msg.ReadByte();
 				byte pai = msg.ReadByte();
 				byte supplementarysite = msg.ReadByte();
-				int beishu = (byte)Mathf.Pow(2,pai);
+				int beishu = (int)Mathf.Pow(2,pai);
 				if(j >= tempfen.Length || (leixing == 1 && supplementarysite >= tempfen.Length))
 				{
 					continue;

@@ -93,6 +93,17 @@ public class GameRun : MonoBehaviour{
         
 	}
 
+    void OnDestroy()
+    {
+        Majiang.paiClick -= new paiEvents(Majiang_paiClick);
+        Majiang.paiMouseIn -= new paiEvents(Majiang_paiMouseIn);
+        Majiang.paiMouseOut -= new paiEvents(Majiang_paiMouseOut);
+        MessageLogic.event_DecodeMsg_2_11 -= MessageLogic_event_DecodeMsg_2_11;
+        MessageLogic.event_Desk -= MessageLogic_event_Desk;
+        MessageLogic.event_DeskPlayerChangeInfo -= MessageLogic_event_DeskPlayerChangeInfo;
+        MessageLogic.event_ChangeDeskColor -= MessageLogic_event_ChangeDeskColor;
+    }
+
     private  void MessageLogic_event_DecodeMsg_2_11(int ret, int opt, CurrRoomInfo roomInfo, string desc)
 	{
 		if (ret == 1 && opt == 2)

@@ -17,6 +17,11 @@ public class HandPaiClick : MonoBehaviour
 		UIPad.initScreenEvents += UIPad_initScreenEvents;
 	}
 
+	private void OnDestroy()
+	{
+		UIPad.initScreenEvents -= UIPad_initScreenEvents;
+	}
+
 	private void UIPad_initScreenEvents(ScreenType stype)
 	{
 		switch (stype)

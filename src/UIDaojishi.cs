@@ -57,7 +57,7 @@ public class UIDaojishi : MonoBehaviour
 
     public void ShowOperAddTime(float tm)
     {
-        if (!flgAni)
+        if (flgAni)
         {
             ExpAniTime += tm;
         }

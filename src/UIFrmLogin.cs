@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 public class UIFrmLogin : UIWindows
 {
-    private const string URL_REGEST_INFO = "http://static.gameportal.example/game/webtool/gamereg/autoreg.php";
+    private const string URL_REGEST_INFO = "https://static.gameportal.example/game/webtool/gamereg/autoreg.php";
     //游戏相关系数
     private string m_useid; 
     private string m_nick;
@@ -154,7 +154,7 @@ public class UIFrmLogin : UIWindows
     
     IEnumerator ReadLocalUserInfo(int Result, string userid, string pwd, string nick, int sp)
     {
-        if (uiinputUserid == null || uiinputPwd != null)
+        if (uiinputUserid == null || uiinputPwd == null)
         {
             yield return 1;
         }
@@ -315,6 +315,10 @@ public class UIFrmLogin : UIWindows
             m_sp = int.Parse(info[lable++]);
             UIHall.static_UIHall.StartCoroutine(Regest.IERegistUser(Reg_Type.REG_EMAIL, m_useid, m_pwd, nick, m_sp, sex, head, "0", RegCallBack));
         }
+        else
+        {
+            RegCallBack(Reg_Type.REG_EMAIL, -1);
+        }
     }
 
     void RegCallBack_NoLogin(Reg_Type regtype, int result)
@@ -334,9 +338,7 @@ public class UIFrmLogin : UIWindows
         }
         else
         {
-            string u = "test" + Random.Range(100, 9999);
-            string p = "123456";
-            MessageLogic.Login_server(u, p);
+            lableLoginTip.text = ConstString.Constring.strLoginTip1;
         }
     }
 

@@ -120,6 +120,7 @@ public class UIFrmMainFuncPad : UIWindows
             {
                 btnReward.SetActiveRecursively(false);
             }
+            StopAllCoroutines();
             StartCoroutine(CheckState());
         }
     }

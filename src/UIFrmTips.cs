@@ -48,6 +48,7 @@ public class UIFrmTips : MonoBehaviour
         {
             lbTip.text = GameString.cnString.gametip_exitDesk;
         }
+        StopAllCoroutines();
         if (time > 0)
         {
             StartCoroutine(Hide(time));

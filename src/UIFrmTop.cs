@@ -137,8 +137,7 @@ public class UIFrmTop : UIWindows
 
     void MessageLogic_event_LoginGame(int ret, Player p)
     {
-        // Enables the buttons on any game-login event, whatever ret holds.
-        SetBtnState(true);
+        SetBtnState(ret == 1);
     }
 
     void btnReward_OnClick(GameObject obj)

@@ -249,6 +249,7 @@ public class UIFrmTopLeft : UIWindows
         {
             if (!MatchEnable) { return; }
             GameMatchInfo info = GameMatchs.GetCurrRoomMatch();
+            if (info == null) { return; }
 
             // State 0 has no press popup; the signup window opens on click instead.
             if (info.PlayerState == 0)

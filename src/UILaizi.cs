@@ -76,6 +76,11 @@ public class UILaizi : MonoBehaviour {
         mj = transform.FindChild("mjLaizi").GetComponent<Majiang>();
         dijin = transform.FindChild("lbBei").GetComponent<UILabel>();
         tishi = transform.FindChild("Label").GetComponent<UILabel>();
+        Pizi = transform.FindChild("Pizi");
+        for (int i = 0; i < mjp.Length; i++)
+        {
+            mjp[i] = Pizi.FindChild("mj" + i).GetComponent<Majiang>();
+        }
 
         imgAni = transform.FindChild("imgAni");
         // 隐藏自己

@@ -40,6 +40,11 @@ public class UIMainOper : MonoBehaviour
         }
 	}
 
+    void OnDestroy()
+    {
+        UIPad.initScreenEvents -= new InitScreen(UIPad_initScreenEvents);
+    }
+
     void UIPad_initScreenEvents(ScreenType stype)
     {
         switch (stype)

@@ -537,7 +537,13 @@ public class UIOperHelper : MonoBehaviour
                 }
                 GameRun.Self.canliangdao = false;
                 List<OPERRet> operArr = MJHelper.CurrOper;
-                ShowOper(operArr); 
+                operArr.RemoveAll(o => o.Oper == PaiOper.OPER_LIANGDAO);
+                if (operArr.Count > 0)
+                {
+                    Hide();
+                    ShowOper(operArr);
+                    return;
+                }
             }
             Hide();
             UIDaojishi.Self.Hide();

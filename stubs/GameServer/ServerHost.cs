@@ -62,6 +62,7 @@ namespace GameServer
         public TextWriter Log = Console.Out;
         public int BotDelayMs = 300;
         public int TcpPort, HttpPort;
+        public string CertFile;
         internal Random Rng;
         internal string WallFile;
         internal bool ZahuNext;
@@ -87,6 +88,7 @@ namespace GameServer
             TcpPort = ((IPEndPoint)listener.LocalEndpoint).Port;
             portal = new Portal(this);
             HttpPort = portal.Start(httpPort);
+            CertFile = portal.CertFile;
             new Thread(AcceptLoop) { IsBackground = true, Name = "accept" }.Start();
             return (TcpPort, HttpPort);
         }

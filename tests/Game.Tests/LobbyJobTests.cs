@@ -95,6 +95,25 @@ public class LobbyJobTests
             p.Do("click " + Login + "btnTryPlay", "新手场");
             p.Do("click UIRoot/Center/roomList/Grid/room1", "lbNick  label: 游客");
         }
+        // the portal unreachable: no guest account to log in with, and the tip says so
+        GameServer.ServerHost s = new GameServer.ServerHost { Log = System.IO.TextWriter.Null };
+        s.Start(0, 0, 7, null);
+        System.Net.Sockets.TcpListener closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        closed.Start();
+        s.HttpPort = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+        closed.Stop();
+        System.IO.File.Delete(System.IO.Path.Combine(AppContext.BaseDirectory, "playerprefs.json"));
+        try
+        {
+            using (Play p = new Play(s))
+            {
+                p.Do("wait 1\nclick " + Login + "btnTryPlay", "LabelTip  label: 无法连接服务器,请检查网络后重试!");
+            }
+        }
+        finally
+        {
+            s.Stop();
+        }
     }
 
     [Fact]
@@ -115,7 +134,7 @@ public class LobbyJobTests
     {
         using (Play p = new Play())
         {
-            p.Do("click " + Login + "LabelForget", "OpenURL: http://127.0.0.1:" + p.Server.HttpPort + "/findpwd.html");
+            p.Do("click " + Login + "LabelForget", "OpenURL: " + GameConfig.URL_FindPassword);
             p.Do("click " + Login + "btn_close");
             Assert.True(p.Ended(5000));
         }

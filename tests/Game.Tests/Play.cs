@@ -37,8 +37,8 @@ public sealed class Play : IDisposable
         psi.UseShellExecute = false;
         psi.StandardOutputEncoding = Encoding.UTF8;
         psi.Environment["GAME_SERVER_PORT"] = tcp.ToString();
-        psi.Environment["GAME_PORTAL_PORT"] = http.ToString();
         psi.Environment["http_proxy"] = "http://127.0.0.1:" + http;
+        psi.Environment["SSL_CERT_FILE"] = Server.CertFile;
         game = Process.Start(psi);
         game.OutputDataReceived += (s, e) => { if (e.Data != null) lock (output) output.AppendLine(e.Data); };
         game.BeginOutputReadLine();

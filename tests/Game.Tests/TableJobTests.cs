@@ -220,7 +220,7 @@ public class TableJobTests
             p.Do("click " + Oper + "btnGuo", "> click");        // pass on the next seat's 16
             p.Do("", "btnChi");
             p.Do("click " + Oper + "btnChi", "OperSelect");
-            string seen = p.Do("click " + Oper + "OperSelect/mj0", "effChi");
+            string seen = p.Do("wait 9\nclick " + Oper + "OperSelect/mj0", "effChi");      // the choice adds 15 s to the 8 s countdown
             Assert.Contains(13, Tiles(seen, "Cpg0"));
             Assert.DoesNotContain(16, Tiles(seen, "Cpg0"));     // the 16 was passed
         }
@@ -272,6 +272,15 @@ public class TableJobTests
             p.Do("", "btnCanhu1");
             seen = p.Do("click " + Oper + "btnCanhu1", "Canhu1");
             Assert.Contains("tex:40", Last(seen).Substring(Last(seen).IndexOf("Canhu1")));
+        }
+        int[] withGang = { 33, 33, 33, 33, 10, 11, 12, 14, 15, 16, 36, 37, 38, 39 };
+        using (Play p = Table(Wall(withGang, new[] { 6, 7, 6 })))
+        {
+            p.Do("", "btnLiang", "btnGang");
+            p.Do("click " + Oper + "btnGuo", "> click");        // passing Liang leaves the concealed gang to choose
+            string seen = Fresh(p);
+            Assert.Contains("btnGang", Last(seen));
+            Assert.DoesNotContain("btnLiang", Last(seen));
         }
     }
 
