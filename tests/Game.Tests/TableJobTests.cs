@@ -376,6 +376,22 @@ public class TableJobTests
             Discard(p, 38, "Dachu0");              // the game goes on
             Assert.Equal(new[] { 40, 38 }, Tiles(p.Do("", "Dachu1"), "Dachu0"));
         }
+        int[] robber = { 13, 10, 10, 11, 12, 14, 15, 16, 32, 33, 34, 39, 39, 36 };
+        int[] bot1 = { 13, 13, 6, 6, 6, 40, 40, 40, 35, 35, 35, 18, 10 };
+        using (Play p = Table(Wall(robber, new[] { 13 }, bot1, null, 7, "bugang 1"), "--android"))
+        {
+            Discard(p, 13, "Cpg1");                 // the next seat pengs it and discards 10: my peng leaves it no discards
+            p.Do("", "btnPeng");
+            p.Do("click " + Oper + "btnPeng", "effChi", "Cpg0");
+            Discard(p, 36, "btnHu");                // it adds its fourth 13: a drop while I may rob it
+            p.Server.Command("drop");
+            p.Do("", "HallMsgBox");
+            string seen = p.Do("click UIRoot/HallMsgBox/btnOK", "Cpg0", "mjLaizi");
+            Assert.Equal(new[] { 36 }, Tiles(seen, "Dachu0"));
+            Assert.Equal(new[] { 10, 10, 10 }, Tiles(seen, "Cpg0"));
+            p.Do("wait 1", "> wait 1");
+            Assert.NotEmpty(Tiles(Fresh(p), "Dachu1"));     // the rebuild passed on the gang: the next seat draws and discards
+        }
     }
 
     [Fact]
