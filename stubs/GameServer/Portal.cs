@@ -28,7 +28,7 @@ namespace GameServer
             + "<award id=\"2\" name=\"对局奖励\" coin=\"200\" desc=\"每天完成10局送200金币\" />"
             + "<award id=\"3\" name=\"首次充值\" coin=\"5000\" desc=\"首次充值送5000金币\" /></awards>";
 
-        public const string Host = "static.gameportal.example";
+        const string Host = "static.gameportal.example";
 
         readonly ServerHost host;
         WebApplication app;

@@ -2,6 +2,9 @@
 // L9's auto-hide, L10 and L14 look at what `show` does not print (positions, scales, meshes, audio state): they load the
 // example's scene in this process instead. L1's test is in JobTests.cs.
 using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -96,13 +99,13 @@ public class LobbyJobTests
             p.Do("click UIRoot/Center/roomList/Grid/room1", "lbNick  label: 游客");
         }
         // the portal unreachable: no guest account to log in with, and the tip says so
-        GameServer.ServerHost s = new GameServer.ServerHost { Log = System.IO.TextWriter.Null };
+        GameServer.ServerHost s = new GameServer.ServerHost { Log = TextWriter.Null };
         s.Start(0, 0, 7, null);
-        System.Net.Sockets.TcpListener closed = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
+        TcpListener closed = new TcpListener(IPAddress.Loopback, 0);
         closed.Start();
-        s.HttpPort = ((System.Net.IPEndPoint)closed.LocalEndpoint).Port;
+        s.HttpPort = ((IPEndPoint)closed.LocalEndpoint).Port;
         closed.Stop();
-        System.IO.File.Delete(System.IO.Path.Combine(AppContext.BaseDirectory, "playerprefs.json"));
+        File.Delete(Path.Combine(AppContext.BaseDirectory, "playerprefs.json"));
         try
         {
             using (Play p = new Play(s))
