@@ -185,14 +185,14 @@ public class GameMsg : MonoBehaviour
 	private void DealMsg_4_10(MessageDate msg)
 	{
 
-		byte[] dianzigangshangpai = new byte[4];
+		byte[] saizi = new byte[4];
 
 		byte desksiteid = msg.ReadByte();
 		byte zhuang = msg.ReadByte();
-		dianzigangshangpai[0] = msg.ReadByte();
-		dianzigangshangpai[1] = msg.ReadByte();
-		dianzigangshangpai[2] = msg.ReadByte();
-		dianzigangshangpai[3] = msg.ReadByte();
+		saizi[0] = msg.ReadByte();
+		saizi[1] = msg.ReadByte();
+		saizi[2] = msg.ReadByte();
+		saizi[3] = msg.ReadByte();
 
 		byte leftcount1 = msg.ReadByte();
 		byte leftcount2 = msg.ReadByte();
@@ -216,7 +216,7 @@ public class GameMsg : MonoBehaviour
 				leftpais[a] = leftpais[b];
 				leftpais[b] = keepOneVar;
 			}
-			GameRun.Self.G_Begin(zhuangindex,dianzigangshangpai,leftpais);
+			GameRun.Self.G_Begin(zhuangindex,saizi,leftpais);
 		}
 	}
 	/// <summary>
@@ -226,26 +226,26 @@ public class GameMsg : MonoBehaviour
 	private void DealMsg_4_11(MessageDate msg)
 	{
 		byte desk = msg.ReadByte();
-		byte player = msg.ReadByte();
-		List<byte> fanpais = new List<byte>();
+		byte pizi = msg.ReadByte();
+		List<byte> laiziArr = new List<byte>();
 		byte pcount = msg.ReadByte();
 		for(int i = 0;i < pcount;i++)
 		{
-			fanpais.Add(msg.ReadByte());
+			laiziArr.Add(msg.ReadByte());
 		}
 
-		List<byte> laizi = new List<byte>();
+		List<byte> gangArr = new List<byte>();
 		
 		byte lcount = msg.ReadByte();
 		for(int i = 0;i < lcount;i++)
 		{
 			byte pai = msg.ReadByte();
-			if(!fanpais.Contains(pai))
+			if(!laiziArr.Contains(pai))
 			{
-				laizi.Add(pai);
+				gangArr.Add(pai);
 			}
 		}
-		GameRun.Self.G_Fanlaizi(player,fanpais,laizi);
+		GameRun.Self.G_Fanlaizi(pizi,laiziArr,gangArr);
 	}
 	/// <summary>
 	/// 设置财富 41 12
@@ -253,11 +253,11 @@ public class GameMsg : MonoBehaviour
 	/// <param name="msg">Message.</param>
 	private void DealMsg_4_12(MessageDate msg)
 	{
-		int r1 = msg.ReadInt32();
-		int r2 = msg.ReadInt32();
-		int r3 = msg.ReadInt32();
+		int caifu = msg.ReadInt32();
+		int daipiao = msg.ReadInt32();
+		int fangjiandijing = msg.ReadInt32();
 		int r4 = msg.ReadInt32();
-		GameRun.Self.G_SetCaifu(r1,r2,r3);
+		GameRun.Self.G_SetCaifu(caifu,daipiao,fangjiandijing);
 	}
 	/// <summary>
 	///如果玩家选择亮倒则通知其它玩家是否可以进行游戏 41 13
@@ -274,11 +274,11 @@ public class GameMsg : MonoBehaviour
 			paiarrary.Add(msg.ReadByte());
 		}
 
-		byte isdone = msg.ReadByte();
+		byte annum = msg.ReadByte();
 
 		byte playerIndex = Desk.GetPlayerIndexBySiteId(player);
 
-		GameRun.Self.G_LiangDao(playerIndex,paiarrary,isdone);
+		GameRun.Self.G_LiangDao(playerIndex,paiarrary,annum);
 	}
 	/// <summary>
 	/// 玩家请求出牌的回复 41 20
@@ -289,12 +289,12 @@ public class GameMsg : MonoBehaviour
 		byte desk = msg.ReadByte();
 		PaiOper oper = (PaiOper)msg.ReadInt32();
 		byte pai = msg.ReadByte();
-		//是否有转张(只有补花使用转张)
-		int rev1 = msg.ReadInt32();
+		//剩余牌数
+		int leftnum = msg.ReadInt32();
 
 		byte playerIndex = Desk.GetPlayerIndexBySiteId(desk);
 		
-		GameRun.Self.G_Qipai(playerIndex,oper,pai,rev1);
+		GameRun.Self.G_Qipai(playerIndex,oper,pai,leftnum);
 	}
 	/// <summary>
 	/// 玩家请求出牌的返回 41 21
@@ -320,10 +320,10 @@ public class GameMsg : MonoBehaviour
 		byte siteIndex1 = msg.ReadByte();
 		byte hupai = msg.ReadByte();
 		long iRev1 = (long)msg.ReadInt64();
-		long ishittype = (long)msg.ReadInt64();
+		long hutype = (long)msg.ReadInt64();
 		long iRev3 = (long)msg.ReadInt64();
 
-		MJHelper.AskHuCallBack(hupai,ishittype);
+		MJHelper.AskHuCallBack(hupai,hutype);
 	}
 	/// <summary>
 	///  处理发送结算命令 CMD_41_49 41 49
@@ -411,22 +411,22 @@ public class GameMsg : MonoBehaviour
 		byte hushu = msg.ReadByte();
 		byte ispizigang = msg.ReadByte();
 		byte phuleixing = msg.ReadByte();
-		byte cjisdianpao = msg.ReadByte();
+		byte siteCount = msg.ReadByte();
 		long[]tempfen = new long[3];
 		RetSuanfen suanfen = new RetSuanfen();
 		suanfen.caifubeilv = caifu;
 		suanfen.daipiao = daipiao;
 		suanfen.fangjiandijing = fangjiandijing;
 		suanfen.fengdinglevel = fengdinglevel;
-		byte[]sitearray = new byte[cjisdianpao];
-		for(byte j = 0; j < cjisdianpao; j++)
+		byte[]sitearray = new byte[siteCount];
+		for(byte j = 0; j < siteCount; j++)
 		{
-			byte siteIndex1 = msg.ReadByte();
+			byte siteId = msg.ReadByte();
 			byte zhuangjia = msg.ReadByte();
 			
-			sitearray[j] = Desk.GetPlayerIndexBySiteId(siteIndex1);
+			sitearray[j] = Desk.GetPlayerIndexBySiteId(siteId);
 			
-			long HuLeixing1 = (long)msg.ReadInt64();
+			long huleixing = (long)msg.ReadInt64();
 			long tempgf_hu = (long)msg.ReadInt64();
 			long req3 = (long)msg.ReadInt64();
 			
@@ -435,7 +435,7 @@ public class GameMsg : MonoBehaviour
 				suanfen.WinerIndex.Add(sitearray[j]);
 			}
 			
-			suanfen.Sethutype(HuLeixing1,tempgf_hu,req3,sitearray[j]);
+			suanfen.Sethutype(huleixing,tempgf_hu,req3,sitearray[j]);
 			suanfen.AllAddAniString(sitearray[j]);
 
 			byte isliangdao = msg.ReadByte();
@@ -451,8 +451,8 @@ public class GameMsg : MonoBehaviour
 			suanfen.defen[sitearray[j]] = score;
 			long destcoin = Desk.Players[sitearray[j]].m_Coin0;
 			long jiangchangMinCoin = Room.GetRoomTypeByRoomIndex(Room.currRoomInfo.roomIndex).LimitCoin[Room.currRoomInfo.coinType].limitMin;
-			long hanadian = destcoin + score;
-			if(hanadian < jiangchangMinCoin)
+			long aftercoin = destcoin + score;
+			if(aftercoin < jiangchangMinCoin)
 			{
 				suanfen.isdafei[sitearray[j]] = true;
 			}
@@ -532,7 +532,7 @@ public class GameMsg : MonoBehaviour
 	{
 		byte nothingFlag = msg.ReadByte();
 		
-		int caifu = msg.ReadInt32();
+		int fangjiandijing = msg.ReadInt32();
 
 		int dafenloucardpai = msg.ReadInt32();
 
@@ -544,66 +544,66 @@ public class GameMsg : MonoBehaviour
 		for(byte i = 0;i < 3;i++)
 		{
 			byte pailistindex1 = i;
-			byte playerIndex1 = Desk.GetPlayerIndexBySiteId(pailistindex1);
-			paiarrayNum[playerIndex1] = pais[i];
+			byte playerIndex = Desk.GetPlayerIndexBySiteId(pailistindex1);
+			paiarrayNum[playerIndex] = pais[i];
 		}
 		
-		List<byte> paiarray1 = new List<byte>();
-		byte l2 = 0;
-		while(l2 < paiarrayNum[0])
+		List<byte> mypai = new List<byte>();
+		byte paishu = 0;
+		while(paishu < paiarrayNum[0])
 		{
 			byte pai = msg.ReadByte();
 			byte pais1 = msg.ReadByte();
 			for(int k = 0;k < pais1;k++)
 			{
-				paiarray1.Add(pai);
+				mypai.Add(pai);
 			}
-			l2 = (byte)(l2 + pais1);
+			paishu = (byte)(paishu + pais1);
 		}
 		
-		byte[] fakardpai = new byte[4];
-		msg.ReadDate(ref fakardpai);
-		byte lastwallpai = msg.ReadByte();
-		byte gonghuawall = msg.ReadByte();
-		List<byte> gonghuanum = new List<byte>();
-		for(int i = 0;i < gonghuawall;i++)
+		byte[] saizi = new byte[4];
+		msg.ReadDate(ref saizi);
+		byte pizi = msg.ReadByte();
+		byte laiziCount = msg.ReadByte();
+		List<byte> laiziArr = new List<byte>();
+		for(int i = 0;i < laiziCount;i++)
 		{
-			gonghuanum.Add(msg.ReadByte());
+			laiziArr.Add(msg.ReadByte());
 		}
-		byte fochuliface = msg.ReadByte();
-		List<byte> gonghuligface = new List<byte>();
-		for(int i = 0;i < fochuliface;i++)
+		byte gangCount = msg.ReadByte();
+		List<byte> gangArr = new List<byte>();
+		for(int i = 0;i < gangCount;i++)
 		{
-			byte nut = msg.ReadByte();
-			if(gonghuanum.Contains(nut))
+			byte pai = msg.ReadByte();
+			if(laiziArr.Contains(pai))
 			{
 				continue;
 			}
 			else
 			{
-				gonghuligface.Add(nut);
+				gangArr.Add(pai);
 			}
 
 		}
 		
-		byte guocount = msg.ReadByte();
+		byte dachuCount = msg.ReadByte();
 		
-		List<byte[]> gangshangpai = new List<byte[]>();
-		for(int i = 0;i < guocount;i++)
+		List<byte[]> dachuArr = new List<byte[]>();
+		for(int i = 0;i < dachuCount;i++)
 		{
-			byte[] gonghua = new byte[4];
-			msg.ReadDate(ref gonghua);
-			gangshangpai.Add(gonghua);
+			byte[] dachu = new byte[4];
+			msg.ReadDate(ref dachu);
+			dachuArr.Add(dachu);
 		}
 		
-		byte huicunstart = msg.ReadByte();
-		byte iSpecialPlayer = msg.ReadByte();
-		byte playerlocation = Desk.GetPlayerIndexBySiteId(msg.ReadByte());
-		int am = msg.ReadInt32();
-		byte duianumber = msg.ReadByte();
+		byte waitfor = msg.ReadByte();
+		byte leftNum = msg.ReadByte();
+		byte zhuangidx = Desk.GetPlayerIndexBySiteId(msg.ReadByte());
+		int caifu = msg.ReadInt32();
+		byte lastpai = msg.ReadByte();
 
-		GameRun.Self.G_ReConnect(paiarrayNum,paiarray1,iSpecialPlayer,playerlocation,fakardpai,lastwallpai,gonghuanum,gonghuligface,
-		                         am,caifu,gangshangpai,huicunstart,duianumber);
+		GameRun.Self.G_ReConnect(paiarrayNum,mypai,leftNum,zhuangidx,saizi,pizi,laiziArr,gangArr,
+		                         caifu,fangjiandijing,dachuArr,waitfor,lastpai);
 	}
 
 	/// <summary>
