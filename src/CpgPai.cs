@@ -33,8 +33,8 @@ public class CpgPai : PaiArr
         {
             for (int j = 0; j < 4; j++)  //迭代 组头数量
             {
-                PlayerOper maj = new PlayerOper();
-                AllOper[i].Add(maj);
+                PlayerOper group = new PlayerOper();
+                AllOper[i].Add(group);
                 for (int k = 0; k < 4; k++)  //迭代组数量
                 {
                     //每一张牌
@@ -51,7 +51,7 @@ public class CpgPai : PaiArr
                 }
                 // PlayerOper.Init walks paiArr, so it may only run after all four tiles are
                 // assigned; it also sets oper to OPER_NULL, which marks the group free.
-                maj.Init();
+                group.Init();
             }
         }
     }
@@ -436,9 +436,9 @@ public class PlayerOper
                 if (paiArr[index].Visible && paiArr[index].PaiVal == PaiArr.CurrDachupai.PaiVal)
                 {
                     
-                    Transform childTrans = paiArr[index].transform;
-                    Transform fatherTras = PaiArr.CurrDachupai.transform;
-                    paiArr[index].MoveTo(fatherTras, childTrans, time);
+                    Transform toTrans = paiArr[index].transform;
+                    Transform fromTrans = PaiArr.CurrDachupai.transform;
+                    paiArr[index].MoveTo(fromTrans, toTrans, time);
                     break;
                 }
             }

@@ -605,7 +605,7 @@ public class GameRun : MonoBehaviour{
 		DeskShowOper.Self.ShowSeat(zhuangidx);
 
         //PlayerIndex吃碰杠牌
-        List<byte>[] del = new List<byte>[4];
+        List<byte>[] cpglist = new List<byte>[4];
 		//PlayerIndex打出牌
 		List<byte>[] dalist = new List<byte>[4];
 		//PlayerIndex补花牌
@@ -614,7 +614,7 @@ public class GameRun : MonoBehaviour{
 		List<PaiOper>[] oplist = new List<PaiOper>[4];
         for (int i=0;i<3;i++)
         {
-            del[i] = new List<byte>();
+            cpglist[i] = new List<byte>();
             dalist[i] = new List<byte>();
             bhlist[i] = new List<byte>();
             oplist[i] = new List<PaiOper>();
@@ -652,14 +652,14 @@ public class GameRun : MonoBehaviour{
                         {
                             tsPaiVal = dachuArr[i + 2][2];
                         }
-                        del[idx2].Add(tsPaiVal);
+                        cpglist[idx2].Add(tsPaiVal);
                         oplist[idx2].Add(oper);
                         dachuArr[i + 1][0] = 0;
                         dachuArr[i + 2][0] = 0;
                         break;
                     case PaiOper.OPER_MGANG:
                         idx2 = ts_playidx[dachuArr[i + 1][1]];
-                        del[idx2].Add(paiVal);
+                        cpglist[idx2].Add(paiVal);
                         oplist[idx2].Add(oper);
                         dachuArr[i + 1][0] = 0;
                         dachuArr[i + 2][0] = 0;
@@ -667,12 +667,12 @@ public class GameRun : MonoBehaviour{
                         gcnt++;
                         break;
                     case PaiOper.OPER_BGANG:
-                        del[idx1].Add(paiVal);
+                        cpglist[idx1].Add(paiVal);
                         oplist[idx1].Add(oper);
                         gcnt++;
                         break;
                     case PaiOper.OPER_AGANG:
-                        del[idx1].Add(paiVal);
+                        cpglist[idx1].Add(paiVal);
                         oplist[idx1].Add(oper);
                         dachuArr[i + 1][0] = 0;
                         dachuArr[i + 2][0] = 0;
@@ -697,11 +697,11 @@ public class GameRun : MonoBehaviour{
             endIdx = ts_playidx[dachuArr[dachuArr.Count - 1][1]];
         }
         playerHandsPai.ReConncet(hands, mypai);
-		playerCpgPai.ReConnect(del, oplist);
+		playerCpgPai.ReConnect(cpglist, oplist);
 		playerBuhuaPai.ReConncet(bhlist);
 		playerDeskPai.ReConncet(zhuangidx, saizi, leftNum,gcnt, pizi);
 		playerDachupai.ReConncet(dalist, endIdx);
-		mjHelper.ReConncet(laiziArr, PiziArr, mypai, del[0], oplist[0]);
+		mjHelper.ReConncet(laiziArr, PiziArr, mypai, cpglist[0], oplist[0]);
 		UILaizi.Self.SetBeilv(caifu);
 		UILaizi.Self.SetLaizi(laiziArr[0]);
 		UILaizi.Self.ReShow();
@@ -1074,10 +1074,10 @@ public class GameRun : MonoBehaviour{
         foreach (byte p in seepai) {
             m_cntString[p]++;
         }
-        List<byte> canhu=mjHelper.Getcanhu(m_cntString);
-        if (canhu != null)
+        List<byte> getcanhu=mjHelper.Getcanhu(m_cntString);
+        if (getcanhu != null)
         {
-            UIOperHelper.Self.ShowcanhuBtn(true, playerIndex, canhu);
+            UIOperHelper.Self.ShowcanhuBtn(true, playerIndex, getcanhu);
         }
 
          

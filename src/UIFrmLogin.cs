@@ -306,13 +306,13 @@ public class UIFrmLogin : UIWindows
         string[] info = reslut.Split(new char[] { '|' });
         if (info.Length == 6)
         {
-            int lable = 0;
-            m_useid = info[lable++];
-            string nick = info[lable++];
-            int sex = int.Parse(info[lable++]);
-            int head = int.Parse(info[lable++]);
-            m_pwd = info[lable++];
-            m_sp = int.Parse(info[lable++]);
+            int idx = 0;
+            m_useid = info[idx++];
+            string nick = info[idx++];
+            int sex = int.Parse(info[idx++]);
+            int head = int.Parse(info[idx++]);
+            m_pwd = info[idx++];
+            m_sp = int.Parse(info[idx++]);
             UIHall.static_UIHall.StartCoroutine(Regest.IERegistUser(Reg_Type.REG_EMAIL, m_useid, m_pwd, nick, m_sp, sex, head, "0", RegCallBack));
         }
         else

@@ -457,7 +457,7 @@ public class UIOperHelper : MonoBehaviour
     private void sm_hu_click()
     {
         List<OPERRet> operArr = MJHelper.CurrOper;
-        bool flgSendMsg = false;
+        bool flgZhahu = false;
         if (operArr.Count > 0 )
         {
             for (int i = 0; i < operArr.Count; i++)
@@ -472,7 +472,7 @@ public class UIOperHelper : MonoBehaviour
                     {
                         zhaHuAni.gameObject.SetActiveRecursively(true);
                         StartCoroutine(playZhahuAni());
-                        flgSendMsg = true;
+                        flgZhahu = true;
                     }
                     break;
                 }
@@ -480,7 +480,7 @@ public class UIOperHelper : MonoBehaviour
         }
         Hide();
         UIDaojishi.Self.Hide();
-        if (flgSendMsg)
+        if (flgZhahu)
         {
             int id = operArr.Count - 1;
             operArr.RemoveAt(id);
@@ -708,10 +708,10 @@ public class UIOperHelper : MonoBehaviour
     /// <summary>
     /// 显示胡牌
     /// </summary>
-    /// <param name="idxs">想要显示的牌</param>
-    private void ShowOperSelect(List<byte> idxs)
+    /// <param name="pais">想要显示的牌</param>
+    private void ShowOperSelect(List<byte> pais)
     {
-        idxs.Sort();
+        pais.Sort();
         float width = 45.0f;
         float around = 5.0f;
         float xpos;
@@ -721,20 +721,20 @@ public class UIOperHelper : MonoBehaviour
         }
         HideOperSelect();
         OperBtns[7].gameObject.active = false;
-        if (idxs.Count > 0)
+        if (pais.Count > 0)
         {
-            int index = idxs.Count - 1;
+            int index = pais.Count - 1;
             xpos = -40;
-            for (int i = 0; i < idxs.Count; i++)
+            for (int i = 0; i < pais.Count; i++)
             {
                 operLiangPaiArr[index].transform.localPosition = new Vector3(xpos, 0, 0);
                 operLiangPaiArr[index--].Visible = true;
                 xpos -= (width + around);
             }
-            for (int i = 0; i < idxs.Count; i++)
+            for (int i = 0; i < pais.Count; i++)
             {
-                operLiangPaiArr[i].PaiVal = idxs[i];
-                operLiangPaiArr[i].Owner = idxs[i];
+                operLiangPaiArr[i].PaiVal = pais[i];
+                operLiangPaiArr[i].Owner = pais[i];
             }
 
 
