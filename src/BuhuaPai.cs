@@ -202,7 +202,7 @@ public class BuhuaPai : PaiArr
         {
             foreach (Majiang maj in AllPai[playerindex])
             {
-                maj.BackColorIndex = (int)index;
+                maj.BackColorIndex = index;
             }
         }
     }

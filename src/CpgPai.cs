@@ -295,7 +295,7 @@ public class CpgPai : PaiArr
                 for (int j = 0; j < 4; j++)
                 {
                     // Every tile of every group, shown or not, gets the back colour index.
-                    AllOper[playerindex][i].paiArr[j].BackColorIndex = (int)index;
+                    AllOper[playerindex][i].paiArr[j].BackColorIndex = index;
                 }
             }
         }

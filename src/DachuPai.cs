@@ -220,7 +220,7 @@ public class DachuPai : PaiArr
             foreach (Majiang maj in AllPai[playerindex])
             {
                 // Every slot gets the back colour index, shown or not.
-                maj.BackColorIndex = (int)index;
+                maj.BackColorIndex = index;
             }
         }
     }

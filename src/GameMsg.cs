@@ -319,9 +319,9 @@ public class GameMsg : MonoBehaviour
 	{
 		byte siteIndex1 = msg.ReadByte();
 		byte hupai = msg.ReadByte();
-		long iRev1 = (long)msg.ReadInt64();
-		long hutype = (long)msg.ReadInt64();
-		long iRev3 = (long)msg.ReadInt64();
+		long iRev1 = msg.ReadInt64();
+		long hutype = msg.ReadInt64();
+		long iRev3 = msg.ReadInt64();
 
 		MJHelper.AskHuCallBack(hupai,hutype);
 	}
@@ -426,9 +426,9 @@ public class GameMsg : MonoBehaviour
 			
 			sitearray[j] = Desk.GetPlayerIndexBySiteId(siteId);
 			
-			long huleixing = (long)msg.ReadInt64();
-			long tempgf_hu = (long)msg.ReadInt64();
-			long req3 = (long)msg.ReadInt64();
+			long huleixing = msg.ReadInt64();
+			long tempgf_hu = msg.ReadInt64();
+			long req3 = msg.ReadInt64();
 			
 			if(tempgf_hu != 0)
 			{
@@ -447,7 +447,7 @@ public class GameMsg : MonoBehaviour
 			{
 				suanfen.isliangdao[sitearray[j]] = false;
 			}
-			long score = (long)msg.ReadInt64();
+			long score = msg.ReadInt64();
 			suanfen.defen[sitearray[j]] = score;
 			long destcoin = Desk.Players[sitearray[j]].m_Coin0;
 			long jiangchangMinCoin = Room.GetRoomTypeByRoomIndex(Room.currRoomInfo.roomIndex).LimitCoin[Room.currRoomInfo.coinType].limitMin;
@@ -456,7 +456,7 @@ public class GameMsg : MonoBehaviour
 			{
 				suanfen.isdafei[sitearray[j]] = true;
 			}
-			long gangfen = (long)msg.ReadInt64();
+			long gangfen = msg.ReadInt64();
 			byte rev1 = msg.ReadByte();
 			byte dianpaosite = msg.ReadByte();
 
@@ -543,8 +543,7 @@ public class GameMsg : MonoBehaviour
 		msg.ReadDate(ref pais);
 		for(byte i = 0;i < 3;i++)
 		{
-			byte pailistindex1 = i;
-			byte playerIndex = Desk.GetPlayerIndexBySiteId(pailistindex1);
+			byte playerIndex = Desk.GetPlayerIndexBySiteId(i);
 			paiarrayNum[playerIndex] = pais[i];
 		}
 		

@@ -301,8 +301,7 @@ public class GameRun : MonoBehaviour{
                 }
             }
         }
-       Majiang mj= playerHandsPai.GetMyHandRandomPai();
-        Majiang_paiClick(mj);
+        Majiang_paiClick(playerHandsPai.GetMyHandRandomPai());
     }
 
 
@@ -498,8 +497,7 @@ public class GameRun : MonoBehaviour{
             //通过判断碰牌之后的牌是否是可以补杠的牌	
             if (oper == PaiOper.OPER_PENG)
             {
-                bool m_flag = mjHelper.CheckPaicount(pai, 3);
-                if (m_flag)
+                if (mjHelper.CheckPaicount(pai, 3))
                 {
                     notBugang.Add(pai);
                 }
@@ -729,7 +727,7 @@ public class GameRun : MonoBehaviour{
 			for (byte i = 0; i < sf.WinerIndex.Count; ++i)
 			{
 				//胡牌玩家翻手牌
-				playerHandsPai.playhuDaoPaiAnim((byte)sf.WinerIndex[i]);
+				playerHandsPai.playhuDaoPaiAnim(sf.WinerIndex[i]);
 			}
 			yield return new WaitForSeconds(1f);
 
@@ -825,8 +823,8 @@ public class GameRun : MonoBehaviour{
 		{
 			for (int j = 0; j < 3; ++j)
 			{
-				playerDeskPai.Fapai((byte)4, true);
-				playerHandsPai.Fapai(zhuangIdx, (byte)(i * 4 + 1), 4);
+				playerDeskPai.Fapai(4, true);
+				playerHandsPai.Fapai(zhuangIdx, i * 4 + 1, 4);
 				zhuangIdx = ((byte)((zhuangIdx + 1) % 3));
 				yield return new WaitForSeconds(aniDeltaTime);
 			}
@@ -835,14 +833,14 @@ public class GameRun : MonoBehaviour{
 		//补牌
 		playerDeskPai.Fapai(0);
 		playerDeskPai.Fapai(3);
-		playerHandsPai.Fapai(zhuangIdx, (byte)(13), 1);
-		playerHandsPai.Fapai(zhuangIdx, (byte)0, 1);
+		playerHandsPai.Fapai(zhuangIdx, 13, 1);
+		playerHandsPai.Fapai(zhuangIdx, 0, 1);
 		zhuangIdx = ((byte)((zhuangIdx + 1) % 3));
 		yield return new WaitForSeconds(aniDeltaTime);
 		for (int i = 0; i < 2; ++i)
 		{
-			playerDeskPai.Fapai((byte)(1), true);
-			playerHandsPai.Fapai(zhuangIdx, (byte)(13), 1);
+			playerDeskPai.Fapai(1, true);
+			playerHandsPai.Fapai(zhuangIdx, 13, 1);
 			zhuangIdx = ((byte)((zhuangIdx + 1) % 3));
 			yield return new WaitForSeconds(aniDeltaTime);
         }
@@ -873,10 +871,10 @@ public class GameRun : MonoBehaviour{
 		float aniDeltaTime = 0.5f;
         yield return 1;
         if(oper==PaiOper.OPER_ZHUA){
-            playerDeskPai.Fapai((byte)(1), true);
+            playerDeskPai.Fapai(1, true);
             playerHandsPai.Qipai(palyeridx,oper, pai);
         }else if(oper == PaiOper.OPER_HAIDILAO){
-            playerDeskPai.Fapai((byte)(1), true);
+            playerDeskPai.Fapai(1, true);
             playerHandsPai.Qipai(palyeridx, oper, pai);
             if(palyeridx==0){
                 foreach(Majiang m in playerHandsPai.MyPaiArr){
@@ -885,7 +883,7 @@ public class GameRun : MonoBehaviour{
             }
         }else if(oper==PaiOper.OPER_MGANG|| oper == PaiOper.OPER_BGANG||oper == PaiOper.OPER_AGANG||oper == PaiOper.OPER_BUHUA)
         {
-            playerDeskPai.Fapai((byte)(1), false);
+            playerDeskPai.Fapai(1, false);
             playerDeskPai.UpdateLaiziPos(true);
             playerHandsPai.Qipai(palyeridx, oper, pai);
             if(palyeridx==0){

@@ -4,7 +4,6 @@ public  class GameString{
     public static CNString cnString;
     public static void Init(){
         TextAsset s=HallResHelper.LoadTexgAsset("Chinese/gameString");
-        CNString cnstring = XMlDesSer.XmlDeserialize<CNString>(s.text);
-        GameString.cnString=cnstring;
+        GameString.cnString=XMlDesSer.XmlDeserialize<CNString>(s.text);
     }
 }

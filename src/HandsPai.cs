@@ -867,7 +867,7 @@ public class HandsPai : PaiArr
                             AllPai[playerIndex][j - 1] = tmp;
                         }
                     }
-                    else if ((byte)AllPai[playerIndex][j].Huase < (byte)AllPai[playerIndex][j - 1].Huase)
+                    else if (AllPai[playerIndex][j].Huase < AllPai[playerIndex][j - 1].Huase)
                     {
                         Majiang tmp = AllPai[playerIndex][j];
                         AllPai[playerIndex][j] = AllPai[playerIndex][j - 1];

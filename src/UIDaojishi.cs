@@ -131,7 +131,7 @@ public class UIDaojishi : MonoBehaviour
                         else if (Desk.DeskType == (byte)MJCommData.UserScenesType.USTYPE_RoomScenes && Desk.Owner != Desk.Players[0].Uid)
                         {
                             MessageLogic.SendMsg_3_1((byte)MJCommData.PlayerEvent.PUE_StandUp, 0, 0);
-                            MessageLogic.SendMsg_2_11((byte)MJCommData.RoomEvents.SC_BeginQuitMj, Room.currRoomInfo.roomIndex, 0, (byte)0, (byte)0, 0);
+                            MessageLogic.SendMsg_2_11((byte)MJCommData.RoomEvents.SC_BeginQuitMj, Room.currRoomInfo.roomIndex, 0, 0, 0, 0);
                         }
                     }
                     UIMainOper.Self.ShowGameOper(1);
@@ -145,7 +145,7 @@ public class UIDaojishi : MonoBehaviour
                 if (Daojishi2Auto > 1 && !GameRun.Self.Liangdao[0])
                 {
                     this.ISAutoState = true;
-                    UIMainOper.Self.ShowGameOper((byte)3);
+                    UIMainOper.Self.ShowGameOper(3);
                 }
             }
 

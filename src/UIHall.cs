@@ -251,8 +251,7 @@ public class UIHall : MonoBehaviour
 
     public static void SetHallHidden()
     {
-        Dictionary<string, UIWindows>.KeyCollection keys = UIWindows.ListWindows.Keys;
-        foreach (string key in keys)
+        foreach (string key in UIWindows.ListWindows.Keys)
         {
             // Hides every registered window parented directly under hallCenter, leaving windows
             // under other parents untouched.

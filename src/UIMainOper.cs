@@ -155,7 +155,7 @@ public class UIMainOper : MonoBehaviour
                 {
                     MessageLogic.SendMsg_3_1((byte)MJCommData.PlayerEvent.PUE_StandUp, 0, 0);
 
-                    MessageLogic.SendMsg_2_11((byte)MJCommData.RoomEvents.SC_BeginQuitMj, Room.currRoomInfo.roomIndex, 0, (byte)0, (byte)0, 0);
+                    MessageLogic.SendMsg_2_11((byte)MJCommData.RoomEvents.SC_BeginQuitMj, Room.currRoomInfo.roomIndex, 0, 0, 0, 0);
                 }
             }
         }
@@ -192,7 +192,7 @@ public class UIMainOper : MonoBehaviour
                 else
                 {
                     //发往roommsg
-                    MessageLogic.SendMsg_2_11((byte)MJCommData.RoomEvents.SC_BeginQuitMj, Room.currRoomInfo.roomIndex, 0, (byte)0, (byte)0, 0);//离开信息
+                    MessageLogic.SendMsg_2_11((byte)MJCommData.RoomEvents.SC_BeginQuitMj, Room.currRoomInfo.roomIndex, 0, 0, 0, 0);//离开信息
                 }
             }
             else if (Desk.Players[0].State == (byte)MJCommData.MJ_PlayerState.MPS_Init)

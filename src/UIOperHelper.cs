@@ -482,8 +482,7 @@ public class UIOperHelper : MonoBehaviour
         UIDaojishi.Self.Hide();
         if (flgZhahu)
         {
-            int id = operArr.Count - 1;
-            operArr.RemoveAt(id);
+            operArr.RemoveAt(operArr.Count - 1);
             if (operArr.Count == 0)
             {
                 if (flgSendGuo)
