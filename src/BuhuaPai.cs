@@ -12,28 +12,28 @@ public class BuhuaPai : PaiArr
 {
     const int cnRowNum = 4;       //每层数量   
     const int cnLineNum = 3;      //层数
-    private List<Majiang>[] AllPai = new List<Majiang>[3];    //所有牌
+    private List<Majiang>[] AllPai = new List<Majiang>[cnPlayerNum];    //所有牌
     Vector3[] allPaiPos = new Vector3[12];                    //所有牌位置
     //用来记下一个显示的牌值
-    byte[] BuhuaIndex = new byte[3];
+    byte[] BuhuaIndex = new byte[cnPlayerNum];
 
     // Use this for initialization
     void Start()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             AllPai[i] = new List<Majiang>();
             BuhuaIndex[i] = 0;
         }
         InitAllPos();
-        for (int i = 0; i < 3; i++)   //迭代玩家     
+        for (int i = 0; i < cnPlayerNum; i++)   //迭代玩家     
         {
-            for (int j = 0; j < 3; j++) //迭代行数
+            for (int j = 0; j < cnLineNum; j++) //迭代行数
             {
-                for (int k = 0; k < 4; k++)  //迭代列数
+                for (int k = 0; k < cnRowNum; k++)  //迭代列数
                 {
                     //每一张牌
-                    int index = j * 4 + k;
+                    int index = j * cnRowNum + k;
                     // Slot j*4+k follows the same order as InitAllPos, so slot 0 is the first
                     // flower tile a player shows.
                     GameObject p1 = Instantiate(PrefPai) as GameObject;
@@ -58,11 +58,11 @@ public class BuhuaPai : PaiArr
     /// </summary>
     void InitAllPos()
     {
-        for (int i = 0; i < 3; i++) //迭代层
+        for (int i = 0; i < cnLineNum; i++) //迭代层
         {
-            for (int j = 0; j < 4; j++) //迭代长度
+            for (int j = 0; j < cnRowNum; j++) //迭代长度
             {
-                int index = i * 4 + j;
+                int index = i * cnRowNum + j;
                 // Columns run right to left: slot 0 sits at 3*xoffset and slot 3 at zero, and each
                 // layer steps back one zoffset, so slot 5 (layer 1, column 1) is at 2*xoffset -
                 // zoffset.
@@ -77,12 +77,12 @@ public class BuhuaPai : PaiArr
     //退出房间 重新开始时需要调用该方法先初始化
     public void Init()
     {
-        for (int j = 0; j < 3; j++) //迭代玩家
+        for (int j = 0; j < cnPlayerNum; j++) //迭代玩家
         {
             BuhuaIndex[j] = 0;
         }
 
-        for (int i = 0; i < 3; i++) //迭代玩家
+        for (int i = 0; i < cnPlayerNum; i++) //迭代玩家
         {
             foreach (Majiang maj in AllPai[i])
             {
@@ -161,7 +161,7 @@ public class BuhuaPai : PaiArr
     /// <param name="val"></param>
     public void FindPaiChangecol(byte val)
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             foreach (Majiang maj in AllPai[i])
             {
@@ -179,7 +179,7 @@ public class BuhuaPai : PaiArr
     /// </summary>
     public void ReConncet(List<byte>[] buhua)
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             // Each list may hold at most twelve values, written straight into slots 0..Count-1;
             // the counter then points past the last one so ShowOper continues after them.
@@ -198,7 +198,7 @@ public class BuhuaPai : PaiArr
     /// </summary>
     public void SetBackColor(int index)
     {
-        for (int playerindex = 0; playerindex < 3; playerindex++)
+        for (int playerindex = 0; playerindex < cnPlayerNum; playerindex++)
         {
             foreach (Majiang maj in AllPai[playerindex])
             {

@@ -18,7 +18,7 @@ public class CpgPai : PaiArr
     /// Extra gap between meld groups, half a tile width.
     /// </summary>
     readonly Vector3 Oper_width = 0.5f * xoffset;   //组头间隔
-    private List<PlayerOper>[] AllOper = new List<PlayerOper>[3];    //所有牌组
+    private List<PlayerOper>[] AllOper = new List<PlayerOper>[cnPlayerNum];    //所有牌组
     Vector3[] allPaiPos = new Vector3[16];   //所有牌牌位置
     List<int> PaiIndex = new List<int>();
     // Use this for initialization
@@ -29,16 +29,16 @@ public class CpgPai : PaiArr
             AllOper[i] = new List<PlayerOper>();
         }
         InitAllPos();
-        for (int i = 0; i < 3; i++)   //迭代玩家       
+        for (int i = 0; i < cnPlayerNum; i++)   //迭代玩家       
         {
             for (int j = 0; j < 4; j++)  //迭代 组头数量
             {
                 PlayerOper group = new PlayerOper();
                 AllOper[i].Add(group);
-                for (int k = 0; k < 4; k++)  //迭代组数量
+                for (int k = 0; k < PlayerOper.cnOpersiteNum; k++)  //迭代组数量
                 {
                     //每一张牌
-                    int index = 4 * j + k;
+                    int index = PlayerOper.cnOpersiteNum * j + k;
                     // Group j's tile k takes slot 4*j+k from InitAllPos.
                     GameObject p1 = Instantiate(PrefPai) as GameObject;
                     p1.transform.parent = KeyPoint[i];
@@ -63,9 +63,9 @@ public class CpgPai : PaiArr
     {
         for (int i = 0; i < 4; i++)
         {
-            for (int j = 0; j < 4; j++)
+            for (int j = 0; j < PlayerOper.cnOpersiteNum; j++)
             {
-                int index = 4 * i + j;
+                int index = PlayerOper.cnOpersiteNum * i + j;
                 // The fourth tile is not placed in line: it takes the middle tile's position
                 // (index-2, already computed with its jitter) shifted by -yoffset, so it sits over
                 // the middle of the three.
@@ -104,13 +104,13 @@ public class CpgPai : PaiArr
     public void FindPaiChangecol(byte val)
     {
         //检测玩家吃碰杠牌并且将牌变色
-        for (int playerindex = 0; playerindex < 3; playerindex++)
+        for (int playerindex = 0; playerindex < cnPlayerNum; playerindex++)
         {
             for (int i = 0; i < 4; i++)
             {
                 if (AllOper[playerindex][i] != null)
                 {
-                    for (int j = 0; j < 4; j++)
+                    for (int j = 0; j < PlayerOper.cnOpersiteNum; j++)
                     {
                         // Concealed-kong groups are never recoloured, whatever their values, and
                         // hidden tiles are skipped too.
@@ -202,7 +202,7 @@ public class CpgPai : PaiArr
         // Melds are replayed per player in list order, with operarr[i][j] as the value for
         // opertype[i][j]; order matters because an added kong only finds its pung if the pung was
         // replayed first. Each replay also starts the sounds and the move animation.
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             for (int j = 0; j < opertype[i].Count; j++)
             {
@@ -239,7 +239,7 @@ public class CpgPai : PaiArr
     public void SetLeftPai(List<byte>[] PlayeragangPai)
     {
         // Player 0 is skipped; only players 1 and 2 get concealed kong values here.
-        for (byte playerIndex = 1; playerIndex < 3; playerIndex++)
+        for (byte playerIndex = 1; playerIndex < cnPlayerNum; playerIndex++)
         {
             int paingcount = PlayeragangPai[playerIndex].Count;
             if (paingcount < 1)
@@ -288,11 +288,11 @@ public class CpgPai : PaiArr
     }
     public void SetBackColor(int index)
     {
-        for (int playerindex = 0; playerindex < 3; playerindex++)
+        for (int playerindex = 0; playerindex < cnPlayerNum; playerindex++)
         {
             for (int i = 0; i < 4; i++)
             {
-                for (int j = 0; j < 4; j++)
+                for (int j = 0; j < PlayerOper.cnOpersiteNum; j++)
                 {
                     // Every tile of every group, shown or not, gets the back colour index.
                     AllOper[playerindex][i].paiArr[j].BackColorIndex = index;
@@ -319,7 +319,7 @@ public class PlayerOper
     /// <summary>
     /// Filled by CpgPai.Start; index 3 holds a kong's fourth tile.
     /// </summary>
-    public Majiang[] paiArr = new Majiang[4];
+    public Majiang[] paiArr = new Majiang[cnOpersiteNum];
     /// <summary>
     /// 显示某个操作
     /// </summary>
@@ -386,7 +386,7 @@ public class PlayerOper
                 PaiArr.setLaiziFlgToPai(paiArr[2]);
                 break;
             case PaiOper.OPER_MGANG:
-                for (byte index = 0; index < 4; index++)
+                for (byte index = 0; index < cnOpersiteNum; index++)
                 {
                     paiArr[index].Visible = true;
                     paiArr[index].PaiVal = val;
@@ -398,7 +398,7 @@ public class PlayerOper
                 PaiArr.setLaiziFlgToPai(paiArr[3]);
                 break;
             case PaiOper.OPER_AGANG:
-                for (byte index = 0; index < 4; index++)
+                for (byte index = 0; index < cnOpersiteNum; index++)
                 {
                     paiArr[index].Visible = true;
                     // All four tiles are face down via TurnRound and setLaiziFlgToPai is not

@@ -15,27 +15,27 @@ public class DachuPai : PaiArr
     const int cnRowNum = 6;       //每层数量   
     const int cnLineNum = 4;      //层数
     public Transform[] DachuPoint;   //玩家开始打牌位置
-    private List<Majiang>[] AllPai = new List<Majiang>[3];    //所有牌
+    private List<Majiang>[] AllPai = new List<Majiang>[cnPlayerNum];    //所有牌
     Vector3[] allPaiPos = new Vector3[24];                    //所有牌位置
     //用来记下一个显示的牌值
-    byte[] DachuIndex = new byte[3];
+    byte[] DachuIndex = new byte[cnPlayerNum];
     // Use this for initialization
     void Start()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             AllPai[i] = new List<Majiang>();
             DachuIndex[i] = 0;
         }
         InitAllPos();
-        for (int i = 0; i < 3; i++) //迭代玩家
+        for (int i = 0; i < cnPlayerNum; i++) //迭代玩家
         {
-            for (int j = 0; j < 4; j++) //迭代行数
+            for (int j = 0; j < cnLineNum; j++) //迭代行数
             {
                 for (int k = 0; k < cnRowNum; k++) //迭代列数
                 {
                     //每一张牌
-                    int index = j * 6 + k;
+                    int index = j * cnRowNum + k;
                     // Slot j*6+k follows InitAllPos, so slots fill a row of six before moving to
                     // the next.
                     GameObject p1 = Instantiate(PrefPai) as GameObject;
@@ -57,11 +57,11 @@ public class DachuPai : PaiArr
     /// </summary>
     void InitAllPos()
     {
-        for (int i = 0; i < 4; i++) //迭代行
+        for (int i = 0; i < cnLineNum; i++) //迭代行
         {
             for (int j = 0; j < cnRowNum; j++) //迭代列
             {
-                int index = i * 6 + j;
+                int index = i * cnRowNum + j;
                 // Slots run left to right, each row one zoffset further on: slot 7 (row 1, column
                 // 1) is at xoffset + zoffset, plus a ±3% zoffset jitter.
                 allPaiPos[index] = (xoffset * j + zoffset * i);
@@ -73,14 +73,14 @@ public class DachuPai : PaiArr
     //退出房间 重新开始时需要调用该方法先初始化
     public void Init()
     {
-       for (int j = 0; j < 3; j++) //迭代玩家
+       for (int j = 0; j < cnPlayerNum; j++) //迭代玩家
         {
             DachuIndex[j] = 0;
         }
        // Clearing the current discard keeps Mid2Desk and Hide from acting on a tile from the
        // previous game.
        currDachupai = null;
-       for (int i = 0; i < 3; i++) //迭代玩家
+       for (int i = 0; i < cnPlayerNum; i++) //迭代玩家
         {
             foreach (Majiang maj in AllPai[i])
             {
@@ -94,7 +94,7 @@ public class DachuPai : PaiArr
     /// </summary>
     public void ReConncet(List<byte>[] DacPai,byte player)
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             if (player == i && DacPai[i].Count > 0)
             {
@@ -200,7 +200,7 @@ public class DachuPai : PaiArr
             maj.ReColor();
         }
         GameRun.Self.bianse.Clear();
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             foreach (Majiang maj in AllPai[i])
             {
@@ -215,7 +215,7 @@ public class DachuPai : PaiArr
 
     public void SetBackColor(int index)
     {
-        for (int playerindex = 0; playerindex < 3; playerindex++)
+        for (int playerindex = 0; playerindex < cnPlayerNum; playerindex++)
         {
             foreach (Majiang maj in AllPai[playerindex])
             {

@@ -51,17 +51,17 @@ public class EffectHelper : MonoBehaviour
 		case PaiOper.OPER_CHI_L:
 		case PaiOper.OPER_CHI_M:
 		case PaiOper.OPER_CHI_R:
-			n = 3;
+			n = (int)EffectNameIndex.EN_chi;
 			break;
 		case PaiOper.OPER_PENG:
-			n = 4;
+			n = (int)EffectNameIndex.EN_peng;
 			break;
 		case PaiOper.OPER_MGANG:
 		case PaiOper.OPER_BGANG:
 		case PaiOper.OPER_AGANG:
 		case PaiOper.OPER_PIZI:
 		case PaiOper.OPER_LAIZIG:
-			n = 5;
+			n = (int)EffectNameIndex.EN_gang;
 			break;
 		case PaiOper.OPER_BUHUA:
 			break;
@@ -70,7 +70,7 @@ public class EffectHelper : MonoBehaviour
 		case PaiOper.OPER_JIABEI:
 			break;
 		case PaiOper.OPER_HU:
-			n = 6;
+			n = (int)EffectNameIndex.EN_hu;
 			break;
 		case PaiOper.OPER_ZHAHU:
 			break;
@@ -79,7 +79,7 @@ public class EffectHelper : MonoBehaviour
 		case PaiOper.OPER_NULL:
 			break;
 		case PaiOper.OPER_LIANGDAO:
-			n = 8;
+			n = (int)EffectNameIndex.EN_HU_liangdao;
 			break;
 		default :
 			break;

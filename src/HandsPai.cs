@@ -6,7 +6,7 @@ public class HandsPai : PaiArr
 {
     const int cnPaiNum = 14;
 
-    List<Majiang>[] AllPai = new List<Majiang>[3];
+    List<Majiang>[] AllPai = new List<Majiang>[cnPlayerNum];
     Vector3[] allPaiPos = new Vector3[cnPaiNum];
 
     public HandsPai()
@@ -49,14 +49,14 @@ public class HandsPai : PaiArr
 
     void Start()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             AllPai[i] = new List<Majiang>();
         }
 
         InitAllPos();
 
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             for (int j = 0; j < cnPaiNum; j++)
             {
@@ -102,7 +102,7 @@ public class HandsPai : PaiArr
 
     public void Init()
     {
-        for (int i = 0; i < 3; i++)
+        for (int i = 0; i < cnPlayerNum; i++)
         {
             for (int j = 0; j < cnPaiNum; j++)
             {
@@ -895,7 +895,7 @@ public class HandsPai : PaiArr
 
     public void SetLeftPai(List<byte>[] PlayerHandpai, List<byte>[] PlayerseepuPai, byte[] hupaival)
     {
-        for (byte i = 1; i < 3; i++)
+        for (byte i = 1; i < cnPlayerNum; i++)
         {
             if (!GameRun.Self.Liangdao[i])
             {
@@ -966,7 +966,7 @@ public class HandsPai : PaiArr
 
     public void PlayDaoPaiAnim(byte player)
     {
-        for (byte i = 0; i < 3; i++)
+        for (byte i = 0; i < cnPlayerNum; i++)
         {
             if (i != player)
             {
@@ -1210,7 +1210,7 @@ public class HandsPai : PaiArr
     public void ReConncet(byte[] hands, List<byte> mypai)
     {
 
-        for (byte j = 1; j < 3; j++)
+        for (byte j = 1; j < cnPlayerNum; j++)
         {
             for (byte i = 0; i < hands[j]; i++)
             {
@@ -1238,7 +1238,7 @@ public class HandsPai : PaiArr
 
     public void SetBackColor(int index)
     {
-        for (int j = 0; j < 3; j++)
+        for (int j = 0; j < cnPlayerNum; j++)
         {
             foreach (Majiang tmppai in AllPai[j])
             {

@@ -95,7 +95,7 @@ public class UIFrmTopLeft : UIWindows
     {
         // Only type 1 re-evaluates visibility from the desk type; other types leave the strip as
         // it is.
-        if (type == 1)
+        if (type == (int)DeskEnum.Zhunbei)
         {
             if (Desk.DeskType == DeskType.Match)
             {

@@ -3,7 +3,7 @@ using UnityEngine;
 public class UIMainOper : MonoBehaviour 
 {
 
-    UIImageButton[] AllBtn=new UIImageButton[4];//btnBegin btnReadyy btnUnAuto
+    UIImageButton[] AllBtn=new UIImageButton[cnButtonNum];//btnBegin btnReadyy btnUnAuto
     const int cnButtonNum=4;
     UILabel[] allBtnLabel = new UILabel[cnButtonNum];
 

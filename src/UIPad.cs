@@ -30,7 +30,7 @@ public class UIPad : MonoBehaviour
     /// <summary>
     /// Static, so every UIPad shares one result; it stays ReadIng until GetCurrPadScreen runs.
     /// </summary>
-    public static ScreenType CurrPadScreen = 0;
+    public static ScreenType CurrPadScreen = ScreenType.ReadIng;
 
     /// <summary>
     /// Static event, so one raise reaches the handlers of every tablet instance at once.
@@ -116,7 +116,7 @@ public class UIPad : MonoBehaviour
         // event fires.
         yield return 1;
 
-        if (CurrPadScreen == 0)
+        if (CurrPadScreen == ScreenType.ReadIng)
         {
             GetCurrPadScreen();
             if (initScreenEvents != null)
