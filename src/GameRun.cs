@@ -361,9 +361,9 @@ public class GameRun : MonoBehaviour{
         init=false;
         
 
-        DeskShowOper.Self.Init();//1.6.3
+        DeskShowOper.Self.Init();
 
-        UILaizi.Self.Hide();//1.5.5
+        UILaizi.Self.Hide();
     }
 
     /// <summary>
@@ -385,15 +385,15 @@ public class GameRun : MonoBehaviour{
     /// <param name="paiArr">牌</param>
 	public void G_Begin( byte zhuangIdx, byte[] saizi, List<byte> paiArr)
 	{
-		lastpaival = paiArr[paiArr.Count - 1];//3.2改
-		MessageLogic.OnGameStart();//1.1,修改,游戏开始之前需要重置一些数据,调用此委托
-		UIMainOper.Self.Hide();//1.4,0922
-        UIFrmTips.Self.HideTip();//1.2添加
+		lastpaival = paiArr[paiArr.Count - 1];
+		MessageLogic.OnGameStart();//游戏开始之前需要重置一些数据,调用此委托
+		UIMainOper.Self.Hide();
+        UIFrmTips.Self.HideTip();
 
         //背景音乐降低
-        SoundHelper.Self.SetSmoothSound(SoundType.backSound, 0.5f, 100);//3.6
+        SoundHelper.Self.SetSmoothSound(SoundType.backSound, 0.5f, 100);
 
-        currGameState = (int)gameState.BEGIN;//1.3添加
+        currGameState = (int)gameState.BEGIN;
         mjHelper.AddPai(paiArr);
         playerDeskPai.SetSaiziArr(zhuangIdx,saizi);
         playerHandsPai.SetPlayerHandsPai(0, paiArr);
@@ -489,7 +489,7 @@ public class GameRun : MonoBehaviour{
     public void G_Oper(byte playerIndex, PaiOper oper, byte pai, byte hold)
     {
         UIDaojishi.Self.Hide();
-        //我的操作,添加进入判断下一个操作列表里面3.3
+        //我的操作,添加进入判断下一个操作列表里面
         if (playerIndex == 0)
         {
             //操作之后啊可以胡牌
@@ -561,9 +561,9 @@ public class GameRun : MonoBehaviour{
     public void G_Suanfen(RetSuanfen sf)
     {
         MessageLogic.OnGameSuanFen();
-        currGameState=(int)gameState.SUANFEN;//1.1改
+        currGameState=(int)gameState.SUANFEN;
 
-        UIMainOper.Self.Hide();//拿到之前保证39.35倒计时隐藏3.5
+        UIMainOper.Self.Hide();//拿到之前保证39.35倒计时隐藏
 
         StartCoroutine(playSuanfenAni(sf));
     }
@@ -764,7 +764,7 @@ public class GameRun : MonoBehaviour{
 		yield return new WaitForSeconds(0.5f);
 
         SoundHelper.Self.PlaySound("hupai", SoundType.uiSound);
-		yield return new WaitForSeconds(1.0f);//3.9.6.2
+		yield return new WaitForSeconds(1.0f);
 
 		UISuanfen.Self.ShowSuanfen(sf, false);
 	}
@@ -816,7 +816,7 @@ public class GameRun : MonoBehaviour{
         
         yield return new WaitForSeconds(1.2f);
         //播放骰子动画
-        Saizi.Self.Play(saizi[0], saizi[1], 1.5f);//3.3
+        Saizi.Self.Play(saizi[0], saizi[1], 1.5f);
         SoundHelper.Self.PlaySound("saizi", SoundType.deskSound);
 		yield return new WaitForSeconds(1.5f);
 		for (int i = 0; i < 3; ++i)
