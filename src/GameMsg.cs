@@ -363,37 +363,37 @@ public class GameMsg : MonoBehaviour
 			leftpai.Add(msg.ReadByte());
 		}
 		byte useleftcount = msg.ReadByte();
-		List<byte>[] uselettwall = new List<byte>[useleftcount];
-		List<byte>[] useleftzhuapais = new List<byte>[useleftcount];
-		byte[] maojiaus = new byte[useleftcount];
+		List<byte>[] agangpais = new List<byte>[useleftcount];
+		List<byte>[] anpupais = new List<byte>[useleftcount];
+		byte[] hupaivals = new byte[useleftcount];
 		for(byte zwcount = 0;zwcount < useleftcount; zwcount++)
 		{
 			byte desk = msg.ReadByte();
 			byte siteIndex = Desk.GetPlayerIndexBySiteId(desk);
-			if(siteIndex >= uselettwall.Length)
+			if(siteIndex >= agangpais.Length)
 			{
 				return;
 			}
-			uselettwall[siteIndex] = new List<byte>();
-			useleftzhuapais[siteIndex] = new List<byte>();
+			agangpais[siteIndex] = new List<byte>();
+			anpupais[siteIndex] = new List<byte>();
 			
 			byte wcount = msg.ReadByte();
 			for(int k = 0;k < wcount;k++)
 			{
-				uselettwall[siteIndex].Add(msg.ReadByte());
+				agangpais[siteIndex].Add(msg.ReadByte());
 			}
 			
 			byte wzhuapai = msg.ReadByte();
 			for(int k = 0; k < wzhuapai;k++)
 			{
-				useleftzhuapais[siteIndex].Add(msg.ReadByte());
+				anpupais[siteIndex].Add(msg.ReadByte());
 			}
 			
-			maojiaus[siteIndex] = msg.ReadByte();
+			hupaivals[siteIndex] = msg.ReadByte();
 
 		}
 
-		GameRun.Self.G_SetLeftPai(paiarray,uselettwall,leftpai,useleftzhuapais,maojiaus);
+		GameRun.Self.G_SetLeftPai(paiarray,agangpais,leftpai,anpupais,hupaivals);
 	}
 	/// <summary>
 	///  处理结算数据包 CMD_41_4_3 41 50
