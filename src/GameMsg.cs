@@ -305,11 +305,11 @@ public class GameMsg : MonoBehaviour
 		byte desk = msg.ReadByte();
 		PaiOper oper = (PaiOper)msg.ReadByte();
 		byte pai = msg.ReadByte();
-		byte rev1 = msg.ReadByte();
+		byte hold = msg.ReadByte();
 
 		byte playerIndex = Desk.GetPlayerIndexBySiteId(desk);
 		
-		GameRun.Self.G_Oper(playerIndex,oper,pai,rev1);
+		GameRun.Self.G_Oper(playerIndex,oper,pai,hold);
 	}
 	/// <summary>
 	/// 有玩家要胡 CMD_41_22 41 22
@@ -317,7 +317,7 @@ public class GameMsg : MonoBehaviour
 	/// <param name="msg">Message.</param>
 	private void DealMsg_4_22(MessageDate msg)
 	{
-		byte siteIndex1 = msg.ReadByte();
+		byte siteId = msg.ReadByte();
 		byte hupai = msg.ReadByte();
 		long iRev1 = msg.ReadInt64();
 		long hutype = msg.ReadInt64();
@@ -534,7 +534,7 @@ public class GameMsg : MonoBehaviour
 		
 		int fangjiandijing = msg.ReadInt32();
 
-		int dafenloucardpai = msg.ReadInt32();
+		int rev1 = msg.ReadInt32();
 
 		int daipaio = msg.ReadInt32();
 
